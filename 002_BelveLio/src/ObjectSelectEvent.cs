@@ -1,0 +1,11 @@
+using System;
+
+namespace BelveLio
+{
+  /// <summary>
+  /// Method definition for <code>ObjectSelectEvent</code> handlers.
+  /// </summary>
+  /// <param name="sender">The sender of the event.</param>
+  /// <param name="e"><code>StatusEventArgs</code></param>
+  public delegate void ObjectSelectEvent(Object sender, StatusEventArgs e);
+}
