@@ -38,7 +38,7 @@ namespace Caltetix.Model
 
         protected DataLoggerState savedState = new DataLoggerState();
 
-        protected Dictionary<String, LoggerListener> loggerListeners = new Dictionary<String, LoggerListener>();
+        protected Dictionary<String, IConnectionListener> loggerListeners = new Dictionary<String, IConnectionListener>();
 
         /// <summary>
         /// Keeps track of our current command (i.e. the command which was sent to the datalogger that is still in progress and waiting for a response).
@@ -240,7 +240,7 @@ namespace Caltetix.Model
         /// Adds the listener only if the ID is new or mapped to null, but always returns true.
         /// Response checking is not enabled while collecting.
         /// </summary>
-        public bool addListener(string listenerID, LoggerListener loggerListener)
+        public bool addListener(string listenerID, IConnectionListener loggerListener)
         {
             bool ret = false;
             _listenerMutex.WaitOne();
@@ -1481,7 +1481,7 @@ namespace Caltetix.Model
         private void notifyListenersOnMessage(String message)
         {
             _listenerMutex.WaitOne();
-            foreach (LoggerListener ls in loggerListeners.Values)
+            foreach (IConnectionListener ls in loggerListeners.Values)
             {
                 try
                 {
@@ -1712,7 +1712,7 @@ namespace Caltetix.Model
             {
                 _listenerMutex.WaitOne();
 
-                foreach (LoggerListener loggerListener in _myMe.loggerListeners.Values)
+                foreach (IConnectionListener loggerListener in _myMe.loggerListeners.Values)
                 {
                     loggerListener.onConnectionOpen(connectionId);
                 }
@@ -1727,7 +1727,7 @@ namespace Caltetix.Model
             public void onConnectionClosed(string connectionId)
             {
                 _listenerMutex.WaitOne();
-                foreach (LoggerListener loggerListener in _myMe.loggerListeners.Values)
+                foreach (IConnectionListener loggerListener in _myMe.loggerListeners.Values)
                 {
                     loggerListener.onConnectionClosed(connectionId);
                 }

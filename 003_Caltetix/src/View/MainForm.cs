@@ -77,7 +77,7 @@ namespace Caltetix.View
       private static Monitor _monitorPanel = null;
       private static Mutex _monitorMutex = new Mutex();
 
-      internal class MonitorListener : LoggerListener , IConnectionListener
+      internal class MonitorListener : IConnectionListener
       {
          DataLogger _myLogger = null;
          public MonitorListener( DataLogger me2 )

@@ -297,7 +297,7 @@ namespace Caltetix.View
 
 		#region Terminal Listener class
 
-		internal class TerminalListener : LoggerListener, Caltetix.Comm.IConnectionListener
+		internal class TerminalListener : Caltetix.Comm.IConnectionListener
 		{
 			DataLogger _logger = null;
 
