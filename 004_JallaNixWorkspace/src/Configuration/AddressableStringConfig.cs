@@ -34,7 +34,7 @@ namespace JallaNix.Workspace.Configuration
         /**
          * Internal parameter to specify data file mode.
          */
-        private DataFileMode.Type _dataFileMode = DataFileMode.Type.APPEND;
+        private DataFileMode.Type _dataFileMode = DataFileMode.Type.APPEND_TO_THE_END;
 
         /**
          * List of sensors on the string.
@@ -103,7 +103,7 @@ namespace JallaNix.Workspace.Configuration
             }
             catch (Exception)
             {
-                this._dataFileMode = DataFileMode.Type.APPEND;
+                this._dataFileMode = DataFileMode.Type.APPEND_TO_THE_END;
             }
 
             int maxChannels = CHANNEL_COUNT;

@@ -70,7 +70,7 @@ namespace JallaNix.Workspace.Configuration
             }
             catch (Exception exception)
             {
-                this._dataFileMode = DataFileMode.Type.APPEND;
+                this._dataFileMode = DataFileMode.Type.APPEND_TO_THE_END;
             }
             this._dataFileName = dataLoggerConfiguration.Settings[CFG_DATA_FILE_NAME].Value;
             try
@@ -79,29 +79,29 @@ namespace JallaNix.Workspace.Configuration
                 // An empty string is mapped to the default before parsing. Any other value
                 // Enum.Parse rejects reaches the same default through the catch. The four format
                 // blocks below follow the same pattern.
-                TimeFormatType = (stringValue == "") ? TimeFormat.Type.TF0_HHMM : (TimeFormat.Type)Enum.Parse(typeof(TimeFormat.Type), stringValue, true);
+                TimeFormatType = (stringValue == "") ? TimeFormat.Type.HOUR_MINUTE : (TimeFormat.Type)Enum.Parse(typeof(TimeFormat.Type), stringValue, true);
             }
             catch (Exception e)
             {
-                TimeFormatType = TimeFormat.Type.TF0_HHMM;
+                TimeFormatType = TimeFormat.Type.HOUR_MINUTE;
             }
             try
             {
                 stringValue = dataLoggerConfiguration.Settings[CFG_DATE_FORMAT].Value;
-                DateFormatType = (stringValue == "") ? DateFormat.Type.F0 : (DateFormat.Type)Enum.Parse(typeof(DateFormat.Type), stringValue, true);
+                DateFormatType = (stringValue == "") ? DateFormat.Type.DATE_FORMAT_JULIAN : (DateFormat.Type)Enum.Parse(typeof(DateFormat.Type), stringValue, true);
             }
             catch (Exception e)
             {
-                DateFormatType = DateFormat.Type.F0;
+                DateFormatType = DateFormat.Type.DATE_FORMAT_JULIAN;
             }
             try
             {
                 stringValue = dataLoggerConfiguration.Settings[CFG_OUTPUT_DATE_FORMAT].Value;
-                OutputDateFormat = (stringValue == "") ? DateFormat.Type.F0 : (DateFormat.Type)Enum.Parse(typeof(DateFormat.Type), stringValue, true);
+                OutputDateFormat = (stringValue == "") ? DateFormat.Type.DATE_FORMAT_JULIAN : (DateFormat.Type)Enum.Parse(typeof(DateFormat.Type), stringValue, true);
             }
             catch (Exception e)
             {
-                OutputDateFormat = DateFormat.Type.F0;
+                OutputDateFormat = DateFormat.Type.DATE_FORMAT_JULIAN;
             }
             try
             {
@@ -115,11 +115,11 @@ namespace JallaNix.Workspace.Configuration
             try
             {
                 stringValue = dataLoggerConfiguration.Settings[CFG_OUTPUT_TIME_FORMAT].Value;
-                OutputTimeFormat = (stringValue == "") ? TimeFormat.Type.TF0_HHMM : (TimeFormat.Type)Enum.Parse(typeof(TimeFormat.Type), stringValue, true);
+                OutputTimeFormat = (stringValue == "") ? TimeFormat.Type.HOUR_MINUTE : (TimeFormat.Type)Enum.Parse(typeof(TimeFormat.Type), stringValue, true);
             }
             catch (Exception e)
             {
-                OutputTimeFormat = TimeFormat.Type.TF0_HHMM;
+                OutputTimeFormat = TimeFormat.Type.HOUR_MINUTE;
             }
             // Not wrapped in try, unlike the format fields. An empty or unknown connection type
             // makes Enum.Parse throw out of the constructor, and createFromConfiguration then
@@ -290,7 +290,7 @@ namespace JallaNix.Workspace.Configuration
         private DateFormat.Type _outputDateFormat = DateFormat.Type.INVALID;
         private DateSeparator.Type _outputDateSeparator = DateSeparator.Type.INVALID;
         private TimeFormat.Type _outputTimeFormat = TimeFormat.Type.INVALID;
-        private DataFileMode.Type _dataFileMode = DataFileMode.Type.APPEND;
+        private DataFileMode.Type _dataFileMode = DataFileMode.Type.APPEND_TO_THE_END;
         private string _dataFileName = null;
         private int _userPosition = 1;
         private TotalReadings.Type _totalReadings = TotalReadings.Type.RT_8000;

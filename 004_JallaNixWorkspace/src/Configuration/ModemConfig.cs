@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JallaNix.XMLConfiguration;
-using JallaNix.Interfaces;
 using NLog;
 
 namespace JallaNix.Workspace.Configuration

@@ -1,5 +1,4 @@
 using System;
-using JallaNix.Interfaces;
 
 namespace JallaNix.Workspace.Models
 {
@@ -14,14 +13,15 @@ namespace JallaNix.Workspace.Models
     /// Each index has to match the numeric value of its Type member. The empty first entry belongs
     /// to UNKNOWN.
     /// </summary>
-    private static String[] _names = { "", "G(R0 - R1)", "G(R1 - R0)", "Digits Only" };
+    private static String[] _names = { "", "G(R0 - R1)", "G(R1 - R0)", "Digits Only", "G(R0 + R1)" };
 
     public enum Type
     {
       UNKNOWN = 0,
       R0_MINUS_R1 = 1,
       R1_MINUS_R0 = 2,
-      DIGITS_ONLY = 3
+      DIGITS_ONLY = 3,
+      R0_PLUS_R1 = 4
     }
 
     private String _calcType;
@@ -32,7 +32,7 @@ namespace JallaNix.Workspace.Models
     }
 
     /// <summary>
-    /// Throws for values outside 0 to 3.
+    /// Throws for values outside 0 to 4.
     /// </summary>
     public static string FromType(Type value)
     {

@@ -27,6 +27,13 @@ namespace JallaNix.Workspace.Models
 										810, 830, 831, 840, 841, -1};
 		//Codes 82, 88A, and 88B have been deprecated for 88A and 88B (800, 801)
 
+		/// <summary>
+		/// Codes of the sensors whose setting command is answered only after the logger's Enter
+		/// prompt.
+		/// </summary>
+		public static readonly int DUAL_THERM = codes[(int)SensorModels.GAGE_SENSOR_THERMISTOR];
+		public static readonly int VSP_4200 = codes[(int)SensorModels.GAGE_4200];
+
 		static readonly ushort[] _altCodes = new ushort[33] { 3, 1, 1, 3, 1, 6, 1, 1, 5, 1, 1, 1, 1, 1, 1, 1, 1, 1, 65535, 65535, 65535,
 											  65535, 65535, 65535, 65535, 65535, 65535, 65535, 65535, 65535, 65535, 65535, 65535};
 		/// <summary>
