@@ -9,16 +9,6 @@ using BelveLio.utils;
 namespace BelveLio
 {
     /// <summary>
-    /// Raised with the combo text when the picker button beside a button-enabled combo is tapped.
-    /// </summary>
-    public delegate void ObjectSelectEvent(object sender, StatusEventArgs e);
-    /// <summary>
-    /// Raised with the label text and value when a value control added with a numeric Tag gets a
-    /// mouse-up.
-    /// </summary>
-    public delegate void ParameterSelectEvent(object sender, StatusEventArgs e);
-
-    /// <summary>
     /// User control that stacks label/value rows under a title and forwards value and selection
     /// changes to its host through the events below.
     /// </summary>

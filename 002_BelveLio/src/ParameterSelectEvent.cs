@@ -3,7 +3,8 @@ using System;
 namespace BelveLio
 {
   /// <summary>
-  /// Method definition for <code>ParameterSelectEvent</code> handlers.
+  /// Method definition for <code>ParameterSelectEvent</code> handlers. Raised with the label
+  /// text and value when a value control added with a numeric Tag gets a mouse-up.
   /// </summary>
   /// <param name="sender">The sender of the event.</param>
   /// <param name="e"><code>StatusEventArgs</code></param>

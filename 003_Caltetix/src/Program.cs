@@ -7,7 +7,6 @@ using Caltetix.View;
 using System.IO;
 using Caltetix.View.Dialog;
 using System.Linq;
-using BelveLio.GPS;
 using Caltetix.Model;
 using Caltetix.Controller;
 

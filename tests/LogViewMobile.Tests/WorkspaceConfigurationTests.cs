@@ -15,7 +15,7 @@ namespace LogViewMobile.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(_root) && false)
+            if (Directory.Exists(_root))
                 Directory.Delete(_root, true);
         }
 

@@ -9,7 +9,6 @@ using JallaNix.Workspace.Models;
 using BelveLio.Serial;
 using BelveLio.utils;
 using BelveLio.Settings.Workspace;
-using BelveLio.Settings.Hole;
 using CSV_reader;
 using BelveLio.Settings.Probe;
 using NLog;
@@ -183,7 +182,7 @@ namespace BelveLio.Connections
 			}
 			else if (_probeResponse.Contains('?'))
 			{
-				if (_currentProbe.Type == ProbeType.TILTMETER)
+				if (_currentProbe.Type == ProbeType.DIG_TILTMTR)
 				{
 					_probeVersion = GetDigitalReelVersion();
 					_logger.Debug("Digital tiltmeter probe version: " + _probeVersion.ToString());
@@ -213,8 +212,8 @@ namespace BelveLio.Connections
 
 			// Units come from the model number: -M with an English hole or -E with a Metric hole
 			// is rejected. A model containing neither passes, and a null hole skips the check.
-			if (_hole != null && ( ((_hole.InputUnits == UnitType.UnitTypes.English) && _modelNum.Contains("-M")) ||
-                ((_hole.InputUnits == UnitType.UnitTypes.Metric) && _modelNum.Contains("-E")) ) )
+			if (_hole != null && ( ((_hole.InputUnits == UnitType.UnitTypes.FEET) && _modelNum.Contains("-M")) ||
+                ((_hole.InputUnits == UnitType.UnitTypes.METERS) && _modelNum.Contains("-E")) ) )
 			{
 				MessageBox.Show("Probe units do not match hole units. Please select a different probe or hole and try again",
 					"Mismatched units", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Data;
 using System.IO;
-using ExtendedFileDialogs;
 using System.Collections.Generic;
 
 using BelveLio.Resources;

@@ -137,7 +137,7 @@ namespace BelveLio.Dialogs
             OpenFileDialogEx dlg = new OpenFileDialogEx();
             dlg.Text = "Select data folder";
             dlg.InitialDirectory = textBox2.Text;
-            dlg.SelectionMode = OpenFileDialogEx.SelectionModes.selectFolder;
+            dlg.SelectionMode = OpenFileDialogEx.SelectionModes.OnlyFolderSelection;
 
             DialogResult dr = dlg.ShowDialog();
 

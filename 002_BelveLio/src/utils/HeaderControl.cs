@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using BelveLio.SiteForms;
 
 /// <summary>
 /// Paints a strip of column headers into an offscreen bitmap and copies it to the screen in one

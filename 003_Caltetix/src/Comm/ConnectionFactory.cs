@@ -21,21 +21,18 @@ namespace Caltetix.Comm
 
             switch (config.getConnectionType()) 
             {
-                case JallaNix.Workspace.Configuration.ConnectionType.SERIAL:
+                case JallaNix.Workspace.Configuration.ConnectionType.SERIAL_PORT_CONNECTION:
                     // The config is cast to the serial subtype, so a SERIAL config of any other
                     // class throws an invalid cast here.
                     connection = new SerialPortConnection((SerialConnectionConfig)config);
                     break;
 
-                case JallaNix.Workspace.Configuration.ConnectionType.MODEM:
-                    // MODEM and USB both fall through with a null result rather than throwing, so
+                case JallaNix.Workspace.Configuration.ConnectionType.MODEM_CONNECTION:
+                    // MODEM falls through with a null result rather than throwing, so
                     // callers must check for null.
                     connection = null;
                     break;
            
-                case JallaNix.Workspace.Configuration.ConnectionType.USB:
-                    break;
-
                 default:
                     // Only values outside the enum's known cases reach here; they are logged and
                     // then rethrown as a ConnectionException.
@@ -56,7 +53,7 @@ namespace Caltetix.Comm
 
             switch (config.ConnType)
             {
-                case JallaNix.Workspace.Configuration.ConnectionType.SERIAL:
+                case JallaNix.Workspace.Configuration.ConnectionType.SERIAL_PORT_CONNECTION:
                     // default timeout & network enabled to false
                     SerialConnectionConfig serialConfig = new SerialConnectionConfig(config.ConnDirectPort);
                     serialConfig.BaudRate = config.ConnDirectBaudRate;
@@ -90,11 +87,8 @@ namespace Caltetix.Comm
                     }
                     break;
 
-                case ConnectionType.MODEM:
+                case ConnectionType.MODEM_CONNECTION:
                     Program.Log.Debug("creating modem connection");
-                    break;
-
-                case ConnectionType.USB:
                     break;
 
                 default:

@@ -59,7 +59,7 @@ namespace Caltetix.Model
 
         protected string lastArrayDateDownloaded = null;
 
-        protected JallaNix.Workspace.Models.DateSeparator.Type dateSeparatorType = JallaNix.Workspace.Models.DateSeparator.Type.NONE;
+        protected JallaNix.Workspace.Models.DateSeparator.Type dateSeparatorType = JallaNix.Workspace.Models.DateSeparator.Type.INVALID;
 
         protected volatile Object requestSemaphore = new Object();
         protected volatile BelveLio.utils.SoftwareVersion currentFirmwareVersion = null;
@@ -509,7 +509,7 @@ namespace Caltetix.Model
                 if (conn != null)
                     disconnect();
 
-                if (JallaNix.Workspace.Configuration.ConnectionType.DIRECT !=
+                if (JallaNix.Workspace.Configuration.ConnectionType.SERIAL_PORT_CONNECTION !=
                     connectCfg.ConnType)
                     return false;
 
@@ -623,15 +623,15 @@ namespace Caltetix.Model
                 {
                     switch (_configuration.DataFileModeType)
                     {
-                        case JallaNix.Workspace.Conversions.DataFileMode.Type.OVERWRITE:
+                        case JallaNix.Workspace.Conversions.DataFileMode.Type.APPEND_TO_THE_END:
                             writeToExistingDataFile();
                             break;
 
-                        case JallaNix.Workspace.Conversions.DataFileMode.Type.NEW:
+                        case JallaNix.Workspace.Conversions.DataFileMode.Type.WRITE_TO_NEW_FILE:
                             writeToNewDataFile();
                             break;
 
-                        case JallaNix.Workspace.Conversions.DataFileMode.Type.NEW_THEN_APPEND:
+                        case JallaNix.Workspace.Conversions.DataFileMode.Type.CREATE_NEW_FILE_THEN_APPEND:
                             writeToNewFileThenAppend();
                             break;
 
@@ -714,7 +714,7 @@ namespace Caltetix.Model
 
             switch (sc.OutputCalcType)
             {
-                case JallaNix.Workspace.Models.OutputCalculation.Type.NOT_SET:
+                case JallaNix.Workspace.Models.OutputCalculation.Type.UNKNOWN:
                     // The button order sets the returned DialogResult: OK, Yes, No and Cancel,
                     // which the branches below map to the calculation types.
                     string[] buttonTextArray = new string[4]
@@ -736,12 +736,12 @@ namespace Caltetix.Model
                     if (dr == DialogResult.OK)
                     {
                         zeroReadingMultiplier *= -1.0;
-                        sc.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.G_OFFSET__ZERO_MINUS_NOW;
+                        sc.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.R0_MINUS_R1;
                     }
                     else if (dr == DialogResult.Yes)
                     {
                         zeroReadingMultiplier *= 1.0;
-                        sc.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.G_OFFSET__NOW_MINUS_ZERO;
+                        sc.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.R1_MINUS_R0;
                     }
                     else if (dr == DialogResult.No)
                     {
@@ -767,10 +767,10 @@ namespace Caltetix.Model
                     }
 
                     break;
-                case JallaNix.Workspace.Models.OutputCalculation.Type.G_OFFSET__ZERO_MINUS_NOW:
+                case JallaNix.Workspace.Models.OutputCalculation.Type.R0_MINUS_R1:
                     zeroReadingMultiplier *= -1.0;
                     break;
-                case JallaNix.Workspace.Models.OutputCalculation.Type.G_OFFSET__NOW_MINUS_ZERO:
+                case JallaNix.Workspace.Models.OutputCalculation.Type.R1_MINUS_R0:
                     break;
                 case JallaNix.Workspace.Models.OutputCalculation.Type.DIGITS_ONLY:
                     return zeroReadingMultiplier;
@@ -905,18 +905,18 @@ namespace Caltetix.Model
             string retval = "8000";
             switch (getModel())
             {
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MINI12:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC1:
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_24:
-                    if (Configuration.TotalReadingsType == JallaNix.Workspace.Models.TotalReadings.Type.SIXTEEN_THOUSAND) retval = "16000";
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2:
+                    if (Configuration.TotalReadingsType == JallaNix.Workspace.Models.TotalReadings.Type.RT_16000) retval = "16000";
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_VW_ERTU:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC3:
                     retval = "21000";
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.VWR_RDAS4:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x4:
                     retval = "10666";
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.VWR_RDAS8CC:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x16:
                     retval = "3255";
                     break;
             }
@@ -1671,9 +1671,9 @@ namespace Caltetix.Model
         {
             writeToNewDataFile();
 
-            _configuration.DataFileModeType = JallaNix.Workspace.Conversions.DataFileMode.Type.OVERWRITE;
-            if (_configuration.DataCollectionType == JallaNix.Workspace.Configuration.DataCollection.Type.ALL)
-                _configuration.DataCollectionType = JallaNix.Workspace.Configuration.DataCollection.Type.NEW;
+            _configuration.DataFileModeType = JallaNix.Workspace.Conversions.DataFileMode.Type.APPEND_TO_THE_END;
+            if (_configuration.DataCollectionType == JallaNix.Workspace.Configuration.DataCollection.Type.ALL_DATA)
+                _configuration.DataCollectionType = JallaNix.Workspace.Configuration.DataCollection.Type.NEW_DATA;
 
             try
             {
@@ -2528,14 +2528,14 @@ namespace Caltetix.Model
 
             switch (getModel())
             {
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MINI12:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC1:
                     return false;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_24:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2:
                     return (majRev >= 5 && minRev >= 0);
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_VW_ERTU:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC3:
                     return (majRev >= 1 && minRev >= 0);
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.VWR_RDAS4:
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.VWR_RDAS8CC:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x4:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x16:
                     return (majRev >= 3 && minRev >= 0);
                 default:
                     return false;
@@ -2552,7 +2552,7 @@ namespace Caltetix.Model
             // For example, 115200 / 1000 = 115 under integer division.
             var baud = new Caltetix.Protocol.SetLoggerBaudRateCmd(_configuration.ConnDirectBaudRate/1000);
 
-            if (_configuration.Model == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_VW_ERTU)
+            if (_configuration.Model == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC3)
             {
                 sendMessageAndWait(baud, getCommandResponseTolerance(), 2);
                 string testResponse = baud.GetResponse();

@@ -38,8 +38,8 @@ namespace Caltetix.Model
             List<DataArray>      elements = new List<DataArray>(4);
             DataArray4Channel    multiArray;
 
-            multiArray = (DataArray4Channel)dataArrayFactory.createDataArrayFromDataFileRecord( message, DateFormat.Type.YYYYMMDD_US,
-                                                                                                TimeFormat.Type.HHMMSS_II_US, 4);
+            multiArray = (DataArray4Channel)dataArrayFactory.createDataArrayFromDataFileRecord( message, DateFormat.Type.DATE_FORMAT_MMDD,
+                                                                                                TimeFormat.Type.STANDARD_TIME, 4);
 
             DataArray            oneArray;
 
@@ -84,7 +84,7 @@ namespace Caltetix.Model
             _4ChannelDataArray = (DataArray4Channel)dataArrayFactory.createDataArrayFromDataLoggerMessage( message, 
                                                                                getCurrentDateFormat(),
                                                                                getCurrentTimeFormat(),
-                                                                               DateFormat.Type.DDMMYY_USDD,
+                                                                               DateFormat.Type.EUR_STYLE,
                                                                                getCurrentTimeFormat(),            
                                                                                hasId(), getSensors(), 4);
 

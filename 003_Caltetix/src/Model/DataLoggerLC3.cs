@@ -3,7 +3,6 @@ using Caltetix.Protocol.lc3;
 using Caltetix.Protocol.lc3.Response;
 using Caltetix.Protocol.Response;
 using Caltetix.util;
-using Caltetix.Model.ArrayHandling;
 using Caltetix.Model.Array;
 using System;
 using System.Collections.Generic;
@@ -137,7 +136,7 @@ namespace Caltetix.Model
         {
             List<DataArray> dataArrayList = new List<DataArray>(2); //Channel Count
             // The cast assumes the factory builds a two-channel array for a channel count of 2.
-            DataArray2Channel multiChannelDataArray = (DataArray2Channel)dataArrayFactory.createDataArrayFromDataFileRecord(message, DateFormat.Type.YYYYMMDD, TimeFormat.Type.HHMMSS, 2);
+            DataArray2Channel multiChannelDataArray = (DataArray2Channel)dataArrayFactory.createDataArrayFromDataFileRecord(message, DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE, 2);
 
             int channelIndex = 0;
             DataArray singleChannelDataArray = null;
@@ -154,7 +153,7 @@ namespace Caltetix.Model
             List<DataArray> dataArrayList = new List<DataArray>(2); //Channel Count
             // The fourth argument is fixed to month-day-year.
             DataArray2Channel multiChannelDataArray = (DataArray2Channel)dataArrayFactory.createDataArrayFromDataLoggerMessage(message, getCurrentDateFormat(),
-                getCurrentTimeFormat(), DateFormat.Type.MMDDYYYY, getCurrentTimeFormat(), hasId(), getSensors(), 2);
+                getCurrentTimeFormat(), DateFormat.Type.DATE_FORMAT_MMDD, getCurrentTimeFormat(), hasId(), getSensors(), 2);
 
             DataArray singleChannelDataArray = null;
             for (int channelIndex = 0; channelIndex < 2; channelIndex++)
@@ -338,7 +337,7 @@ namespace Caltetix.Model
             currentTimeFormat = _configuration.TimeFormatType;
 
             //Check for network address usage
-            if (_configuration.IsNetworkAddressEnabled && _configuration.ConnType == ConnectionType.COM)
+            if (_configuration.IsNetworkAddressEnabled && _configuration.ConnType == ConnectionType.SERIAL_PORT_CONNECTION)
             {
                 //Set network address enable
                 NetworkEnableCmd networkEnableCmd = new NetworkEnableCmd();
@@ -466,7 +465,7 @@ namespace Caltetix.Model
                                 GageFactor = conversionFactor * GageFactor;
 
                             // For manual linear offset the zero reading is sent as 0.
-                            double zeroAdjustment = mySensor.OutputCalcType == OutputCalculation.Type.Linear_offset_manual ? 0 : mySensor.ZeroReading;
+                            double zeroAdjustment = mySensor.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY ? 0 : mySensor.ZeroReading;
                             cmd = new SetSensorInformationCmd(myZeroBasedIndex, true, sensorTypeCode, zeroAdjustment, GageFactor, mySensor.Offset);
                         }
                         else
@@ -511,7 +510,7 @@ namespace Caltetix.Model
         public override bool verifyModel()
         {
           int channel = 0;
-          SensorType type = SensorType.InvalidSensorModel;
+          SensorType type = SensorType.INVALID;
 
           GetSensorInformationCmd cmd = new GetSensorInformationCmd();
           sendMessageAndWait(cmd, getCommandResponseTolerance(), 2);
@@ -527,7 +526,7 @@ namespace Caltetix.Model
             int sensorCode = response.getGageType(channel);
             type = SensorModel.GetTypeFromCode(sensorCode);
             // Only vibrating-wire and temperature sensor types confirm the model.
-            if ( type == SensorType.VW || type == SensorType.RES_TEMP || type == SensorType.THERM )
+            if ( type == SensorType.VIBRATING_WIRE || type == SensorType.SYSTEM )
               return true;
           }
             return false;

@@ -8,7 +8,6 @@ using Caltetix.Model.Array;
 using Caltetix.util;
 using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Conversions;
-using JallaNix.Workspace.IO;
 using Caltetix.Protocol.Response;
 using Caltetix.Protocol.lc2x4;
 using Caltetix.Protocol.lc2x4.Response;
@@ -203,9 +202,9 @@ namespace Caltetix.Model
         public override string convertDataFileRecordForExport(string message, DateFormat.Type dft, TimeFormat.Type tft)
         {
             // Exported records always use the hyphenated form of year-month-day.
-            if (dft == DateFormat.Type.YYYY_MM_DD)
+            if (dft == DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY)
             {
-                dft = DateFormat.Type.YYYY_MM_DD_HYPHEN;
+                dft = DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY;
             }
 
             DataArray dataArray = dataArrayFactory.createDataArrayFromDataFileRecord(
@@ -288,8 +287,8 @@ namespace Caltetix.Model
 
             header.Append(dataArrayFactory.getDateHeaders(dft, separator));
 
-            // The MdY date format has no separate time columns in its header.
-            if(dft != DateFormat.Type.MdY)
+            // The YEAR_RELATIVE_AT_24_HRS date format has no separate time columns in its header.
+            if(dft != DateFormat.Type.YEAR_RELATIVE_AT_24_HRS)
                 header.Append(dataArrayFactory.getTimeHeaders(tft, separator));
 
             header.Append(DataArray.HDR_VOLTAGE).Append(separator)
@@ -480,7 +479,7 @@ namespace Caltetix.Model
             // The network address is sent only on a USB link. In every other case networking is
             // disabled. Either way, the flag is set and the configuration saved, and a failed save
             // is only logged.
-            if (this._configuration.IsNetworkAddressEnabled && this._configuration.ConnType == ConnectionType.USB)
+            if (this._configuration.IsNetworkAddressEnabled && this._configuration.ConnType == ConnectionType.SERIAL_PORT_CONNECTION)
             {
                 NetworkEnableCmd networkEnableCmd = new NetworkEnableCmd();
                 sendMessageAndWait(networkEnableCmd, delay);
@@ -553,7 +552,7 @@ namespace Caltetix.Model
 
                         // Pressure output is uploaded with a zero reading of 0. Other linear types
                         // send their configured zero reading.
-                        double zeroReading = (sensorInfo.OutputCalcType == OutputCalculation.Type.PRESSURE) ?
+                        double zeroReading = (sensorInfo.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY) ?
                                              0 : sensorInfo.ZeroReading;
 
                         setSensorInfoCmd =
@@ -615,7 +614,7 @@ namespace Caltetix.Model
 
             DataArray16Channel dataArray16Ch =
                 (DataArray16Channel)dataArrayFactory.createDataArrayFromDataFileRecord(
-                        message, DateFormat.Type.YYYY_MM_DD, TimeFormat.Type.HH_MM_SS, 16);
+                        message, DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY, TimeFormat.Type.STANDARD_TIME, 16);
 
             DataArray child = null;
             for (int i = 0; i < 16; i++)
@@ -632,7 +631,7 @@ namespace Caltetix.Model
             // Stored data is read using the logger's current formats. The two fixed formats are
             // the other arguments the factory expects.
             return dataArrayFactory.createDataArrayFromDataLoggerMessage(
-                message, getCurrentDateFormat(), getCurrentTimeFormat(), DateFormat.Type.MM_DD_YY, TimeFormat.Type.HH_MM, hasId(), getSensors(), 16);
+                message, getCurrentDateFormat(), getCurrentTimeFormat(), DateFormat.Type.DATE_FORMAT_JULIAN, TimeFormat.Type.HOUR_MINUTE, hasId(), getSensors(), 16);
         }
 
         public override List<DataArray> convertMessageToDataArrayForOutput(string message)
@@ -641,7 +640,7 @@ namespace Caltetix.Model
 
             DataArray16Channel dataArray16Ch =
                 (DataArray16Channel)dataArrayFactory.createDataArrayFromDataLoggerMessage(
-                    message, getCurrentDateFormat(), getCurrentTimeFormat(), DateFormat.Type.YY_MM_DD, getCurrentTimeFormat(), hasId(), getSensors(), 16);
+                    message, getCurrentDateFormat(), getCurrentTimeFormat(), DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY, getCurrentTimeFormat(), hasId(), getSensors(), 16);
 
             DataArray child = null;
             for (int i = 0; i < 16; i++)
@@ -692,7 +691,7 @@ namespace Caltetix.Model
             DataLoggerStatus status = this.getDataLoggerStatus();
             // This throws if no status could be read, because getDataLoggerStatus returns null
             // then.
-            return (status.LoggerModel == DataLoggerModel.DataLoggerModels.LCx16);
+            return (status.LoggerModel == DataLoggerModel.DataLoggerModels.LC2x16);
         }
     }
 }

@@ -234,7 +234,7 @@ namespace Caltetix.Model
         }
 
         /// <summary>
-        /// Data-file records are already in storage format, so YYYMMDD1 and HH_MM_SS are used here
+        /// Data-file records are already in storage format, so DATE_FORMAT_MMDD and STANDARD_TIME are used here
         /// as the stored-file defaults.
         /// </summary>
         public override List<DataArray> convertDataFileRecordToDataArray(String message)
@@ -242,22 +242,22 @@ namespace Caltetix.Model
             List<DataArray> result = new List<DataArray>(1);
             DataArray dataArray =
                 dataArrayFactory.createDataArrayFromDataFileRecord(message,
-                        DateFormat.Type.YYYMMDD1, // this is used as a default since any other format will be in standard output format
-                        TimeFormat.Type.HH_MM_SS,
+                        DateFormat.Type.DATE_FORMAT_MMDD, // this is used as a default since any other format will be in standard output format
+                        TimeFormat.Type.STANDARD_TIME,
                         1);
             result.Add(dataArray);
             return result;
         }
 
         /// <summary>
-        /// YYYMMDD1 is the stored-file format; for export it is switched to YYYMMDD2, which uses a
+        /// DATE_FORMAT_MMDD is the stored-file format; for export it is switched to YEAR_SEPARATOR_MONTH_SEPARATOR_DAY, which uses a
         /// comma between day and month.
         /// </summary>
         public override String convertDataFileRecordForExport(String message, DateFormat.Type dft, TimeFormat.Type tft)
         {
-            if (dft == DateFormat.Type.YYYMMDD1) // date file format
+            if (dft == DateFormat.Type.DATE_FORMAT_MMDD) // date file format
             {
-                dft = DateFormat.Type.YYYMMDD2; // export format (similar to date file but uses comma to separate day/month
+                dft = DateFormat.Type.YEAR_SEPARATOR_MONTH_SEPARATOR_DAY; // export format (similar to date file but uses comma to separate day/month
             }
             DataArray dataArray =
                 dataArrayFactory.createDataArrayFromDataFileRecord(message,
@@ -268,7 +268,7 @@ namespace Caltetix.Model
         }
 
         /// <summary>
-        /// Storage always uses YYYY_DDD date and NN_NN_NN time, whatever format the logger sent, so
+        /// Storage always uses DATE_FORMAT_JULIAN date and HOUR_MINUTE time, whatever format the logger sent, so
         /// stored records have one layout.
         /// </summary>
         public override DataArray convertMessageToDataArrayForStorage(String message)
@@ -278,8 +278,8 @@ namespace Caltetix.Model
             DataArray dataArray = dataArrayFactory.createDataArrayFromDataLoggerMessage(message,
                     getCurrentDateFormat(),
                     getCurrentTimeFormat(),
-                    DateFormat.Type.YYYY_DDD, // used default format for storage
-                    TimeFormat.Type.NN_NN_NN, // used default format for storage
+                    DateFormat.Type.DATE_FORMAT_JULIAN, // used default format for storage
+                    TimeFormat.Type.HOUR_MINUTE, // used default format for storage
                     hasId(),
                     sensors,
                     1);
@@ -287,7 +287,7 @@ namespace Caltetix.Model
         }
 
         /// <summary>
-        /// Output always uses a YYYY_MM_DD date, while the time keeps the logger's current format.
+        /// Output always uses a YEAR_DASH_MONTH_DASH_DAY date, while the time keeps the logger's current format.
         /// </summary>
         public override List<DataArray> convertMessageToDataArrayForOutput(String message)
         {
@@ -297,7 +297,7 @@ namespace Caltetix.Model
             DataArray dataArray = dataArrayFactory.createDataArrayFromDataLoggerMessage(message,
                     getCurrentDateFormat(),
                     getCurrentTimeFormat(),
-                    DateFormat.Type.YYYY_MM_DD,
+                    DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY,
                     getCurrentTimeFormat(),
                     hasId(),
                     sensors,
@@ -381,9 +381,9 @@ namespace Caltetix.Model
             StringBuilder result = new StringBuilder();
             result.Append(DataArray.HDR_LoggerName).Append(separator); // separator
             result.Append(dataArrayFactory.getDateHeaders(dft, separator));
-            // The time column is left out when the date format is NA, matching the records built
+            // The time column is left out when the date format is YEAR_RELATIVE_AT_24_HRS, matching the records built
             // by the factory.
-            if (dft != DateFormat.Type.NA)
+            if (dft != DateFormat.Type.YEAR_RELATIVE_AT_24_HRS)
             {
                 result.Append(dataArrayFactory.getTimeHeaders(tft, separator));
             }
@@ -471,7 +471,7 @@ namespace Caltetix.Model
                     Thread.Sleep(50);  // 50 ms delay
                     double zeroReading;
                     // Resistance output is sent with a zero reading of 0.
-                    if (sensorConfig.OutputCalcType == OutputCalculation.Type.RESISTANCE)
+                    if (sensorConfig.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY)
                     {
                         zeroReading = 0.0;
                     }
@@ -567,7 +567,7 @@ namespace Caltetix.Model
             // Network addressing is enabled only for direct connections; every other case disables
             // it.
             if (_configuration.IsNetworkAddressEnabled && (_configuration.ConnType ==
-                    ConnectionType.DIRECT))
+                    ConnectionType.SERIAL_PORT_CONNECTION))
             {
                 NetworkEnableCmd networkEnableCmd = new NetworkEnableCmd();
                 sendMessageAndWait(networkEnableCmd, responseTolerance);

@@ -10,7 +10,7 @@ namespace Caltetix.Model {
     bool _isMonitoringEnabled = false;
     bool _isLoggingEnabled = false;
     bool _isLogIntervalsEnabled = false;
-    DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.LC2X4;
+    DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.LC2x4;
     int _scanInterval = 0;
 
     public DataLoggerModel.DataLoggerModels LoggerModel {

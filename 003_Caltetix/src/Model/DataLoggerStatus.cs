@@ -20,7 +20,7 @@ namespace Caltetix.Model {
         private string _loggingStopTime = "";
 
         private DataLoggerModel.DataLoggerModels _dataLoggerModel =
-            DataLoggerModel.DataLoggerModels.GKModelUndefined;
+            DataLoggerModel.DataLoggerModels.INVALID;
 
         private int _scanInterval = 0;
 

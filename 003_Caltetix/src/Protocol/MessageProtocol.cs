@@ -111,6 +111,14 @@ namespace Caltetix.Protocol
             INVALID
         }
 
+        /// <summary>Seconds to wait for the reply to one sensor command.</summary>
+        public const int MAX_COMMAND_TIMEOUT = 5;
+        /// <summary>
+        /// Passed as the expected number of replies of sendMessageAndWait, so the wait is split
+        /// into this many sleeps between one command and the next.
+        /// </summary>
+        public const int MAX_SLEEP_BETWEEN_COMMANDS = 1;
+
         private string commandCode = "ZZ";
         private Cmds _command = Cmds.INVALID;
 

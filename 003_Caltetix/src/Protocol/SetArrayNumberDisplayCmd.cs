@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using BelveLio.Dialogs;
-using BelveLio.Exceptions;
 
 namespace Caltetix.Protocol
 {

@@ -7,7 +7,7 @@ namespace Caltetix.Protocol {
     /// Set total array elements to save
     /// </summary>
     public class SetReadingsTotalCmd : LoggerCommand {
-        private TotalReadings.Type _totalReadings = TotalReadings.Type._010;
+        private TotalReadings.Type _totalReadings = TotalReadings.Type.THOUSAND;
 
         #region Constructors
 

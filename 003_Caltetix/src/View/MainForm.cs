@@ -16,10 +16,8 @@ using Caltetix.Controller;
 using Caltetix.Settings;
 using Caltetix.Settings.Datalogger;
 using Caltetix.Settings.Sensor;
-using Caltetix.DataFiles;
 using Caltetix.View;
 using Caltetix.View.Dialog;
-using Caltetix.Terminal;
 using Caltetix.util;
 using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Models;
@@ -30,7 +28,6 @@ using BelveLio;
 using BelveLio.Dialogs;
 using BelveLio.Settings.Project;
 using BelveLio.Settings.Workspace;
-using BelveLio.Server.Commands;
 
 namespace Caltetix.View
 {
@@ -900,7 +897,7 @@ namespace Caltetix.View
          _borderedPanel1.Title = "Datalogger (" + logger.Name + ") Settings: ";
          switch( logger.ConnType )
          {
-         case ConnectionType.DIRECT:
+         case ConnectionType.SERIAL_PORT_CONNECTION:
             connType = "Serial Direct";
             connPort = logger.ConnDirectPort;
             connRate = logger.ConnDirectBaudRate.ToString();
@@ -914,7 +911,7 @@ namespace Caltetix.View
                _borderedPanel1.AddStatusField("Network Address:", connNetAddr, false);
             }
             break;
-         case ConnectionType.MODEM:
+         case ConnectionType.MODEM_CONNECTION:
             connType = "Modem";
             connPort = logger.ConnModemPort;
             connRate = logger.ConnModemBaudRate.ToString();
@@ -924,7 +921,7 @@ namespace Caltetix.View
             _borderedPanel1.AddStatusField("Baud Rate:", connRate, false);
             _borderedPanel1.AddStatusField("Phone Number:", connNumber, false);
             break;
-         case ConnectionType.NETWORK:
+         case ConnectionType.NETWORK_CONNECTION:
             connType = "Network";
             connPort = logger.ConnNetworkPort.ToString();
             connIp = logger.ConnNetworkIp;
@@ -1707,7 +1704,7 @@ namespace Caltetix.View
             DataLoggerConfig logger = dataLogger.Configuration;
             // A missing history.xml means nothing has been collected, so there is nothing to
             // export.
-            string fullPath = BelveLio.utils.Utils.getConfiguration( logger.DataPath, "history.xml" ); 
+            JallaNix.XMLConfiguration.Xmlconfig fullPath = BelveLio.utils.Utils.getConfiguration( logger.DataPath, "history.xml" ); 
             if( null == fullPath )
             {
                MessageBox.Show( "There are no data files to export for this datalogger.", "Export Data files",
@@ -1715,8 +1712,8 @@ namespace Caltetix.View
                return;
             }
             // Display 
-            DataExportDialog dialog = 
-                  new DataExportDialog( _projectExplorer.CurrentNodeSelection, "Data Export", dataLogger );
+            Caltetix.View.Dialog.DataExportDialog dialog = 
+                  new Caltetix.View.Dialog.DataExportDialog( _projectExplorer.CurrentNodeSelection, "Data Export", dataLogger );
             dialog.ShowDialog();
          }
          else
@@ -1933,7 +1930,7 @@ namespace Caltetix.View
          string titleStr = isProject ? "Project Export" : "DataLogger Export";
          OpenFileDialogEx  opn = new OpenFileDialogEx();
          opn.Text = "Select Export Path";
-         opn.SelectionMode = OpenFileDialogEx.SelectionModes.DIRECTORY;
+         opn.SelectionMode = OpenFileDialogEx.SelectionModes.OnlyFolderSelection;
          opn.InitialDirectory = procDir;     
          if( !( DialogResult.OK == opn.ShowDialog() ) )
          {
@@ -2636,12 +2633,12 @@ namespace Caltetix.View
          }
          switch( dataLogger.getDataCollectionMode() )
          {
-         case DataCollection.Type.ALL:
+         case DataCollection.Type.ALL_DATA:
             try 
             {
                // A full download is refused in APPEND file mode. Adding the whole memory to an
                // existing file would store the same arrays twice.
-               if( dataLogger.getConfiguration().DataFileModeType == DataFileMode.Type.APPEND )
+               if( dataLogger.getConfiguration().DataFileModeType == DataFileMode.Type.APPEND_TO_THE_END )
                {
                   ShowMessageBox( "Collecting all data is not allowed while data file mode is set to APPEND.\nChange data collection mode to something other than APPEND in Datalogger settings", 
                               "Collect all data", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1 );
@@ -2665,7 +2662,7 @@ namespace Caltetix.View
             }
 
             break;
-         case DataCollection.Type.COLLECT_NEW:
+         case DataCollection.Type.NEW_DATA:
             try 
             {
                foreach( ArrayDataModel current in arrayDataModels )
@@ -2907,7 +2904,7 @@ namespace Caltetix.View
          {
             // Logging is stopped for memory/format edits. Collection running?
             DataLoggerState state = logger.GetCurrentLoggingState();
-            if( DataLoggerModel.DataLoggerModels.SINGLE == loggerCfg.Model )
+            if( DataLoggerModel.DataLoggerModels.LC2 == loggerCfg.Model )
             {
                string total = logger.getReadingsTotal();
                // The default value does not matter. When total is null the comparison below is

@@ -88,7 +88,7 @@ namespace Caltetix.View
 
         public bool IsDataLoggerSelected
         {
-            get { return (((BaseConfigObject)_currentNodeSelection.Tag).ConfigType == ConfigurationType.DATALOGGER); }
+            get { return (((BaseConfigObject)_currentNodeSelection.Tag).ConfigType == ConfigurationType.DATA_LOGGER); }
         }
 
         public bool IsProjectSelected
@@ -335,12 +335,12 @@ namespace Caltetix.View
             // First count the sensors that are to be shown
             foreach (SensorConfig thisSensor in sl)
             {
-                // CR10X and CR1000 loggers list every sensor. Other models list only enabled
+                // LC2x4 and LC2x16 loggers list every sensor. Other models list only enabled
                 // sensors. The same test is repeated in the adding loop, so the two must be kept
                 // alike.
                 if (thisSensor.IsSensorEnabled || 
-                    logger.Model == DataLoggerModel.DataLoggerModels.LGR_CR10X ||
-                    logger.Model == DataLoggerModel.DataLoggerModels.LGR_CR1000)
+                    logger.Model == DataLoggerModel.DataLoggerModels.LC2x4 ||
+                    logger.Model == DataLoggerModel.DataLoggerModels.LC2x16)
                 {
                     newSenCtr++;
                 }
@@ -354,8 +354,8 @@ namespace Caltetix.View
                 foreach (SensorConfig thisSensor in sl)
                 {
                     if (thisSensor.IsSensorEnabled || 
-                        logger.Model == DataLoggerModel.DataLoggerModels.LGR_CR10X ||
-                        logger.Model == DataLoggerModel.DataLoggerModels.LGR_CR1000)
+                        logger.Model == DataLoggerModel.DataLoggerModels.LC2x4 ||
+                        logger.Model == DataLoggerModel.DataLoggerModels.LC2x16)
                     {
                         TreeNode senNode = logrNode.Nodes.Add(thisSensor.GetLabel());
                         senNode.ImageIndex = SENSOR_IMG;
@@ -549,7 +549,7 @@ namespace Caltetix.View
                     
                     _mnuAddSensor.Enabled = false;
                 break;
-                case ConfigurationType.DATALOGGER:
+                case ConfigurationType.DATA_LOGGER:
                     _currentlyDisplaying = "Datalogger";
                     if(_currentLoggerConfig != null)
                     {
@@ -772,12 +772,11 @@ namespace Caltetix.View
                     ((ProjectConfig) e.Node.Tag).IsExpanded = true;
                 break;
                 case ConfigurationType.WORKSPACE:
-                case ConfigurationType.INI_FILE_BROWSER:
 					// 4 is WRKSPC_OPEN_IMG.
 					e.Node.ImageIndex = 4;
 					e.Node.SelectedImageIndex = 4;
 				break;
-				case ConfigurationType.DATALOGGER:
+				case ConfigurationType.DATA_LOGGER:
                     // Sensors are loaded only for a logger that is not the current one, and only
                     // when its list is missing or empty. The current logger's own config is reused
                     // instead.

@@ -240,12 +240,10 @@ namespace Caltetix.util {
         public static Font FONT_MEDIUM_LABEL = new Font("Tahoma", 18, FontStyle.Regular);
 
         /// <summary>
-        /// Characters rejected in user-entered names; they include path separators, the colon and
-        /// the dot.
+        /// Characters rejected in user-entered names (kept in BelveLio.utils.Constants, which the
+        /// BelveLio dialogs use as well).
         /// </summary>
-        public static char[] VERBOTEN_CHARS = new Char[] { 
-                                                '@', '#', '$', '%', '^', '&', '*', ':', ';', '\'', 
-                                                '|', '[', ']', '{', '}', ',', '.', '<', '>', '/', '?', '\\', '"' };
+        public static char[] VERBOTEN_CHARS = BelveLio.utils.Constants.VERBOTEN_CHARS;
 
     }//end of class Constants
 }//end of namespace Caltetix.util
@@ -273,7 +271,7 @@ namespace Caltetix.Settings.Datalogger {
         private static string DATE_SEPARATOR_DOT = "Dot (mm.dd.yyyy)";
 
         /// <summary>
-        /// May be null; when it is, the defaults are TIME_0, MM_DD and SLASH.
+        /// May be null; when it is, the defaults are HOUR_MINUTE, DATE_FORMAT_MMDD and SLASH.
         /// </summary>
         private JallaNix.Workspace.Configuration.DataLoggerConfig dataLoggerConfig = null;
 
@@ -317,11 +315,11 @@ namespace Caltetix.Settings.Datalogger {
 
             //Time format {0,1,2}:
             timeFormat0RB.Checked = dataLoggerConfig == null ||
-                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_0;
+                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.HOUR_MINUTE;
             timeFormat1RB.Checked = dataLoggerConfig != null &&
-                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_1;
+                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.HOUR_DOT_MINUTE;
             timeFormat2RB.Checked = dataLoggerConfig != null &&
-                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_2;
+                dataLoggerConfig.OutputTimeFormat == JallaNix.Workspace.Conversions.TimeFormat.Type.STANDARD_TIME;
             // A separate panel makes the time buttons exclusive of the date buttons.
             Panel timeFormatPanel = new Panel();
             timeFormatPanel.Size = new System.Drawing.Size(250, 125);
@@ -330,13 +328,13 @@ namespace Caltetix.Settings.Datalogger {
             timeFormatPanel.Controls.Add(this.timeFormat2RB);
 
             dateFormatJulianRB.Checked = dataLoggerConfig != null &&
-                dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.JULIAN;
+                dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.DATE_FORMAT_JULIAN;
             dateFormatMMDDRB.Checked = dataLoggerConfig == null || 
-                dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.MM_DD;
+                dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.DATE_FORMAT_MMDD;
             dateFormatDDMMRB.Checked = dataLoggerConfig != null 
-                && dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.DD_MM;
+                && dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.EUR_STYLE;
             dateFormatISORB.Checked = dataLoggerConfig != null 
-                && dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.YYYY_MM_DD;
+                && dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY;
             Panel dateFormatPanel = new Panel();
             dateFormatPanel.Size = new System.Drawing.Size(250, 100);            
             dateFormatPanel.Controls.Add(this.dateFormatJulianRB);
@@ -387,30 +385,30 @@ namespace Caltetix.Settings.Datalogger {
         }
 
         /// <summary>
-        /// Returns YYYY_MM_DD whenever none of the first three buttons is checked.
+        /// Returns YEAR_DASH_MONTH_DASH_DAY whenever none of the first three buttons is checked.
         /// </summary>
         public JallaNix.Workspace.Conversions.DateFormat.Type getOutputDateFormat() {
             if (dateFormatJulianRB.Checked) {
-                return JallaNix.Workspace.Conversions.DateFormat.Type.JULIAN;
+                return JallaNix.Workspace.Conversions.DateFormat.Type.DATE_FORMAT_JULIAN;
             } else if (dateFormatMMDDRB.Checked) {
-                return JallaNix.Workspace.Conversions.DateFormat.Type.MM_DD;
+                return JallaNix.Workspace.Conversions.DateFormat.Type.DATE_FORMAT_MMDD;
             } else if (dateFormatDDMMRB.Checked) {
-                return JallaNix.Workspace.Conversions.DateFormat.Type.DD_MM;
+                return JallaNix.Workspace.Conversions.DateFormat.Type.EUR_STYLE;
             } else {
-                return JallaNix.Workspace.Conversions.DateFormat.Type.YYYY_MM_DD;
+                return JallaNix.Workspace.Conversions.DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY;
             }
         }
 
         /// <summary>
-        /// Returns TIME_2 whenever neither of the first two buttons is checked.
+        /// Returns STANDARD_TIME whenever neither of the first two buttons is checked.
         /// </summary>
         public JallaNix.Workspace.Conversions.TimeFormat.Type getOutputTimeFormat() {
             if (timeFormat0RB.Checked) {
-                return JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_0;
+                return JallaNix.Workspace.Conversions.TimeFormat.Type.HOUR_MINUTE;
             } else if (timeFormat1RB.Checked) {
-                return JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_1;
+                return JallaNix.Workspace.Conversions.TimeFormat.Type.HOUR_DOT_MINUTE;
             } else {
-                return JallaNix.Workspace.Conversions.TimeFormat.Type.TIME_2;
+                return JallaNix.Workspace.Conversions.TimeFormat.Type.STANDARD_TIME;
             }
         }
 

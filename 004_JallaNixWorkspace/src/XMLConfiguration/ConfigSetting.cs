@@ -6,8 +6,7 @@ using System.Xml;
 namespace JallaNix.XMLConfiguration
 {
 	/// <summary>
-	/// One element of an Xmlconfig. The value is kept in the attribute "value"
-	/// (or, when that is absent, read from the element's text).
+	/// One element of an Xmlconfig. Its value is kept in the attribute "value".
 	/// </summary>
 	public class ConfigSetting
 	{
@@ -59,15 +58,7 @@ namespace JallaNix.XMLConfiguration
 		/// </summary>
 		public string Value
 		{
-			get
-			{
-				if (_element.HasAttribute(VALUE_ATTR))
-					return _element.GetAttribute(VALUE_ATTR);
-				foreach (XmlNode node in _element.ChildNodes)
-					if (node is XmlElement)
-						return "";
-				return _element.InnerText.Trim();
-			}
+			get { return _element.GetAttribute(VALUE_ATTR); }
 			set
 			{
 				if (String.IsNullOrEmpty(value))
@@ -156,7 +147,7 @@ namespace JallaNix.XMLConfiguration
 		}
 
 		/// <summary>
-		/// removes the child elements (at any depth) that hold no element, attribute or text
+		/// removes the child elements (at any depth) that hold no element and no attribute
 		/// </summary>
 		internal void Clean()
 		{
@@ -168,7 +159,7 @@ namespace JallaNix.XMLConfiguration
 					continue;
 				ConfigSetting setting = new ConfigSetting(child);
 				setting.Clean();
-				if (!setting.HasChildElements() && !child.HasAttributes && child.InnerText.Trim() == "")
+				if (!setting.HasChildElements() && !child.HasAttributes)
 					empty.Add(child);
 			}
 			foreach (XmlElement child in empty)

@@ -126,13 +126,13 @@ namespace BelveLio.Settings.AddressableString
             {
                 switch (_addrString.DataFileModeType)
                 {
-                    case DataFileMode.Type.Append:
+                    case DataFileMode.Type.APPEND_TO_THE_END:
                         dataFileOptionCombo.Text = "Append data to existing file";
                         break;
-                    case DataFileMode.Type.New:
+                    case DataFileMode.Type.WRITE_TO_NEW_FILE:
                         dataFileOptionCombo.Text = "Write data to new file";
                         break;
-                    case DataFileMode.Type.Create:
+                    case DataFileMode.Type.CREATE_NEW_FILE_THEN_APPEND:
                         dataFileOptionCombo.Text = "Create new file then append data";
                         break;
                 }
@@ -199,13 +199,13 @@ namespace BelveLio.Settings.AddressableString
             switch (modeType)
             {
                 case "Append data to existing file":
-                    _addrString.DataFileModeType = DataFileMode.Type.Append;
+                    _addrString.DataFileModeType = DataFileMode.Type.APPEND_TO_THE_END;
                     break;
                 case "Write data to new file":
-                    _addrString.DataFileModeType = DataFileMode.Type.New;
+                    _addrString.DataFileModeType = DataFileMode.Type.WRITE_TO_NEW_FILE;
                     break;
                 case "Create new file then append data":
-                    _addrString.DataFileModeType = DataFileMode.Type.Create;
+                    _addrString.DataFileModeType = DataFileMode.Type.CREATE_NEW_FILE_THEN_APPEND;
                     break;
             }
 

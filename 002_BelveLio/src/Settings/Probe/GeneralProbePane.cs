@@ -13,11 +13,6 @@ using JallaNix.Workspace.Configuration;
 namespace BelveLio.Settings.Probe
 {
     /// <summary>
-    /// Same signature as EventHandler.
-    /// </summary>
-    public delegate void TypeChangeEvent( object sender, EventArgs e );
-
-    /// <summary>
     /// First settings pane for a probe: ID, serial number, name, description, type and dates. ID
     /// and dates are display-only and are never written back.
     /// </summary>
@@ -88,9 +83,9 @@ namespace BelveLio.Settings.Probe
             for (int cnt = 0 ; cnt < 5 ; ++cnt )
                 _typeCB.Items.Add( ProbeModel.TypeNames[cnt] );
 
-            // None shows as empty text. Any other type indexes TypeNames by its enum value, so the
+            // INVALID shows as empty text. Any other type indexes TypeNames by its enum value, so the
             // array order must match ProbeType.
-            _typeCB.Text = (_probe.Type == ProbeType.None) ? "" : ProbeModel.TypeNames[(int)_probe.Type];
+            _typeCB.Text = (_probe.Type == ProbeType.INVALID) ? "" : ProbeModel.TypeNames[(int)_probe.Type];
 
             _dateCreatedField.Text = ConvertDate( _probe.DateCreated );
 
@@ -134,7 +129,7 @@ namespace BelveLio.Settings.Probe
             _idField.ReadOnly = true;
             // Digital types keep the serial number fixed; UpdateSettings skips it for them as
             // well.
-            _serialNumField.ReadOnly = (_probe.Type == ProbeType.DigitalAccl || _probe.Type == ProbeType.DigitalTiltmeter);
+            _serialNumField.ReadOnly = (_probe.Type == ProbeType.DIGITAL || _probe.Type == ProbeType.DIG_TILTMTR);
             _dateCreatedField.ReadOnly = true;
             _lastEditedField.ReadOnly = true;
 
@@ -248,7 +243,7 @@ namespace BelveLio.Settings.Probe
             _probe.Name = _nameField.Text;
             _probe.Description = _descriptionField.Text;
             _probe.Type = ProbeModel.GetType( _typeCB.Text );
-            if (_probe.Type != ProbeType.DigitalAccl && _probe.Type != ProbeType.DigitalTiltmeter)
+            if (_probe.Type != ProbeType.DIGITAL && _probe.Type != ProbeType.DIG_TILTMTR)
                 _probe.SerialNumber = _serialNumField.Text.Trim();
         }
 

@@ -178,8 +178,8 @@ namespace BelveLio.Settings.Probe
             _probe.GageFactorB = System.Math.Round(Double.Parse(_gageFactorB.Text), 4);
             _probe.GageOffsetA = System.Math.Round(Double.Parse(_gageOffset.Text), 4);
             _probe.GageOffsetB = System.Math.Round(Double.Parse(_gageOffsetB.Text), 4);
-            // Interval is written only for BEAM probes and is not rounded.
-            if (this._probe.Type == ProbeType.BEAM)
+            // Interval is written only for IPI_STRING probes and is not rounded.
+            if (this._probe.Type == ProbeType.IPI_STRING)
                 this._probe.Interval = Double.Parse(_interval.Text);
         } // end  UpdateSettings
         #endregion public methods

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Reflection;
 
 using BelveLio;
-using BelveLio.SiteForms;
 using BelveLio.Dialogs;
 
 using JallaNix.Workspace.Configuration;
@@ -417,10 +416,10 @@ namespace BelveLio.Settings.Probe
             iMdlBegin = newProbe.ModelNum.IndexOf('-');
             if (iMdlBegin >= 0) mdlUnits = newProbe.ModelNum.Substring(iMdlBegin).ToUpper();
 
-            // Only VWIRE probes need units. If the suffix has neither M nor E, the user is asked.
+            // Only ANALOG probes need units. If the suffix has neither M nor E, the user is asked.
             // This code treats OK as English and Yes as Metric. Any other result leaves the model
             // number unchanged.
-            if (newProbe.Type == ProbeType.VWIRE)
+            if (newProbe.Type == ProbeType.ANALOG)
             {
                 if (!mdlUnits.Contains("M") && !mdlUnits.Contains("E"))
                 {

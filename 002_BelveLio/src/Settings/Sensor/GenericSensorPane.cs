@@ -158,9 +158,9 @@ namespace BelveLio.Settings.Sensor {
 
 		private void _modelCB_TextChanged (object sender, EventArgs e)
 		{
-			// Only the EmbedUser model uses Sensors/Gage; for any other model the pane is
+			// Only the GAGE_49XX model uses Sensors/Gage; for any other model the pane is
 			// shortened to end just below the model box, hiding that row.
-			bool isEmbed = _modelCB.Text == SensorModel.Models [(int)SensorModel.SensorModels.EmbedUser];
+			bool isEmbed = _modelCB.Text == SensorModel.Models [(int)SensorModel.SensorModels.GAGE_49XX];
 			int hite = isEmbed ? _sensorsPerGage.Bottom : _modelCB.Bottom;
 			hite += _myPane.Ypad;
 			_sensorsPerGage.Visible = isEmbed;
@@ -201,7 +201,7 @@ namespace BelveLio.Settings.Sensor {
 			_sensor.Type = SensorModel.GetType (_typeCB.Text);
 			_sensor.Model = SensorModel.GetEnum (_modelCB.Text);
 
-			if (_sensor.Model == SensorModel.SensorModels.EmbedUser)
+			if (_sensor.Model == SensorModel.SensorModels.GAGE_49XX)
 				_sensor.SensorsPerGage = int.Parse (_sensorsPerGage.Text);
 		}
 

@@ -113,7 +113,7 @@ namespace BelveLio.Settings.Sensor
         /// </summary>
         private void DisableUnitsConversion()
         {
-            _sensor.MeasureType = MeasurementType.NONE;
+            _sensor.MeasureType = MeasurementType.DEFAULT;
             _sensor.InputUnits = UnitType.UnitTypes.MICROSTRAIN;
             _sensor.OutputUnits = UnitType.UnitTypes.MICROSTRAIN;
             _sensor.ConversionFactor = 1.0;
@@ -149,7 +149,7 @@ namespace BelveLio.Settings.Sensor
             _outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.R0_MINUS_R1 ) );
             _outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.R0_PLUS_R1 ) );
             _outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.R1_MINUS_R0 ) );
-            _outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.R0_ONLY ) );
+            _outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.DIGITS_ONLY ) );
             
             _conversionMethod.Visible = true;
             // The height comes from the linear button's bottom, so it must follow the button's
@@ -261,7 +261,7 @@ namespace BelveLio.Settings.Sensor
             // The units conversion is also reset on the sensor at once.
             if( _linearRB.Checked )
             {
-                if( _sensor.OutputCalcType == OutputCalculation.Type.R0_ONLY )
+                if( _sensor.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY )
                     SetR0_R1_Behaviour();
 
                 _linearCoefficients.Visible = true;
@@ -280,7 +280,7 @@ namespace BelveLio.Settings.Sensor
         /// </summary>
         private void SetR0_R1_Behaviour()
         {
-            if( OutputCalculation.Type.R0_ONLY == OutputCalculation.FromString( _outCalcSelect.Text ) )
+            if( OutputCalculation.Type.DIGITS_ONLY == OutputCalculation.FromString( _outCalcSelect.Text ) )
             {
                 _zeroReading.Enabled = false;
                 _gageFactor.Enabled = false;

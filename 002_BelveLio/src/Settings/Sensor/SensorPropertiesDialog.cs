@@ -132,8 +132,8 @@ namespace BelveLio.Settings.Sensor
             sensor.Name = String.Format("Channel{0}", this._currentSensorIndex + 1);
             sensor.IsSensorEnabled = true;
             sensor.SensorIndex = this._currentSensorIndex;
-            sensor.Type = SensorType.VibratingWire;
-            sensor.Model = SensorModel.SensorModels.GK_401;
+            sensor.Type = SensorType.VIBRATING_WIRE;
+            sensor.Model = SensorModel.SensorModels.GAGE_4000;
             return sensor;
         }
 
@@ -230,7 +230,7 @@ namespace BelveLio.Settings.Sensor
             bool isMixed = false;
             int numSensors = 0;
             SensorConfig newSensor = null;
-            SensorModel.SensorModels model401 = SensorModel.SensorModels.GK_401;
+            SensorModel.SensorModels model401 = SensorModel.SensorModels.GAGE_4000;
 
             foreach (SensorConfig sensor in _parentDataLogger.SensorList)
             {
@@ -241,22 +241,22 @@ namespace BelveLio.Settings.Sensor
 
             switch (_parentDataLogger.Model)
             {
-                case DataLoggerModel.DataLoggerModels.Original:
-                case DataLoggerModel.DataLoggerModels.Minimus:
+                case DataLoggerModel.DataLoggerModels.LC1:
+                case DataLoggerModel.DataLoggerModels.LC2:
                 default:
                     numSensors = 1;
                     break;
 
-                case DataLoggerModel.DataLoggerModels.Minimus_IP:
+                case DataLoggerModel.DataLoggerModels.LC3:
                     numSensors = 2;
-                    model401 = SensorModel.SensorModels.GK_Internal_Channel_A;
+                    model401 = SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_A;
                     break;
 
-                case DataLoggerModel.DataLoggerModels.VW_Mux_CR200:
+                case DataLoggerModel.DataLoggerModels.LC2x4:
                     numSensors = 4;
                     break;
 
-                case DataLoggerModel.DataLoggerModels.VW_Mux_Aux_MCU:
+                case DataLoggerModel.DataLoggerModels.LC2x16:
                     numSensors = 16;
                     break;
             }
@@ -277,13 +277,13 @@ namespace BelveLio.Settings.Sensor
                     else
                         newSensor = CreateDefaultSensor(this.generateNextId(_sensors[i - 1].Id));
 
-                    if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.Minimus_IP)
+                    if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.LC3)
                     {
-                        // Relies on enum ordering. Sensor 0 gets GK_Internal_Channel_A and sensor
+                        // Relies on enum ordering. Sensor 0 gets GAGE_DUAL_UNI_MEMS_A and sensor
                         // 1 gets the enum value right after it.
                         newSensor.Model = (SensorModel.SensorModels)((int)model401 + i);
-                        newSensor.OutputCalcType = OutputCalculation.Type.Linear;
-                        newSensor.MeasureType = MeasurementType.Temperature;
+                        newSensor.OutputCalcType = OutputCalculation.Type.R1_MINUS_R0;
+                        newSensor.MeasureType = MeasurementType.DEFAULT;
                         newSensor.InputUnits = UnitType.UnitTypes.Celsius;
                         newSensor.OutputUnits = UnitType.UnitTypes.Celsius;
                     }
@@ -450,9 +450,9 @@ namespace BelveLio.Settings.Sensor
             // Pulls the visible page's values into its sensor before anything is validated.
             this._sensorPane.UpdateSettings();
 
-            if ((this._parentDataLogger != null) && (this._parentDataLogger.Model == DataLoggerModel.DataLoggerModels.Minimus_IP))
+            if ((this._parentDataLogger != null) && (this._parentDataLogger.Model == DataLoggerModel.DataLoggerModels.LC3))
             {
-                // A Minimus_IP logger always has at least two sensors, because
+                // An LC3 logger always has at least two sensors, because
                 // GetSensorsFromLogger pads it to two.
                 SensorConfig sensor1 = this._sensors[0];
                 SensorConfig sensor2 = this._sensors[1];
@@ -460,22 +460,22 @@ namespace BelveLio.Settings.Sensor
                 // which model channel 2 must have.
                 if (sensor1.IsSensorEnabled && sensor2.IsSensorEnabled)
                 {
-                    if (sensor1.Model == SensorModel.SensorModels.GK_Internal_Both_Channels)
+                    if (sensor1.Model == SensorModel.SensorModels.GAGE_UNIVERSAL_UNI_MEMS_A)
                     {
                         MessageBox.Show("Both sensors cannot be enabled in this configuration. Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    if ((sensor1.Model == SensorModel.SensorModels.GK_61XX_2_A_Axis) && (sensor2.Model != SensorModel.SensorModels.GK_61XX_2_B_Axis))
+                    if ((sensor1.Model == SensorModel.SensorModels.GAGE_UNIVERSAL_BI_MEMS_A) && (sensor2.Model != SensorModel.SensorModels.GAGE_UNIVERSAL_BI_MEMS_B))
                     {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"61xx-2 A-Axis\" and \"61xx-2, B-Axis\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    if ((sensor1.Model == SensorModel.SensorModels.GK_Internal_Channel_A) && (sensor2.Model != SensorModel.SensorModels.GK_Internal_Channel_B))
+                    if ((sensor1.Model == SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_A) && (sensor2.Model != SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_B))
                     {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"Internal - Channel A\" and \"Internal - Channel B\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    if ((sensor1.Model == SensorModel.SensorModels.GK_61XX_1_LOGGER_CH_A) && (sensor2.Model != SensorModel.SensorModels.GK_61XX_1_LOGGER_CH_B))
+                    if ((sensor1.Model == SensorModel.SensorModels.GAGE_DUAL_UNI_TILT_SENSOR_A) && (sensor2.Model != SensorModel.SensorModels.GAGE_DUAL_UNI_TILT_SENSOR_B))
                     {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"61xx-1, Logger ChA\" and \"61xx-1, Logger ChB\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
@@ -489,7 +489,7 @@ namespace BelveLio.Settings.Sensor
                 // coefficients A to C.
                 foreach (SensorConfig sensor in this._sensors)
                 {
-                    if (sensor.IsSensorEnabled && sensor.OutputCalcType.Equals(OutputCalculation.Type.Undefined))
+                    if (sensor.IsSensorEnabled && sensor.OutputCalcType.Equals(OutputCalculation.Type.UNKNOWN))
                     {
                         MessageBox.Show("Output calculation method must be specified for Sensor!", "Unable to Save Sensors");
                         return false;

@@ -161,12 +161,8 @@ namespace BelveLio.Settings.Sensor
                   JallaNix.Workspace.Models.SensorModel.SensorModels mdl = _sensor.Model;
 
               // These models cannot use correction: it is forced off and its inputs are locked.
-              if (    mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._500) 
-                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._4200VW)
-                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._4200AVW)
-                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._4210)
-                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._4210AVW)
-                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels._MDUR)
+              if (    mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels.GAGE_4200)
+                  ||  mdl.Equals(JallaNix.Workspace.Models.SensorModel.SensorModels.GAGE_421X)
                   )
               {
                  _tempCorrectCB.Text = "Disabled";

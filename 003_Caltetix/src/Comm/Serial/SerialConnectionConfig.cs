@@ -1,7 +1,5 @@
 using System;
 using JallaNix.Workspace.Configuration;
-using JallaNix.Workspace.Configuration.Codes;
-using JallaNix.Microloggers;
 
 namespace Caltetix.Comm.Serial
 {
@@ -22,7 +20,7 @@ namespace Caltetix.Comm.Serial
         {
             // The base class field connectionType is set here so that code holding only a
             // ConnectionConfig can tell this is an RS232 link without a type check.
-            connectionType = ConnectionType.RS232;
+            connectionType = ConnectionType.SERIAL_PORT_CONNECTION;
             _port = port;
         }
 

@@ -8,9 +8,6 @@ using System.Text;
 using System.IO.Ports;
 
 using BelveLio.utils;
-using BelveLio.comm;
-using BelveLio.excep;
-using BelveLio.controls.widgets;
 using JallaNix.Workspace.Conversions;
 
 namespace Caltetix.Comm.Serial
@@ -36,6 +33,8 @@ namespace Caltetix.Comm.Serial
         protected static int MODEM_RESPONSE_DELAY_FACTOR = 1;
         protected static int CHAR_XMIT_DELAY = 3;
         protected static int DEFAULT_CMD_RESPONSE_TIME = 5;
+        /// <summary>The text a logger sends when a wake-up finds it asleep.</summary>
+        public static string INT_FORMAT_WAKEUP = WAKE_UP_RESPONSE;
 
         protected bool _isNetworkEnabled = false;
 

@@ -139,7 +139,7 @@ namespace Caltetix.Model.Array
 
 			switch (outputDateFormat)
 			{
-				case DateFormat.Type.YEAR_JULIAN:
+				case DateFormat.Type.DATE_FORMAT_JULIAN:
 				case DateFormat.Type.YEAR_DASH_JULIAN:
 
 					// Both Julian output types give year and day-of-year joined by _separator, so
@@ -156,7 +156,7 @@ namespace Caltetix.Model.Array
 					}
 					break;
 
-				case DateFormat.Type.US_STYLE:
+				case DateFormat.Type.DATE_FORMAT_MMDD:
 
 					dateFormatter = new DateFormat("julian", dateField);
 
@@ -242,7 +242,7 @@ namespace Caltetix.Model.Array
 			{
 				// Only the first colon is removed, so "12:30:45" becomes "1230" + separator +
 				// "45", putting hours and minutes in one column.
-				case TimeFormat.Type.MINUTES_AND_SECONDS:
+				case TimeFormat.Type.HOUR_MINUTE:
 					if (timeValue.Contains(":"))
 					{
 						int delimIdx = timeValue.IndexOf(':');
@@ -255,7 +255,7 @@ namespace Caltetix.Model.Array
 					}
 					break;
 
-				case TimeFormat.Type.HOURS_AND_MINUTES:
+				case TimeFormat.Type.HOUR_DOT_MINUTE:
 					if (timeValue.Contains(":"))
 					{
 						output = timeValue.Replace(':', _separator);
@@ -309,26 +309,26 @@ namespace Caltetix.Model.Array
 													, DateFormat.Type outputDateFormat
 													, string dateValue)
 		{
-			// Stays null for input formats other than YEAR_JULIAN and US_STYLE, and for output
+			// Stays null for input formats other than DATE_FORMAT_JULIAN and DATE_FORMAT_MMDD, and for output
 			// formats with no matching case.
 			string finalDate = null;
 			DateFormat dateFormatter = null;
 
 			switch (inputDateFormat)
 			{
-				case DateFormat.Type.YEAR_JULIAN:
+				case DateFormat.Type.DATE_FORMAT_JULIAN:
 					try
 					{
 						dateFormatter = new DateFormat("julian", dateValue);
 
 						switch (outputDateFormat)
 						{
-							case DateFormat.Type.YEAR_JULIAN:
+							case DateFormat.Type.DATE_FORMAT_JULIAN:
 								// Julian to Julian returns the incoming text as it is, without
 								// reformatting.
 								finalDate = dateValue;
 								break;
-							case DateFormat.Type.US_STYLE:
+							case DateFormat.Type.DATE_FORMAT_MMDD:
 								finalDate = dateFormatter.Format("MM/dd/yyyy");
 								break;
 							case DateFormat.Type.EUR_STYLE:
@@ -347,20 +347,20 @@ namespace Caltetix.Model.Array
 						finalDate = "unknown";
 					}
 					break;
-				case DateFormat.Type.US_STYLE:
+				case DateFormat.Type.DATE_FORMAT_MMDD:
 					try
 					{
 						dateFormatter = new DateFormat("gregorian", dateValue);
 
 						switch (outputDateFormat)
 						{
-							case DateFormat.Type.YEAR_JULIAN:
+							case DateFormat.Type.DATE_FORMAT_JULIAN:
 								finalDate = dateFormatter.Format("yyyy");
 								// The year and day-of-year are concatenated with no separator,
 								// unlike formatDateInFileRecord.
 								finalDate += dateFormatter.GetDayOfYear();
 								break;
-							case DateFormat.Type.US_STYLE:
+							case DateFormat.Type.DATE_FORMAT_MMDD:
 								finalDate = dateFormatter.Format("MM/dd/yyyy");
 								break;
 							case DateFormat.Type.EUR_STYLE:
@@ -395,11 +395,11 @@ namespace Caltetix.Model.Array
 
 			switch (outputDateFormat)
 			{
-				case DateFormat.Type.YEAR_JULIAN:
+				case DateFormat.Type.DATE_FORMAT_JULIAN:
 				case DateFormat.Type.YEAR_DASH_JULIAN:
 					output = DataArray.HDR_YEAR + separator + DataArray.HDR_JULIAN_DAY;
 					break;
-				case DateFormat.Type.US_STYLE:
+				case DateFormat.Type.DATE_FORMAT_MMDD:
 					output = DataArray.HDR_YEAR + separator + DataArray.HDR_MONTH + separator + DataArray.HDR_DAY;
 					break;
 				case DateFormat.Type.YEAR_SEPARATOR_MONTH_SEPARATOR_DAY:
@@ -426,12 +426,12 @@ namespace Caltetix.Model.Array
 
 			switch (outputTimeFormat)
 			{
-				case TimeFormat.Type.MINUTES_AND_SECONDS:
+				case TimeFormat.Type.HOUR_MINUTE:
 					// The minutes-and-seconds layout puts hours and minutes in one column,
 					// matching formatTimeInDataFileRecord.
 					output = DataArray.HDR_HRS_MINS + separator + DataArray.HDR_SECOND;
 					break;
-				case TimeFormat.Type.HOURS_AND_MINUTES:
+				case TimeFormat.Type.HOUR_DOT_MINUTE:
 					output = DataArray.HDR_HOUR + separator + DataArray.HDR_MINUTE + separator + DataArray.HDR_SECOND;
 					break;
 			}
@@ -448,18 +448,11 @@ namespace Caltetix.Model.Array
 			string separator = null;
 			switch (separatorType)
 			{
-				case DateSeparator.Type.COLON:
-					separator = DateSeparator.types[0];
-					break;
 				case DateSeparator.Type.DASH:
 					separator = DateSeparator.types[1];
 					break;
 				case DateSeparator.Type.SLASH:
 					separator = DateSeparator.types[2];
-					break;
-				case DateSeparator.Type.SPACE:
-					// SPACE maps to the same entry as COLON.
-					separator = DateSeparator.types[0];
 					break;
 				default:
 					break;

@@ -11,70 +11,22 @@ namespace Caltetix.Model.Array {
         /// </summary>
         public DataArraySingleChannel() : base(INDEX_SENSOR_TEMPERATURE + 1)  { }
 
+        public DataArraySingleChannel(char separator) : this()
+        {
+            _separator = separator;
+        }
+
         /// <summary>
-        /// Creates a data array out of a list. The items in the list are represeented as follows:
-        /// 
-        /// 1 Date (ignored as a parameter. It is recreated using a new Date)
-        /// 2 Date (year)
-        /// 3 Date (month)
-        /// 4 Date (dayOfMonth)
-        /// 5 Time (ignored as a parameter. It is recreated using a new Time)
-        /// 6 Tiem (Hours)
-        /// 7 Time (Minutes)
-        /// 8 Time (Seconds)
-        /// 9 Battery Voltage
-        /// 10 Logger Temperature
-        /// 11 Sensor Reading
-        /// 12 Sensor Temperature
-        /// 13 Minimum Reading
-        /// 14 Maximum Reading
-        /// 15 No Reading
-        /// 
+        /// Creates a data array out of a list in the stored order: ID, date, time, battery
+        /// voltage, logger temperature, sensor reading, sensor temperature.
         /// </summary>
-        /// <param name="vals">a list of string types configured in the order presented above</param>
-        public DataArraySingleChannel( List<string> vals) : this() {
-            
-            if (vals != null) {
-                
-                // Only a list of exactly 7 items is parsed. A null or empty list leaves the array
-                // with no values, and any other count throws.
-                if (vals.Count == INDEX_SENSOR_TEMPERATURE + 1) { // no empty data arrays are acceptable.
-
-                    int i = 0;
-
-                    try {
-                        foreach (string val in vals) {
-
-                            // skip the excludeData time and extract it from the excludeData list.
-                            if (i > 0) {
-
-                                // Items 1 to 3 are read together as year, month and day, so each
-                                // of these passes rebuilds the same date. For example, "2014", "3"
-                                // and "9" give 9 March 2014. The first pass appends the date and
-                                // later passes overwrite it at INDEX_DATE.
-                                if (i == 1 || i == 2 || i == 3) {
-                                    DateTime dateTime = new DateTime(Int32.Parse(vals[1]), Int32.Parse(vals[2]), Int32.Parse(vals[3]));
-                                    base.Date = this.buildDateValue(dateTime);
-                                } else if (i == 5 || i == 6 || i == 7) {
-                                    // Only the hour, minute and second matter here. The 1/1/1 date
-                                    // exists only to build a DateTime.
-                                    DateTime dateTime = new DateTime(1, 1, 1, Int32.Parse(vals[5]), Int32.Parse(vals[6]), Int32.Parse(vals[7]));
-                                    base.Time = this.buildTimeValue(dateTime);
-                                } else {
-                                    AddValue(val);
-                                }
-                            } else
-                                AddValue(val);
-                            ++i;
-                        }
-                    }catch (Exception) {} 
-
-                                
-                } else if ( vals.Count > 0 ) {
-                    throw new InvalidOperationException("List passed in expected to have " + (INDEX_SENSOR_TEMPERATURE + 1) + " items, not " + vals.Count );
-                                
-                }
-            }
+        /// <param name="values">a list of string types configured in the order presented above</param>
+        public DataArraySingleChannel(List<String> values)
+            : this()
+        {
+            this.values = values;
+            // The sensor reading is copied into Measurement so it matches the stored list.
+            Measurement = values[DataArray.INDEX_SENSOR_READING];
         }
 
         // Common interface implementation

@@ -148,9 +148,9 @@ namespace Caltetix.Model.Array
             // DAMC_Date
             dataArray.AddValue(damc_InternalDate);
 
-            // In EE date format no separate time column is added. The row is therefore one value
+            // In YEAR_RELATIVE_AT_24_HRS date format no separate time column is added. The row is therefore one value
             // shorter than in the other formats.
-            if (outputDateFormat != DateFormat.Type.EE)
+            if (outputDateFormat != DateFormat.Type.YEAR_RELATIVE_AT_24_HRS)
             {
                 damc_InternalTime = formatTimeInDataFileRecord(outputTimeFormat,
                         damc_InternalTime);
@@ -303,9 +303,9 @@ namespace Caltetix.Model.Array
 
             switch(incomingDateFormat)
             {
-                case DateFormat.Type.MDY:
+                case DateFormat.Type.DATE_FORMAT_JULIAN:
                 {
-                    // In MDY the first token is kept as is. The second is left-padded with zeros
+                    // In DATE_FORMAT_JULIAN the first token is kept as is. The second is left-padded with zeros
                     // to three characters, so "5" becomes "005" and "12" becomes "012".
                     StringBuilder dateBuilder = new StringBuilder
                         (rowTokens[tokenCtr++]);
@@ -328,9 +328,9 @@ namespace Caltetix.Model.Array
                     damc_InternalDate = dateBuilder.ToString();
                     break;
                 }
-                // In YMD the month and day tokens are zero-padded to two digits. "2015","3","7"
+                // In DATE_FORMAT_MMDD the month and day tokens are zero-padded to two digits. "2015","3","7"
                 // becomes "20150307". Three tokens are always consumed, even if the catch runs.
-                case DateFormat.Type.YMD:
+                case DateFormat.Type.DATE_FORMAT_MMDD:
                 {
                     try
                     {
@@ -363,9 +363,9 @@ namespace Caltetix.Model.Array
             ///////////////////////////////////
             switch(incomingTimeFormat)
             {
-                // HHMMSS splits one token after its first two characters. "1230" and "5" become
+                // HOUR_MINUTE splits one token after its first two characters. "1230" and "5" become
                 // "12:30:05". The seconds token is padded to two digits.
-                case TimeFormat.Type.HHMMSS:
+                case TimeFormat.Type.HOUR_MINUTE:
                 {
                      StringBuilder timeBuilder = new StringBuilder(rowTokens[tokenCtr].Substring(0, 2)).Append(":")
                              .Append(rowTokens[tokenCtr++].Substring(2)).Append(":");
@@ -379,9 +379,9 @@ namespace Caltetix.Model.Array
                     break;
                 }
 
-                // HHMMSS2 takes hours, minutes and seconds as three tokens. Only the seconds are
+                // HOUR_DOT_MINUTE takes hours, minutes and seconds as three tokens. Only the seconds are
                 // zero-padded.
-                case TimeFormat.Type.HHMMSS2:
+                case TimeFormat.Type.HOUR_DOT_MINUTE:
                 {                 
 
                     StringBuilder timeBuilder = new StringBuilder(

@@ -7,32 +7,6 @@ using Caltetix.Model.Array;
 
 namespace Caltetix.Model.Array
 {
-    public class DataArraySingleChannel : DataArray
-    {
-        /// <summary>
-        /// Nine slots: ID, date, time, voltage, internal temp, reading, sensor temp, array number,
-        /// plus one more.
-        /// </summary>
-        protected static int ARRAY_SIZE = 9;
-
-        public DataArraySingleChannel() : base(ARRAY_SIZE)
-        {
-        }
-
-        public DataArraySingleChannel(char separator) : base(ARRAY_SIZE)
-        {
-            _separator = separator;
-        }
-
-        public DataArraySingleChannel(List<String> values)
-            : this()
-        {
-            this.values = values;
-            // The sensor reading is copied into Measurement so it matches the stored list.
-            Measurement = values[DataArray.INDEX_SENSOR_READING];
-        }
-    }
-
     public class SingleChannelDataArrayFactory : DataArrayFactory
     {
         /// <summary>
@@ -66,7 +40,7 @@ namespace Caltetix.Model.Array
             sensorTemperature = ConvertFormat(splitValues[nCt++], needTransform, decimalPoint);
             dataArray.Measurement = sensorReading;
             dataArray.AddValue(dateField);
-            if (outputDateFormat != DateFormat.Type.NA) // handle output date as regular date format
+            if (outputDateFormat != DateFormat.Type.YEAR_RELATIVE_AT_24_HRS) // handle output date as regular date format
             {
                 timeField = formatTimeInDataFileRecord(outputTimeFormat, timeField);
                 dataArray.AddValue(timeField);
@@ -133,7 +107,7 @@ namespace Caltetix.Model.Array
             }
             switch (incomingDateFormat)
             {
-                case DateFormat.Type.YYYY_DDD:
+                case DateFormat.Type.DATE_FORMAT_JULIAN:
                     StringBuilder sbDate = new StringBuilder(splitValues[currCt++]);
                     String justDate = splitValues[currCt++];
                     // Day of year is padded to three digits; for example, year 2023 and day 7 give
@@ -152,7 +126,7 @@ namespace Caltetix.Model.Array
                     }
                     date = sbDate.ToString();
                     break;
-                case DateFormat.Type.YYYMMDD1:
+                case DateFormat.Type.DATE_FORMAT_MMDD:
                     try
                     {
                         int curr = currCt + 1;
@@ -173,7 +147,7 @@ namespace Caltetix.Model.Array
 
             switch (incomingTimeFormat)
             {
-                case TimeFormat.Type.NN_NN_NN:
+                case TimeFormat.Type.HOUR_MINUTE:
                     // Hour and minute come as one field; for example, "1435" and "7" become
                     // "14:35:07".
                     StringBuilder timeBuilder = new StringBuilder(splitValues[currCt].Substring(0, 2)).
@@ -185,7 +159,7 @@ namespace Caltetix.Model.Array
                     timeBuilder.Append(splitValues[currCt++]);
                     time = timeBuilder.ToString();
                     break;
-                case TimeFormat.Type.NN_NN_NN_ALT:
+                case TimeFormat.Type.HOUR_DOT_MINUTE:
                     StringBuilder timeBuilder2 = new StringBuilder(splitValues[currCt++]).Append(":").
                             Append(splitValues[currCt++]).Append(":");
                     if (splitValues[currCt].Length == 1)

@@ -16,7 +16,7 @@ namespace Caltetix.Protocol.Response
         }
 
         public GetTimeFormatResponse(string response) : this(){
-            // A null response or a different prefix gives an empty value and TIME_FORMAT_UNKNOWN,
+            // A null response or a different prefix gives an empty value and INVALID,
             // and no exception is thrown.
             if((null != response) && (response.StartsWith(PREFIX))){
                 _value = response.Substring(INDEX_OF_VALUE);
@@ -25,7 +25,7 @@ namespace Caltetix.Protocol.Response
                 _timeFormatValue = TimeFormat.fromString(_value);
             }else{
                 _value = "";
-                _timeFormatValue = TimeFormat.Type.TIME_FORMAT_UNKNOWN;
+                _timeFormatValue = TimeFormat.Type.INVALID;
             }
         }
 

@@ -219,13 +219,12 @@ namespace Caltetix.Settings.Datalogger
             directBaudRatesCB.SelectedValueChanged += new EventHandler(directBaudRatesCB_SelectedValueChanged);
 
             if (null != _dataLoggerCfg) populateBaudRates(_dataLoggerCfg.Model);
-            else populateBaudRates(DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_4CH);
+            else populateBaudRates(DataLoggerModel.DataLoggerModels.LC2);
 
             // The switch is on a constant, so only the direct-connection branch ever runs.
-            switch (ConnectionType.TYPE_BASE_DIRECT)
+            switch (ConnectionType.SERIAL_PORT_CONNECTION)
             {
-                case ConnectionType.TYPE_BASE_DIRECT:
-                case ConnectionType.TYPE_BASE_DIRECT_NO_MODEM_INIT:
+                case ConnectionType.SERIAL_PORT_CONNECTION:
                     directConnectionRB.Checked = true;
                     modemConnectionRB.Enabled = false;
                     networkConnectionRB.Enabled = false;
@@ -296,30 +295,30 @@ namespace Caltetix.Settings.Datalogger
             // With no config, the model is assumed to be the 4-channel LVM, the same default
             // populateBaudRates uses.
             DataLoggerModel.DataLoggerModels _model = _dataLoggerCfg == null
-                ? DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_4CH : _dataLoggerCfg.Model;
+                ? DataLoggerModel.DataLoggerModels.LC2 : _dataLoggerCfg.Model;
 
             // Only a warning is shown; the selected rate is still accepted.
             if( _br == "115200" )
             {
                 switch( _model )
                 {
-                    case DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_4CH:
+                    case DataLoggerModel.DataLoggerModels.LC2:
                         errorMessageLabel.Text = "To use this baud rate datalogger version must be " +
                             "5.0.x or above.";
                         break;
-                    case DataLoggerModel.DataLoggerModels.DATALOGGER_LD_1CH:
+                    case DataLoggerModel.DataLoggerModels.LC3:
                         errorMessageLabel.Text = "";
                         break;
-                    case DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_14CH:
-                    case DataLoggerModel.DataLoggerModels.DATALOGGER_LVW_32CH:
+                    case DataLoggerModel.DataLoggerModels.LC2x4:
+                    case DataLoggerModel.DataLoggerModels.LC2x16:
                         errorMessageLabel.Text = "To use this baud rate datalogger version must be " +
                             "3.0.x or above.";
                         break;
                 }
             }
             else if ( (_br == "57600")
-                    && (_model==DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_14CH
-                        || _model==DataLoggerModel.DataLoggerModels.DATALOGGER_LVW_32CH))
+                    && (_model==DataLoggerModel.DataLoggerModels.LC2x4
+                        || _model==DataLoggerModel.DataLoggerModels.LC2x16))
             {
                 errorMessageLabel.Text = "To use this baud rate datalogger version must be less than " +
                     "1.5.x";
@@ -371,22 +370,22 @@ namespace Caltetix.Settings.Datalogger
 
 
         /// <summary>
-        /// Returns TYPE_UNSPECIFIED when none of the radio buttons is checked.
+        /// Returns UNKNOWN when none of the radio buttons is checked.
         /// </summary>
         public ConnectionType getConnectionType()
         {
-            ConnectionType _connType = ConnectionType.TYPE_UNSPECIFIED;
+            ConnectionType _connType = ConnectionType.UNKNOWN;
             if (directConnectionRB.Checked)
             {
-                _connType = ConnectionType.TYPE_BASE_DIRECT;
+                _connType = ConnectionType.SERIAL_PORT_CONNECTION;
             }
             else if (networkConnectionRB.Checked)
             {
-                _connType = ConnectionType.TYPE_INTERNET;
+                _connType = ConnectionType.NETWORK_CONNECTION;
             }
             else if (modemConnectionRB.Checked)
             {
-                _connType = ConnectionType.TYPE_MODEM;
+                _connType = ConnectionType.MODEM_CONNECTION;
             }
 
             return _connType;
@@ -502,17 +501,17 @@ namespace Caltetix.Settings.Datalogger
 
             switch( loggerType )
             {
-                case DataLoggerModel.DataLoggerModels.DATALOGGER_LVW_14CH:
+                case DataLoggerModel.DataLoggerModels.LC1:
                     baudRates = new string[] { "9600" };
                     break;
 
-                case DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_4CH:
-                case DataLoggerModel.DataLoggerModels.DATALOGGER_LD_1CH:
+                case DataLoggerModel.DataLoggerModels.LC2:
+                case DataLoggerModel.DataLoggerModels.LC3:
                     baudRates = new string[] { "9600", "115200" };
                     break;
 
-                case DataLoggerModel.DataLoggerModels.DATALOGGER_LVM_14CH:
-                case DataLoggerModel.DataLoggerModels.DATALOGGER_LVW_32CH:
+                case DataLoggerModel.DataLoggerModels.LC2x4:
+                case DataLoggerModel.DataLoggerModels.LC2x16:
                     baudRates = new string[] { "9600", "57600", "115200" };
                     break;           
             }

@@ -7,7 +7,6 @@ using JallaNix.Workspace.Configuration;
 using BelveLio;
 using Caltetix.Model;
 using Caltetix.Protocol;
-using JallaNix.GridData;
 using JallaNix.Workspace.Conversions;
 
 namespace Caltetix.Settings.Datalogger {
@@ -304,7 +303,7 @@ namespace Caltetix.Settings.Datalogger {
         		LC1warningMsg.Visible		= true;	// show warning
         			break;
 				// With no logger model the workspace values are shown but cannot be changed.
-				case DataLoggerModel.DataLoggerModels.ANY:	// We are in no datalogger situation - take settings from workspace, but disable pane choices
+				case DataLoggerModel.DataLoggerModels.INVALID:	// We are in no datalogger situation - take settings from workspace, but disable pane choices
 				LC1warningMsg.Visible		= true;	// show warning
 				LC1warningMsg.Text			= "Datalogger Model not set yet!";
 				timeFormatPane.Enabled		= false;

@@ -6,12 +6,10 @@ using System.Windows.Forms;
 using BelveLio.Settings;
 using Caltetix;
 using Caltetix.Controller;
-using Caltetix.Enums;
 using Caltetix.util;
 using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Models;
 using JallaNix.Workspace.Conversions;
-using JallaNix.util;
 
 namespace Caltetix.Settings.Datalogger {
 	public class DataLoggerPropertiesDialog : PropertiesDialog {
@@ -96,8 +94,8 @@ namespace Caltetix.Settings.Datalogger {
 			generalInfoPane   = new GeneralInfoPane(generalPage, dataLogger);
 
 			intervalsPane     = new IntervalsPane(intervalsPage, dataLogger);
-			// In create mode the model defaults to CR10x.
-			generalInfoPane.setLoggerModel(null == dataLogger ? DataLoggerModel.DataLoggerModels.CR10x : dataLogger.Model);
+			// In create mode no model is set yet, so the model box stays editable.
+			generalInfoPane.setLoggerModel(null == dataLogger ? DataLoggerModel.DataLoggerModels.INVALID : dataLogger.Model);
 
 			dataCollectionPane = new DataCollectionPane(collectionPage, dataLogger);
 			loggerFormatsPane  = new LoggerMemoryPane(collectionPage, dataLogger);
@@ -204,9 +202,9 @@ namespace Caltetix.Settings.Datalogger {
 			dataLogger.ConnNetworkIp			 = connectionPane.getIpAddress();
 			dataLogger.DataCollectionType		 = dataCollectionPane.getDataCollectionType();
 			// The output date and time formats are fixed here whatever the panes hold.
-			dataLogger.OutputDateFormat			 = DateFormat.Type.MM_DD_YY;
-			dataLogger.OutputDateSeparator		 = DateSeparator.Type.Slash;
-			dataLogger.OutputTimeFormat			 = TimeFormat.Type.HHMMSS_24_Hour;
+			dataLogger.OutputDateFormat			 = DateFormat.Type.DATE_FORMAT_MMDD;
+			dataLogger.OutputDateSeparator		 = DateSeparator.Type.SLASH;
+			dataLogger.OutputTimeFormat			 = TimeFormat.Type.STANDARD_TIME;
 			return isValid;
 		}
 		private bool  ValidateInterval(int interval) {

@@ -174,7 +174,7 @@ namespace Caltetix.Settings.Datalogger
         {
             // An unknown model leaves the combo box unchanged and editable; a known model selects
             // its entry by enum value and locks the box.
-            if( DataLoggerModel.DataLoggerModels.DATALOGGER_UNKNOWN != model )
+            if( DataLoggerModel.DataLoggerModels.INVALID != model )
             {
                 modelCB.SelectedIndex = (int)model;
                 modelCB.Enabled = false;

@@ -302,8 +302,8 @@ namespace Caltetix.Settings.Datalogger
                     addLogIntervalRow(logarithmicIntervalsPane, rowToCopy, 0, 0);
                 }
 
-                setDefaultInterval(DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5100C);
-                this.initializeLogarithmicIntervals(DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5100C);
+                setDefaultInterval(DataLoggerModel.DataLoggerModels.LC2);
+                this.initializeLogarithmicIntervals(DataLoggerModel.DataLoggerModels.LC2);
             }
             //Build filled table with DataLoggerCfg data
             else
@@ -442,17 +442,17 @@ namespace Caltetix.Settings.Datalogger
                 //Setting specific interval for each logginer model
                 switch (model)
                 {
-                    case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5100C:
-                    case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5100E:
+                    case DataLoggerModel.DataLoggerModels.LC2:
+                    case DataLoggerModel.DataLoggerModels.LC1:
                         intervalCount = 60;
                         break;
-                    case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5200:
+                    case DataLoggerModel.DataLoggerModels.LC3:
                         intervalCount = 60;
                         break;
-                    case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_4200:
+                    case DataLoggerModel.DataLoggerModels.LC2x16:
                         intervalCount = 60;
                         break;
-                    case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5200D:
+                    case DataLoggerModel.DataLoggerModels.INVALID:
                         intervalCount = 60;
                         break;
                     default:
@@ -476,7 +476,7 @@ namespace Caltetix.Settings.Datalogger
             {
                 //NOTE: DataLoggerModel.LOGGER_MODEL_5200D is default obviously,
                 //as logger has not been selected by user yet
-                setDefaultInterval(DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5200D);
+                setDefaultInterval(DataLoggerModel.DataLoggerModels.INVALID);
             }
         }//setDefaultInterval
 
@@ -494,14 +494,14 @@ namespace Caltetix.Settings.Datalogger
             // Falls back to LOGGER_MODEL_5100C when there is no config.
             var logger = (DataLoggerModel.DataLoggerModels)
                 (_dataLoggerCfg == null ? 
-                DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5100C : 
+                DataLoggerModel.DataLoggerModels.LC2 : 
                 _dataLoggerCfg.Model);
 
             // Both cases do the same thing, so the model has no effect on which fields are
             // enabled.
             switch (logger)
             {
-                case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_4200:
+                case DataLoggerModel.DataLoggerModels.LC2x16:
                     foreach (TextBox t in logarithmicIntervalLengthFields)
                         t.Enabled = enable;
                     break;
@@ -524,7 +524,7 @@ namespace Caltetix.Settings.Datalogger
 
             switch (loggerModel)
             {
-                case DataLoggerModel.DataLoggerModels.LOGGER_MODEL_4200:
+                case DataLoggerModel.DataLoggerModels.LC2x16:
                     // Indexes the default table by row position. More than six rows would throw
                     // IndexOutOfRangeException.
                     foreach (TextBox t in logarithmicIntervalLengthFields)
@@ -692,7 +692,7 @@ namespace Caltetix.Settings.Datalogger
 
             // LOGGER_MODEL_5200D stands for "no model chosen yet", so the single interval field is
             // locked.
-            if (model.Equals(DataLoggerModel.DataLoggerModels.LOGGER_MODEL_5200D))
+            if (model.Equals(DataLoggerModel.DataLoggerModels.INVALID))
             {
                 NoLoggerWarningMsg.Visible = true;
                 NoLoggerWarningMsg.Text = "Datalogger Model not set yet!";

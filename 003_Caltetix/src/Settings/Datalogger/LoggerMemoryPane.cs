@@ -90,7 +90,7 @@ namespace Caltetix.Settings.Datalogger
             if(null != _dataLoggerCfg)
                 setLoggerModel(_dataLoggerCfg.Model);
             else
-                setLoggerModel(JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_LC1);
+                setLoggerModel(JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC1);
 
             //memory Pane
             memoryPane = new GroupingPanel("Memory Wrap Options", true);
@@ -143,9 +143,9 @@ namespace Caltetix.Settings.Datalogger
            // The radio buttons count only when visible, so a leftover Checked state from an
            // earlier RU selection is ignored for other models.
            if(totalReadigns8KRB.Visible && totalReadigns8KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
-               return TotalReadings.Type.READINGS_8000;
+               return TotalReadings.Type.RT_8000;
            if(totalReadigns16KRB.Visible && totalReadigns16KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
-               return TotalReadings.Type.READINGS_16000;
+               return TotalReadings.Type.RT_16000;
            // For every model except RU this parses the string set by setLoggerModel; UNKNOWN
            // passes the literal "UNKNOWN".
            return TotalReadings.fromString(totalReadingsType);
@@ -162,7 +162,7 @@ namespace Caltetix.Settings.Datalogger
             memoryWrappingRB.Enabled = true;
             memoryFillStopRB.Enabled = true;
             switch(model){
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_LC1:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC1:
                     // LC1 has one fixed capacity and supports wrapping only, so both memory
                     // options are disabled.
                     totalReadingsType = TotalReadings.getLoggerSetting(DataLoggerConfig.getMaxMemoryTotal(model));
@@ -172,7 +172,7 @@ namespace Caltetix.Settings.Datalogger
                     LC1warningMsg.Visible = true;
                     LC1warningMsg.Text = "Memory Fill and Stop not available for\n LC-1 Dataloggers.";
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_RU:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2:
                         totalReadigns8KRB.Visible = true;
                         totalReadigns16KRB.Visible = true;
                         totalReadigns8KRB.Enabled = true;
@@ -182,13 +182,13 @@ namespace Caltetix.Settings.Datalogger
                         totalReadigns8KRB.Checked = true;
                         totalArraysPane.Height = totalReadigns16KRB.Bottom + _yPad;
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_PWR:
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_TF:
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_TGK:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x4:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x16:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC3:
                         totalReadingsType = TotalReadings.getLoggerSetting(DataLoggerConfig.getMaxMemoryTotal(model));
                         totalReadsLabel.Visible = true;
                     break;
-                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_UNKNOWN:
+                case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.INVALID:
                     totalReadingsType = "UNKNOWN";
                     LC1warningMsg.Visible = true;
                     LC1warningMsg.Text =  "Datalogger Model not set yet!";
@@ -208,7 +208,7 @@ namespace Caltetix.Settings.Datalogger
         /// there.
         /// </summary>
         private void setMemTotalsDisplay(JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels myModel){
-            if(myModel == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.DATALOGGER_MODEL_RU)
+            if(myModel == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2)
             {
                 totalReadigns8KRB.Visible = true;
                 totalReadigns16KRB.Visible = true;
@@ -216,9 +216,9 @@ namespace Caltetix.Settings.Datalogger
                 if(null != _dataLoggerCfg){
                     // If the config holds neither 8000 nor 16000, the 8K default from
                     // setLoggerModel stays checked.
-                    if(_dataLoggerCfg.TotalReadingsType == TotalReadings.Type.READINGS_8000)
+                    if(_dataLoggerCfg.TotalReadingsType == TotalReadings.Type.RT_8000)
                         totalReadigns8KRB.Checked = true;
-                    else if(_dataLoggerCfg.TotalReadingsType == TotalReadings.Type.READINGS_16000)
+                    else if(_dataLoggerCfg.TotalReadingsType == TotalReadings.Type.RT_16000)
                         totalReadigns16KRB.Checked = true;
                 }else{//Comming from Create LoggerDialog.
                     totalReadigns8KRB.Checked   = true;

@@ -117,7 +117,7 @@ namespace Caltetix.Settings.Sensor
 
             bool canChangeSensorEnabled = true;
 
-            // The allowed sensor types depend on the logger model. LC1 and LC2KPA sensors are
+            // The allowed sensor types depend on the logger model. LC1 and LC2 sensors are
             // forced on, and their enabled box is locked.
             switch (_dataLoggerCfg.Model)
             {
@@ -128,15 +128,15 @@ namespace Caltetix.Settings.Sensor
                     _typeCB.Items.Add(SensorModel._typeNames[5]);
                     break;
                 case DataLoggerModel.DataLoggerModels.LC1:
-                case DataLoggerModel.DataLoggerModels.LC2KPA:
-                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.VibratingWire]);
-                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.Thermister]);
+                case DataLoggerModel.DataLoggerModels.LC2:
+                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.VIBRATING_WIRE]);
+                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.SYSTEM]);
                     _sensor.IsSensorEnabled = true;
                     canChangeSensorEnabled = false;
                     break;
                 case DataLoggerModel.DataLoggerModels.LC2x4:
-                case DataLoggerModel.DataLoggerModels.LC2x8:
-                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.VibratingWire]);
+                case DataLoggerModel.DataLoggerModels.LC2x16:
+                    _typeCB.Items.Add(SensorModel._typeNames[(int)SensorType.VIBRATING_WIRE]);
                     break;
             }
 

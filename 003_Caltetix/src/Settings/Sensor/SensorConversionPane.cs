@@ -106,7 +106,7 @@ namespace Caltetix.Settings.Sensor
 			{
 				_linearRB.Enabled = false;
 				_polynomialRB.Enabled = false;
-				_outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.MEMS ) );
+				_outCalcSelect.Items.Add( OutputCalculation.FromType( OutputCalculation.Type.R0_PLUS_R1 ) );
 				_outCalcSelect.Enabled = false;
 
 				//kill unit conversions etc... set MeasurementType to.. whatever is the generic case
@@ -117,10 +117,10 @@ namespace Caltetix.Settings.Sensor
 				// The handler is attached before IsLinear is applied further down, so that
 				// assignment can toggle the panels' visibility.
 				_linearRB.CheckedChanged += new EventHandler( _linearRB_CheckedChanged );
-				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.GENERIC ) );
-				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.G_R1_R0 ) );
-				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.MEMS ) );
-				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.R0R1 ) );
+				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.R0_MINUS_R1 ) );
+				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.R1_MINUS_R0 ) );
+				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.R0_PLUS_R1 ) );
+				_outCalcSelect.Items.Add ( OutputCalculation.FromType ( OutputCalculation.Type.DIGITS_ONLY ) );
 			}
 			
 			// The selection handler is attached after this line, so setting the initial text does
@@ -215,7 +215,7 @@ namespace Caltetix.Settings.Sensor
 		{
 			// R0R1 takes its output from the two readings alone, so zero reading and gage factor
 			// are locked and unit conversion is reset.
-			if ( OutputCalculation.Type.R0R1 == OutputCalculation.FromString( _outCalcSelect.Text ) )
+			if ( OutputCalculation.Type.DIGITS_ONLY == OutputCalculation.FromString( _outCalcSelect.Text ) )
 			{
 				_zeroReading.Enabled = false;
 				_gageFactor.Enabled = false;
@@ -238,7 +238,7 @@ namespace Caltetix.Settings.Sensor
 		/// </summary>
 		private void DisableUnitsConversion() 
 		{
-				_sensor.MeasureType = MeasurementType.OTHER;
+				_sensor.MeasureType = MeasurementType.DEFAULT;
 				_sensor.InputUnits = UnitType.UnitTypes.OTHER;
 				_sensor.OutputUnits = UnitType.UnitTypes.OTHER;
 				_sensor.ConversionFactor = 1.0;
@@ -266,7 +266,7 @@ namespace Caltetix.Settings.Sensor
 			{
 				// Reapplies the R0R1 lock when the linear view is shown for a sensor already
 				// stored as R0R1.
-				if ( OutputCalculation.Type.R0R1 == _sensor.OutputCalcType ) SetR0_R1_Behaviour();
+				if ( OutputCalculation.Type.DIGITS_ONLY == _sensor.OutputCalcType ) SetR0_R1_Behaviour();
 				bottom = _linearCoefficients.Bottom + _yPad;
 			}
 			else

@@ -134,25 +134,25 @@ namespace Caltetix.Settings.Sensor
             }
             switch (((DataLoggerModel.DataLoggerModels)_parentDataLogger.Model))
             {
-                case DataLoggerModel.DataLoggerModels.Lc2:
-                case DataLoggerModel.DataLoggerModels.Lc1:
+                case DataLoggerModel.DataLoggerModels.LC2:
+                case DataLoggerModel.DataLoggerModels.LC1:
                     {
                         numSensors = 1;
                     }
                     break;
-                case DataLoggerModel.DataLoggerModels.RockSeis_AVW:
+                case DataLoggerModel.DataLoggerModels.LC3:
                     {
                         numSensors = 2;
-                        sensorModels = SensorModel.SensorModels.RS6x13_3_InternalTemp;
-                        defaultSensorType = (int)SensorType.Vibrating_Wire;
+                        sensorModels = SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_A;
+                        defaultSensorType = (int)SensorType.VIBRATING_WIRE;
                     }
                     break;
-                case DataLoggerModel.DataLoggerModels.CR10X:
+                case DataLoggerModel.DataLoggerModels.LC2x4:
                     {
                         numSensors = 4;
                     }
                     break;
-                case DataLoggerModel.DataLoggerModels.CR23X:
+                case DataLoggerModel.DataLoggerModels.LC2x16:
                     {
                         numSensors = 16;
                     }
@@ -180,14 +180,14 @@ namespace Caltetix.Settings.Sensor
                     definingConfig.SensorIndex = start;
                     definingConfig.Type = (SensorType)defaultSensorType;
 
-                    if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.RockSeis_AVW)
+                    if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.LC3)
                     {
                         // Picks the model by offset from the base enum value, so index 0 gets
                         // RS6x13_3_InternalTemp and index 1 the next member. This depends on the
                         // enum's member order.
                         definingConfig.Model = (SensorModel.SensorModels)(sensorModels + start);
-                        definingConfig.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.Calculated;
-                        definingConfig.MeasureType = JallaNix.Workspace.Conversions.MeasurementType.Strain___Temp___External_Load;
+                        definingConfig.OutputCalcType = JallaNix.Workspace.Models.OutputCalculation.Type.R0_PLUS_R1;
+                        definingConfig.MeasureType = JallaNix.Workspace.Conversions.MeasurementType.DEFAULT;
                         definingConfig.InputUnits = JallaNix.Workspace.Conversions.UnitType.UnitTypes.Fractional_dF__;
                         definingConfig.OutputUnits = JallaNix.Workspace.Conversions.UnitType.UnitTypes.Fractional_dF__;
 
@@ -389,7 +389,7 @@ namespace Caltetix.Settings.Sensor
             _sensorPane.UpdateSettings();
 
             //check the settings for 6xxx-2 to make sure they are A/B pairs
-            if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.RockSeis_AVW)
+            if (_parentDataLogger.Model == DataLoggerModel.DataLoggerModels.LC3)
             {
                 // Padding guarantees two channels for this model.
                 SensorConfig sensA = _sensors[0];
@@ -398,30 +398,30 @@ namespace Caltetix.Settings.Sensor
                 // Pairing is checked only when both channels are enabled. Channel-A models not
                 // listed here pass unchecked.
                 if (sensA.IsSensorEnabled && sensB.IsSensorEnabled) {
-                    if (sensA.Model == SensorModel.SensorModels.RockSeisInternalTempIntChanA) {
+                    if (sensA.Model == SensorModel.SensorModels.GAGE_UNIVERSAL_UNI_MEMS_A) {
                         MessageBox.Show("Both sensors cannot be enabled in this configuration. Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    else if (sensA.Model == SensorModel.SensorModels.RS6x12_2_X_Axis && sensB.Model != SensorModel.SensorModels.RS6x12_2_Y_Axis) {
+                    else if (sensA.Model == SensorModel.SensorModels.GAGE_UNIVERSAL_BI_MEMS_A && sensB.Model != SensorModel.SensorModels.GAGE_UNIVERSAL_BI_MEMS_B) {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"61xx-2 A-Axis\" and \"61xx-2, B-Axis\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    else if (sensA.Model == SensorModel.SensorModels.RS6x13_3_InternalTemp && sensB.Model != SensorModel.SensorModels.RS6x13_3_Tiltmeter) {
+                    else if (sensA.Model == SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_A && sensB.Model != SensorModel.SensorModels.GAGE_DUAL_UNI_MEMS_B) {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"Internal - Channel A\" and \"Internal - Channel B\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
-                    else if (sensA.Model == SensorModel.SensorModels.RS6x12_1_Strain_Gauge && sensB.Model != SensorModel.SensorModels.RS6x13_3_Temp_NoTilt) {
+                    else if (sensA.Model == SensorModel.SensorModels.GAGE_DUAL_UNI_TILT_SENSOR_A && sensB.Model != SensorModel.SensorModels.GAGE_DUAL_UNI_TILT_SENSOR_B) {
                         MessageBox.Show("Sensor settings do not match! If both sensors are enabled the sensor models must be set as a pair, i.e., \"61xx-1, Logger ChA\" and \"61xx-1, Logger ChB\". Check sensor models for channels 1 & 2.", "Unable to Save Sensors");
                         return false;
                     }
                 }
-            }//if parent logger is RockSeis_AVW
+            }//if parent logger is LC3
             else {
                 foreach (SensorConfig sens in _sensors)
                 {
                     // On other models, every enabled channel needs an output calculation other
                     // than None.
-                    if (sens.IsSensorEnabled && sens.OutputCalcType.Equals(JallaNix.Workspace.Models.OutputCalculation.Type.None))
+                    if (sens.IsSensorEnabled && sens.OutputCalcType.Equals(JallaNix.Workspace.Models.OutputCalculation.Type.UNKNOWN))
                     {
                         MessageBox.Show("Output calculation method must be specified for Sensor " + (sens.SensorIndex + 1) + "!", "Unable to Save Sensors");
                         return false;

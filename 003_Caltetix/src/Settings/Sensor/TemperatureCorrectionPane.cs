@@ -182,12 +182,8 @@ namespace Caltetix.Settings.Sensor
                 // For these models correction is forced off, and the whole group is disabled,
                 // including the display-unit choice. UpdateSettings then saves
                 // IsApplyTempCorrection as false.
-                if (_sensor.Model.Equals(SensorModel.SensorModels.GK_404) ||
-                    _sensor.Model.Equals(SensorModel.SensorModels.GK_511) ||
-                    _sensor.Model.Equals(SensorModel.SensorModels.GK_516) ||
-                    _sensor.Model.Equals(SensorModel.SensorModels.GK_408) ||
-                    _sensor.Model.Equals(SensorModel.SensorModels.GK_413) ||
-                    _sensor.Model.Equals(SensorModel.SensorModels.GK_604))
+                if (_sensor.Model.Equals(SensorModel.SensorModels.GAGE_4200) ||
+                    _sensor.Model.Equals(SensorModel.SensorModels.GAGE_421X))
                 {
                     _tempCorrectCB.Text = "Disabled";
                     _tempCorrectionPane.Enabled = false;

@@ -668,30 +668,30 @@ namespace Caltetix.View.Dialog
                 String sourceFileName = "";
                 String fileFormat = _exportFileFormat;
 
-                DateFormat.Type exportDateFormat = DateFormat.Type.MMDDYEAR_SLASH;
+                DateFormat.Type exportDateFormat = DateFormat.Type.DATE_FORMAT_MMDD;
                 DataExportUtility exporter = null;
 
                 //Set the formats.
                 if (fileFormat.Equals("VDV")) //VDV only when dependent
                 {
-                    // VDV always uses seconds-since dates and G_16X times, and it never writes
+                    // VDV always uses DATE_FORMAT_JULIAN dates and HOUR_MINUTE times, and it never writes
                     // column headers, regardless of the dialog options.
-                    exportDateFormat = DateFormat.Type.SECONDS_SINCE_0000;  //only type for vdv, otherwise break
+                    exportDateFormat = DateFormat.Type.DATE_FORMAT_JULIAN;  //only type for vdv, otherwise break
                     _columnHeaders = false;
-                    headerLine = _dataLogger.getHeaders(DateFormat.Type.SECONDS_SINCE_0000,
-                        TimeFormat.Type.G_16X);
+                    headerLine = _dataLogger.getHeaders(DateFormat.Type.DATE_FORMAT_JULIAN,
+                        TimeFormat.Type.HOUR_MINUTE);
 
                     //Build an exporter...
                     exporter = new DataExportUtility(_dataLogger,
-                        exportDateFormat, TimeFormat.Type.G_16X, "\r\n",
+                        exportDateFormat, TimeFormat.Type.HOUR_MINUTE, "\r\n",
                         _columnHeaders, true);
 
                 }
                 else
                 {
                     // If the ordinal option is selected it overrides the logger's date format with
-                    // YEAR_DAY. The time format always comes from the logger.
-                    exportDateFormat = _ordinalDateFormat ? DateFormat.Type.YEAR_DAY : _dataLogger.getDateFormat();
+                    // YEAR_RELATIVE_AT_24_HRS. The time format always comes from the logger.
+                    exportDateFormat = _ordinalDateFormat ? DateFormat.Type.YEAR_RELATIVE_AT_24_HRS : _dataLogger.getDateFormat();
                     headerLine = _dataLogger.getHeaders(exportDateFormat, _dataLogger.getTimeFormat());
                     exporter = new DataExportUtility(_dataLogger,
                         exportDateFormat, _dataLogger.getTimeFormat(), _columnHeaders);
@@ -721,7 +721,7 @@ namespace Caltetix.View.Dialog
                         exporter.exportDataFile(sourceFileName, destFileName, headerLine, null);
 
                         //Should write the vdv header file.
-                        exporter.writeVdvHeaderFile(destFileName, headerLine);
+                        exporter.writeValritroHeaderFile(destFileName, headerLine);
 
                     }else
                     {

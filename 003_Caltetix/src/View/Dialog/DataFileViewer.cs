@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using BelveLio.Dialogs;
 using BelveLio.utils;
-using JallaNix.Util;
 
 namespace Caltetix.View.Dialog {
   public class DataFileViewer : DataFileSelectionDlg {

@@ -130,13 +130,13 @@ namespace Caltetix.View.Dialog
 			string sep = ",";
 			switch (_dataLoggerCfg.DateFormatType)
 			{
-				case DateFormat.Type.Start:
+				case DateFormat.Type.DATE_FORMAT_JULIAN:
 					_dateFormat = "yyyy,DDD";
 					break;
-				case DateFormat.Type.MMDDYY:
+				case DateFormat.Type.DATE_FORMAT_MMDD:
 					_dateFormat = "yyyy" + sep + "mm" + sep + "dd";
 					break;
-				case DateFormat.Type.DDMMYY:
+				case DateFormat.Type.EUR_STYLE:
 					_dateFormat = "dd" + sep + "mm" + sep + "yyyy";
 					break;
 				default:
@@ -145,14 +145,14 @@ namespace Caltetix.View.Dialog
 			}
 			switch (_dataLoggerCfg.TimeFormatType)
 			{
-				case TimeFormat.Type.Start:
+				case TimeFormat.Type.HOUR_MINUTE:
 					_timeFormat = "HHmm,ss";
 					break;
-				case TimeFormat.Type.HourMinSec:
+				case TimeFormat.Type.HOUR_DOT_MINUTE:
 					_timeFormat = "HH,mm,ss";
 					break;
 				
-				case TimeFormat.Type.HourColMinSec:
+				case TimeFormat.Type.STANDARD_TIME:
 					_timeFormat = "HH:mm:ss";
 					break;
 				default:

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using Caltetix.Model;
-using Caltetix.Model.Sensors;
 using Caltetix.Protocol.Response;
 using Caltetix.Protocol.lc2x4;
 using JallaNix.Workspace.Configuration;

@@ -96,7 +96,7 @@ namespace Caltetix.View.Dialog
             InitControls();
 
             // determine if we should disable this control
-            if(false == _sensor.IsSensorEnabled || OutputCalculation.Type.Differential == _sensor.OutputCalcType)
+            if(false == _sensor.IsSensorEnabled || OutputCalculation.Type.DIGITS_ONLY == _sensor.OutputCalcType)
             {
                 foreach (Control ctrl in this.Controls)
                     ctrl.Enabled = false;

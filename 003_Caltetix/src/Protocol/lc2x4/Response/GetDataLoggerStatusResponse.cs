@@ -13,7 +13,7 @@ namespace Caltetix.Protocol.lc2x4.Response
 		private Boolean _isMonitoringEnabled = false;
 		private Boolean _isLoggingEnabled = false;
 		private Boolean _areLogIntervalsEnabled = false;
-		private DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.MODEL_LC_2X4;
+		private DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.LC2x4;
 		private int _scanInterval = 0;
 
         public GetDataLoggerStatusResponse()
@@ -117,11 +117,11 @@ namespace Caltetix.Protocol.lc2x4.Response
 			// Unknown multiplexer text keeps the default LC-2x4 model.
 			if(multiplexerTypeDisplay.StartsWith("4 Channel Multiplexer"))
 			{
-				this._dataLoggerModel =  DataLoggerModel.DataLoggerModels.MODEL_4X4;
+				this._dataLoggerModel =  DataLoggerModel.DataLoggerModels.LC2x4;
 			} 
 			else if (multiplexerTypeDisplay.StartsWith("16 Channel Multiplexer"))
 			{
-				this._dataLoggerModel = DataLoggerModel.DataLoggerModels.MODEL_16X4;
+				this._dataLoggerModel = DataLoggerModel.DataLoggerModels.LC2x16;
 			}
 		}
 		

@@ -17,7 +17,7 @@ namespace Caltetix.Protocol.lc3.Response
         private int                             _scanInterval = 0;
         private string                          _startTime = "";
         private string                          _stopTime = "";
-        private DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.MODEL_UNKNOWN;
+        private DataLoggerModel.DataLoggerModels _dataLoggerModel = DataLoggerModel.DataLoggerModels.INVALID;
         private Caltetix.Protocol.Response.GetArrayPointersResponse _memoryLocationsResponse;
 
         public GetDataLoggerStatusResponse():
