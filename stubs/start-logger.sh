@@ -37,6 +37,8 @@ stop_pids() {
     while read -r pid; do kill "$pid" 2>/dev/null || true; done < "$pids"
     rm -f "$pids"
   fi
+  # a link left behind by a killed socat
+  if [ -L "$port" ] && [ ! -e "$port" ]; then rm -f "$port"; fi
 }
 
 if [ $stop = 1 ]; then
@@ -51,10 +53,11 @@ if [ ! -f "$shim" ] || [ "$here/ptyshim/ptyshim.c" -nt "$shim" ]; then
 fi
 
 exe=$here/DataloggerStandIn/bin/Debug/net48/DataloggerStandIn.exe
-if [ ! -f "$exe" ]; then
+if [ ! -f "$exe" ] || [ -n "$(find "$here/DataloggerStandIn" -name '*.cs' -newer "$exe" -not -path '*/obj/*')" ]; then
   dotnet build "$here/DataloggerStandIn/DataloggerStandIn.csproj" -v q -nologo >/dev/null
 fi
 
+if [ -L "$port" ] && [ ! -e "$port" ]; then rm -f "$port"; fi
 if [ -e "$port" ] || [ -L "$port" ]; then
   echo "$port exists already (another stand-in? stop it with: $0 --port $port --stop)" >&2
   exit 1

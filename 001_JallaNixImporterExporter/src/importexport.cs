@@ -39,6 +39,8 @@ namespace JallaNix.ImporterExporter
 
         private void AddFolderToZip(string path, string srcFolder, ZipFile zip)
         {
+            // Mono joins a trailing '\' and the entry name with '/', so the zip would hold "id\/file"
+            srcFolder = srcFolder.TrimEnd('\\', '/');
             string[] filesInFolder = Directory.GetFiles(srcFolder);
             string[] subFolders = Directory.GetDirectories(srcFolder);
             string storedPath = "";
@@ -57,7 +59,7 @@ namespace JallaNix.ImporterExporter
                     }
 
                     // Remove file name... just keep the path
-                    storedPath = storedPath.Substring(0, storedPath.LastIndexOf('\\') + 1);
+                    storedPath = storedPath.Substring(0, storedPath.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
 
                     // Add the file.
                     zip.AddFile(f, storedPath);
@@ -587,14 +589,14 @@ namespace JallaNix.ImporterExporter
             if (true == this.MakeNewLogger(tmpExportPath, project))
             {
                 // Remove the trailing slash if it exists.
-                if (true == tmpExportPath.EndsWith("\\"))
+                if (true == tmpExportPath.EndsWith(_folderSeparator))
                     tmpExportPath = tmpExportPath.Remove(tmpExportPath.Length - 1, 1);
 
                 // FolderName
-                loggerName = tmpExportPath.Substring(tmpExportPath.LastIndexOf("\\") + 1);
+                loggerName = tmpExportPath.Substring(tmpExportPath.LastIndexOf(_folderSeparator) + 1);
 
                 // Path.
-                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf("\\"));
+                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf(_folderSeparator));
 
                 dataLog = project.findDataLogger(loggerName);
 
@@ -905,14 +907,14 @@ namespace JallaNix.ImporterExporter
             {
 
                 // Remove the trailing slash if it exists.
-                if (true == tmpExportPath.EndsWith("\\"))
+                if (true == tmpExportPath.EndsWith(_folderSeparator))
                     tmpExportPath = tmpExportPath.Remove(tmpExportPath.Length - 1, 1);
 
                 // FolderName is the project id.
-                projName = tmpExportPath.Substring(tmpExportPath.LastIndexOf("\\") + 1);
+                projName = tmpExportPath.Substring(tmpExportPath.LastIndexOf(_folderSeparator) + 1);
 
                 // Path is the workspace path.
-                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf("\\"));
+                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf(_folderSeparator));
 
                 // Verify the import again.
                 proj = _currentWorkspace.GetProject(projName);

@@ -299,9 +299,8 @@ namespace BelveLio
                    // Without a border it keeps its default layout.
                    _title.Location = new Point((int)(16.0f*dx) + _margin[LEFT], _margin[TOP]);
                     fnt = new Font("Tahoma", 8.5f, FontStyle.Regular);
-                    _title.Size = g.MeasureString(_title.Text, fnt).ToSize();
-                    _title.Width += (int)(30 * dx);
-                    _title.Height = (int)(16 * dy);
+                    // Set in one step: each change of the title's bounds repaints the panel.
+                    _title.Size = new Size(g.MeasureString(_title.Text, fnt).ToSize().Width + (int)(30 * dx), (int)(16 * dy));
                     _title.TextAlign = ContentAlignment.TopRight;
                     _title.Visible = true;
                     _title.ForeColor = Color.CornflowerBlue;

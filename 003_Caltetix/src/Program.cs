@@ -44,7 +44,7 @@ namespace Caltetix
         /// moves the data folder and existing configurations are no longer found.
         /// </summary>
         static Program() {
-            folderSeperator = Path.DirectorySeparatorChar.ToString();
+            folderSeperator = "\\";
             // With a backslash separator this yields "\Program Files\<company>\<product>\", always
             // with a trailing separator so file names can be appended directly.
             appFolder = String.Format("{0}Program Files{0}{1}{0}{2}{0}", folderSeperator, CompanyName, ProductName);

@@ -135,8 +135,12 @@ namespace Caltetix
 		public static void CreateSplash()
 		{
 			_me=new Splash();
-			_me.ShowDialog();
-			_me.Dispose();
+			try {
+				_me.ShowDialog();
+			} finally {
+				// Also when MainForm aborts this thread: under Mono the window outlives its thread.
+				_me.Dispose();
+			}
 		}
 
 		void _timer2_Tick(object sender, EventArgs e)

@@ -95,6 +95,9 @@ namespace DataloggerStandIn
             _gauges = new Gauge[_channels];
             for (int i = 0; i < _channels; i++)
                 _gauges[i] = new Gauge();
+            // the LC3 reads a biaxial MEMS sensor: gauge 80, A-axis on channel A, B-axis on B
+            if (model == Model.LC3)
+                _gauges[0].Code = _gauges[1].Code = 80;
             _scanInterval = Math.Max(1, scanInterval);
             _id = id ?? "LC" + Clock.ToString("MMddHHmmss", CultureInfo.InvariantCulture);
         }
@@ -784,7 +787,7 @@ namespace DataloggerStandIn
             if (SingleChannel)
                 reply.Add(stamp);
             else
-                reply.Add(_model == Model.LC2x16 ? "16 Channel Multiplexer." : "Channels: 4, no multiplexer.");
+                reply.Add(_model == Model.LC2x16 ? "16 Channel Multiplexer." : "4 Channel Multiplexer.");
             reply.Add(scan);
             reply.Add(LoggingStatus("Logging Stopped."));
             reply.Add(intervals);

@@ -4,6 +4,9 @@ using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Manager;
 using JallaNix.Workspace.Models;
 
+// WorkspaceManager.getInstance() is one per process, so test classes must not run side by side.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LogViewMobile.Tests
 {
     // A temp folder with the program's data files, and a workspace, projects, loggers and sensors made
@@ -32,6 +35,8 @@ namespace LogViewMobile.Tests
             ws.saveAsNewConfiguration(wsPath);
             Manager.AddWorkspace(ws);
             Manager.CurrentWorkspace = ws;
+            // ProjectExplorer lists the projects when it shows the workspace
+            ws.getProjects();
             return ws;
         }
 

@@ -432,7 +432,7 @@ namespace BelveLio.Dialogs
 
 		private void SetUpFolderSelection()
 		{
-			char folderSeperator	= System.IO.Path.DirectorySeparatorChar;
+			char folderSeperator	= '\\';
 			// From here on, Select treats idField as a folder path.
 			_selectingName			= false;
 			this.title.Text = "...Workspace folder";

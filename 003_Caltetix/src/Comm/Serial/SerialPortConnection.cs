@@ -562,7 +562,6 @@ namespace Caltetix.Comm.Serial
                 // ReadTimeout is set to 0 later, once data collection starts.
                 _port.ReadTimeout = 5000;
                 _port.WriteTimeout = 3000;
-                _port.DiscardNull = true;
 
                 _port.RtsEnable = false;
                 _port.DtrEnable = true;

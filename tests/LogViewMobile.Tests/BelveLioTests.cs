@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Text;
+using BelveLio.Dialogs;
+using BelveLio.utils;
+using Xunit;
+
+namespace LogViewMobile.Tests
+{
+    public class BelveLioTests : IDisposable
+    {
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "hbdata" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+
+        public BelveLioTests()
+        {
+            Directory.CreateDirectory(_data);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_data, true);
+        }
+
+        // As the program's FileHandler.writeLine writes a data file: UTF-16LE, no byte order mark, "\n" after each record.
+        private string WriteDataFile(string name, DateTime written, params string[] records)
+        {
+            string path = _data + name;
+            StringBuilder text = new StringBuilder();
+            foreach (string record in records)
+                text.Append(record).Append("\n");
+            File.WriteAllBytes(path, Encoding.Unicode.GetBytes(text.ToString()));
+            File.SetLastWriteTime(path, written);
+            return path;
+        }
+
+        // DataFileSelectionDlg keeps its rows to itself; the program's DataFileViewer reads them as a subclass too.
+        private class FileList : DataFileSelectionDlg
+        {
+            public FileList(string[] files) : base(files, "L1", false) { }
+            public DataTable Rows { get { return _dataTab; } }
+        }
+
+        [Fact]
+        public void ViewDataFileListsTheLoggersDataFilesNewestFirstWithoutEmptyOnes()
+        {
+            WriteDataFile("L1_20260101_080000.dat", new DateTime(2026, 1, 1), "1,2026/01/01,08:00:00,3.4,21.5,2345.6,21.3,1");
+            WriteDataFile("L1_20260301_080000.dat", new DateTime(2026, 3, 1), "1,2026/03/01,08:00:00,3.4,21.5,2345.6,21.3,1");
+            WriteDataFile("L1_20260401_080000.dat", new DateTime(2026, 4, 1));
+            File.WriteAllText(_data + "History.xml", "<History/>");
+            File.WriteAllText(_data + "notes.txt", "not data");
+
+            // as MainForm's View Data File
+            List<string> files = Utils.GetDataFiles(_data, "", false, true);
+
+            files.Sort();
+            Assert.Equal(new[] { _data + "L1_20260101_080000.dat", _data + "L1_20260301_080000.dat", _data + "L1_20260401_080000.dat" }, files);
+
+            using (FileList list = new FileList(files.ToArray()))
+            {
+                Assert.Equal(2, list.Rows.Rows.Count);
+                Assert.Equal("L1_20260301_080000.dat", list.Rows.Rows[0][0]);
+                Assert.Equal("L1_20260101_080000.dat", list.Rows.Rows[1][0]);
+            }
+        }
+
+        [Fact]
+        public void GetDataFilesKeepsOnlyTheIdsFilesAndCutsThePath()
+        {
+            WriteDataFile("L1_20260101_080000.DAT", DateTime.Now, "x");
+            WriteDataFile("L2_20260101_080000.dat", DateTime.Now, "x");
+
+            Assert.Equal(new[] { "L2_20260101_080000.dat" }, Utils.GetDataFiles(_data, "L2", true, false));
+            Assert.Empty(Utils.GetDataFiles(_data + "missing" + Path.DirectorySeparatorChar, "", false, true));
+        }
+
+        [Fact]
+        public void DataViewerShowsTheRecordsOfTheProgramsDataFile()
+        {
+            string file = WriteDataFile("L1_20260101_080000.dat", DateTime.Now,
+                "1,2026/01/01,08:00:00,3.4,21.5,2345.6,21.3,1",
+                "1,2026/01/01,09:00:00,3.3,21.0,2350.1,20.9,2");
+            string[] header = "Logger ID,Julian Date,Time,Battery (V),Logger Temp.,Reading1,Temp.1,Array #".Split(',');
+
+            // as the program's DataFileViewer opens the chosen file
+            using (DataViewer viewer = new DataViewer(file, "L1", header, new int[] { 65, 70, 50, 70, 82, 55, 55, 50 }, ','))
+            {
+                Assert.Equal(2, viewer.Arrays.Count);
+                Assert.Equal(new[] { "1", "2026/01/01", "09:00:00", "3.3", "21.0", "2350.1", "20.9", "2" }, viewer.Arrays[1]);
+            }
+        }
+    }
+}
