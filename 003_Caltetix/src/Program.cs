@@ -180,6 +180,10 @@ namespace Caltetix
                     MessageBox.Show("Problem loading workspace!", "LogView Mobile Launch");
                 }
                 else {
+                    // Under Mono, libgdiplus crashes when two threads draw text at once, so the splash
+                    // ends before the main window is built.
+                    _program._splashThread.Abort();
+                    _program._splashThread.Join();
                     _mainForm = new MainForm();
                     Application.Run(_mainForm);
                 }
