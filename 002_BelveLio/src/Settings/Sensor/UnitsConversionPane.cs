@@ -1,3 +1,5 @@
+using BelveLio;
+using JallaNix.Workspace.Manager;
 using BelveLio.Resources;
 using System;
 using System.Collections.Generic;
@@ -6,7 +8,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Conversions;
-using JallaNix.Workspace.Manager;
 using JallaNix.Workspace.Models;
 using DataLoggerModels = JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels;
 
@@ -16,7 +17,7 @@ namespace BelveLio.Settings.Sensor
     /// Settings pane for one sensor's unit conversion: measurement kind picks the input units,
     /// input unit picks the output units, and the pair picks the factor shown.
     /// </summary>
-    public class UnitsConversionPane : DialogPane
+    public class UnitsConversionPane : BelveLio.Settings.DialogPane
     {
         /// <summary>
         /// Re-entrancy guard: set while a units combo is being refilled, so the
@@ -45,10 +46,15 @@ namespace BelveLio.Settings.Sensor
             container.Add(this);
             InitializeComponent();
         }
+        public UnitsConversionPane(Control myParent, DataLoggerConfig logger, SensorConfig mySensor, int bot) : base(myParent, logger)
+        {
+            _sensor = mySensor;
+            InitControls(bot);
+        }
         public UnitsConversionPane(Control myParent, DataLoggerConfig logger, SensorConfig mySensor) : base(myParent, logger)
         {
             _sensor = mySensor;
-            InitControls();
+            InitControls(base.Bottom - base.ScaleY(17));
         }
         #endregion
 
@@ -75,7 +81,7 @@ namespace BelveLio.Settings.Sensor
         /// attached, so the initial selection does not trigger a repopulate. The units combos are
         /// filled before their handlers are attached for the same reason.
         /// </summary>
-        private void InitControls()
+        private void InitControls(int baseBottom)
         {
             _xPad = base.ScaleX(_xPad);
             _yPad = base.ScaleY(_yPad);
@@ -117,9 +123,9 @@ namespace BelveLio.Settings.Sensor
             base.Controls.Add(_conversionPane);
 
             _nextBtn.Size = new Size(base.ScaleX(24), base.ScaleY(24));
-            // Next sits 29 scaled pixels in from the right edge and 47 above the pane's bottom;
+            // Next sits 29 scaled pixels in from the right edge and 30 above the supplied bottom;
             // Prev is aligned to its top at the left pad.
-            _nextBtn.Location = new Point(base.Right - base.ScaleX(29), base.Bottom - base.ScaleY(47));
+            _nextBtn.Location = new Point(base.Right - base.ScaleX(29), baseBottom - base.ScaleY(30));
             _prevBtn.Size = new Size(base.ScaleX(24), base.ScaleY(24));
             _prevBtn.Location = new Point(_xPad, _nextBtn.Top);
             _nextBtn.Image = MyResources.GetImage(_hiRes ? "IMG_Next_48x48" : "IMG_Next_24x24");

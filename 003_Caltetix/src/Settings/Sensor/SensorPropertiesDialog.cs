@@ -4,6 +4,7 @@ using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Models;
 using BelveLio;
 using BelveLio.Settings;
+using BelveLio.Settings.Sensor;
 
 namespace Caltetix.Settings.Sensor
 {
