@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Threading;
 
 namespace LogViewMobile.Tests
@@ -27,7 +28,7 @@ namespace LogViewMobile.Tests
 		{
 			get
 			{
-				string repo = Path.GetDirectoryName(typeof(StandInLogger).Assembly.Location);
+				string repo = AppDomain.CurrentDomain.BaseDirectory;
 				while (!Directory.Exists(Path.Combine(repo, "stubs", "DataloggerStandIn")))
 					repo = Path.GetDirectoryName(repo);
 				return repo;
@@ -53,6 +54,21 @@ namespace LogViewMobile.Tests
 				using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				using (StreamReader reader = new StreamReader(stream))
 					return reader.ReadToEnd();
+			}
+		}
+
+		// the stand-in's answer to one command, asked on the line while the program is not connected
+		public string Ask(string command)
+		{
+			using (SerialPort port = new SerialPort(Port, 9600))
+			{
+				port.Open();
+				port.Write("\r");
+				Thread.Sleep(300);
+				port.ReadExisting();
+				port.Write(command + "\r");
+				Thread.Sleep(800);
+				return port.ReadExisting();
 			}
 		}
 

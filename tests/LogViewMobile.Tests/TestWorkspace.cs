@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Caltetix;
+using Caltetix.View;
 using JallaNix.Workspace.Configuration;
 using JallaNix.Workspace.Manager;
 using JallaNix.Workspace.Models;
@@ -64,6 +67,24 @@ namespace LogViewMobile.Tests
             logger.AddSensor(sensor, true);
             sensor.save();
             return logger;
+        }
+
+        // as Program.LoadWorkspaceConfiguration reads the data files at the next start
+        public WorkspaceManager Reload()
+        {
+            return WorkspaceManager.initializeConfiguration(Root + "\\AppData\\logViewConfig.xml", Root + "\\AppData\\logViewConversions.xml");
+        }
+
+        // as Program.Main: the Program singleton holding the manager, then the main window
+        public static MainForm StartProgram(WorkspaceManager manager)
+        {
+            BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static;
+            Program program = (Program)Activator.CreateInstance(typeof(Program), true);
+            program.WorkspaceMgr = manager;
+            typeof(Program).GetField("_program", hidden).SetValue(null, program);
+            MainForm mainForm = new MainForm();
+            typeof(Program).GetField("_mainForm", hidden).SetValue(null, mainForm);
+            return mainForm;
         }
 
         public void Dispose()

@@ -229,6 +229,9 @@ namespace BelveLio.Dialogs
 				idField.Left			= workspaceNameCB.Left + ScaleX(2);
 				idField.Width			= workspaceNameCB.Width - (glyphWidth + ScaleX(2));
 				idField.Height			= workspaceNameCB.Height;
+				// The combo was added again above, which on the handheld sends it behind the text
+				// box; Mono keeps it in front, so the text box is raised here.
+				idField.BringToFront();
 
 				
 

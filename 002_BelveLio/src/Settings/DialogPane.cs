@@ -194,6 +194,8 @@ namespace BelveLio.Settings
                     DisposePanel(_myPane);
             }
             catch (ObjectDisposedException) { }
+            // From the finalizer thread the pane's handle may be gone, and Invoke then throws.
+            catch (InvalidOperationException) { }
         }
 
         /// <summary>

@@ -897,8 +897,8 @@ namespace Caltetix.Model
         }
 
         /// <summary>
-        /// Reading capacity by model, as text. It defaults to 8000, and the Model 24 uses 16000
-        /// when the config says so.
+        /// Reading capacity by model, as text. It defaults to 8000, and the LC2 answers with its
+        /// current setting ("RT").
         /// </summary>
         public string getReadingsTotal()
         {
@@ -908,7 +908,9 @@ namespace Caltetix.Model
                 case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC1:
                     break;
                 case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2:
-                    if (Configuration.TotalReadingsType == JallaNix.Workspace.Models.TotalReadings.Type.RT_16000) retval = "16000";
+                    Caltetix.Protocol.GetReadingsTotalCmd readingsTotal = new Caltetix.Protocol.GetReadingsTotalCmd();
+                    sendMessageAndWait(readingsTotal, getCommandResponseTolerance());
+                    retval = readingsTotal.GetParsedResponse().ReadingsTotal;
                     break;
                 case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC3:
                     retval = "21000";

@@ -464,7 +464,7 @@ namespace Caltetix.Model
                             else
                                 GageFactor = conversionFactor * GageFactor;
 
-                            // For manual linear offset the zero reading is sent as 0.
+                            // For digits-only output the zero reading is sent as 0.
                             double zeroAdjustment = mySensor.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY ? 0 : mySensor.ZeroReading;
                             cmd = new SetSensorInformationCmd(myZeroBasedIndex, true, sensorTypeCode, zeroAdjustment, GageFactor, mySensor.Offset);
                         }
@@ -525,8 +525,8 @@ namespace Caltetix.Model
             
             int sensorCode = response.getGageType(channel);
             type = SensorModel.GetTypeFromCode(sensorCode);
-            // Only vibrating-wire and temperature sensor types confirm the model.
-            if ( type == SensorType.VIBRATING_WIRE || type == SensorType.SYSTEM )
+            // Only the MEMS sensor types an LC3 takes confirm the model.
+            if ( type == SensorType.MEMS_INT || type == SensorType.MEMS_EXT_UNI || type == SensorType.MEMS_EXT_BI )
               return true;
           }
             return false;

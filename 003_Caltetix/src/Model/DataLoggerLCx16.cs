@@ -550,7 +550,7 @@ namespace Caltetix.Model
                             conversionFactorGF *= sensorInfo.ConversionFactor;
                         }
 
-                        // Pressure output is uploaded with a zero reading of 0. Other linear types
+                        // Digits-only output is uploaded with a zero reading of 0. Other linear types
                         // send their configured zero reading.
                         double zeroReading = (sensorInfo.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY) ?
                                              0 : sensorInfo.ZeroReading;

@@ -470,7 +470,7 @@ namespace Caltetix.Model
                     sendMessageAndWait(setConvToLinearCmd, getCommandResponseTolerance());
                     Thread.Sleep(50);  // 50 ms delay
                     double zeroReading;
-                    // Resistance output is sent with a zero reading of 0.
+                    // Digits-only output is sent with a zero reading of 0.
                     if (sensorConfig.OutputCalcType == OutputCalculation.Type.DIGITS_ONLY)
                     {
                         zeroReading = 0.0;

@@ -574,7 +574,7 @@ namespace Caltetix.View
          // The explorer takes the height left over after the title, the buttons, the status label,
          // the status bar and two pads. CreateButtons must run before this line because
          // _connectMe.Height is read here.
-         _projectExplorer.Height = Height - ( _explorerTitle.Height + _connectMe.Height
+         _projectExplorer.Height = ClientSize.Height - ( _explorerTitle.Height + _connectMe.Height
                                         + statusLabel.Height + statusBar2.Height + (2* deltaY) );  
          } /* ---------------------------------------------------------------------------- */
       /// <summary>
@@ -1190,7 +1190,8 @@ namespace Caltetix.View
          string type = e.Type;
          string name = e.Name;
          this.Controls.Remove( _borderedPanel1 );
-         _borderedPanel1.Dispose();
+         // Disposed after this event returns: the panel's own combo raised it (Mono's combo fails once disposed here).
+         BeginInvoke( new MethodInvoker( _borderedPanel1.Dispose ) );
          this.Invalidate();
          switch( type )
          {
@@ -1275,6 +1276,9 @@ namespace Caltetix.View
                case CollectionStatii.TIME_OUT:
                   CollectionCleanUp("Data Collection Timed Out!");
                   break;
+               case CollectionStatii.CANCELLED:
+                  CollectionCleanUp( "Data Collection Cancelled." );
+                  break;
                }
                _prevCollectStatus = MainForm._collectionStatus;
                // The collection status is put back to the value it had when this tick started. The
@@ -1314,9 +1318,9 @@ namespace Caltetix.View
             // place for later menu rebuilds.
             string[] tStrs = _loggerMenuText;
             tStrs[0] = DISCONNECT;
-            // Coming from STOP_LOGGING, the Log button and menu go back to "start", because
-            // StopLogging sets CONNECTED when it succeeds.
-            if( _previousStatus.Equals(statii.STOP_LOGGING) )
+            // With logging off (StopLogging clears the flag before it sets CONNECTED, often
+            // within one tick), the Log button and menu go back to "start".
+            if( !_loggingEnabled )
                   {
                UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_START, "Log" );
                tStrs[1] = LOGGING_START;
@@ -1447,9 +1451,9 @@ namespace Caltetix.View
          case statii.LOGGING:
             statusLabel.Text = "";
             statusBar2.Text = " CONNECTED  |  LOGGING  | ";
-            // The UI hidden by MONITORING is restored only when the state comes from
-            // STOP_MONITORING. A plain LOGGING state does not change what is visible.
-            if( _previousStatus.Equals( statii.STOP_MONITORING ) )
+            // The UI hidden by MONITORING is restored whenever monitoring is off (StopMonitoring
+            // clears the flag before it sets LOGGING, often within one tick).
+            if( !_monitoringEnabled )
                   {
                tempStrs = _loggerMenuText;
                tempStrs[2] = START_MONITORING;
@@ -1458,6 +1462,8 @@ namespace Caltetix.View
                if( null != _monitorPanel )
                      {
                   _monitorPanel.Visible = false;
+                  // The panel holds its logger and channel list; the next monitoring makes a new one.
+                  _monitorPanel = null;
                   _connectMe.Visible = true;
                   _logMe.Visible = true;
                   _monitorMe.Visible = true;

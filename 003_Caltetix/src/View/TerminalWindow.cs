@@ -31,8 +31,8 @@ namespace Caltetix.View
 		/// </summary>
 		private static bool _terminalEnabled = false;
 		/// <summary>
-		/// Static hand-off flags between the listener and the UI timer; a reply that arrives before
-		/// the next tick overwrites _response, so only the last one is shown.
+		/// Static hand-off flags between the listener and the UI timer; replies that arrive before
+		/// the next tick are collected in _response and shown together.
 		/// </summary>
 		private static bool _responseReceived = false;
 		private static String _response = "";
@@ -232,6 +232,7 @@ namespace Caltetix.View
 				// caught on the next tick.
 				_responseReceived = false;
 				UpdateResponseText(_response);
+				_response = "";
 				
                 _elapsedTime = 0;
 				//Reset the flag
@@ -320,8 +321,8 @@ namespace Caltetix.View
 			{
 				if (_terminalEnabled)
 				{
-					// Only the last message is kept; the CRLF separates replies in the text box.
-					_response = message + "\r\n";
+					// The CRLF separates replies in the text box.
+					_response += message + "\r\n";
 					_responseReceived = true;
 				}
 			}

@@ -229,8 +229,9 @@ namespace JallaNix.Workspace.Manager
             _workspaces.Add(workspace.Name, workspace.FullPath);
             
 
-            // Set the current workspace if this your first one.
-            if (workspace.IsCurrent)
+            // Set the current workspace if this your first one. Otherwise the CurrentWorkspace
+            // setter switches, so the old one is saved as no longer current.
+            if (workspace.IsCurrent && null == _currentWorkspace)
                 _currentWorkspace = workspace;
 
 

@@ -111,7 +111,8 @@ namespace BelveLio.Settings.Workspace
 		}
 
 		/// <summary>
-		/// Adds a new workspace when none was given, else updates only name and description.
+		/// Adds a new workspace when none was given, else updates name and description (and the
+		/// manager's list when the name changed).
 		/// Exceptions from AddWorkspace are ignored. On update only CaltetixConfigurationException
 		/// is ignored; any other exception leaves menuSaveSettings_Click before Close.
 		/// </summary>
@@ -126,9 +127,16 @@ namespace BelveLio.Settings.Workspace
 				catch (Exception) { }
 			} else
 			{
+				string oldName = _workspace.Name;
 				_workspace.UpdateParams(_nameField.Text, _descriptionField.Text);
 				try { _workspace.save(); }
 				catch (CaltetixConfigurationException) { }
+				// The manager lists workspaces by name, so a renamed one is listed again under its new name.
+				if (!oldName.Equals(_workspace.Name))
+				{
+					WorkspaceManager.getInstance().RemoveWorkspace(oldName);
+					WorkspaceManager.getInstance().AddWorkspace(_workspace);
+				}
 			}
 		}
 

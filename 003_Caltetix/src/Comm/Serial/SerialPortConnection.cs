@@ -237,12 +237,13 @@ namespace Caltetix.Comm.Serial
                     _responseCounter = 0;
                 }
 
-                // The logger echoes the command. Everything up to and including the echo is
-                // dropped so that it is not reported as a reply.
-                if (_responseText.Contains(_pendingCommand))
+                // The logger echoes the command. Everything up to and including the echo (the
+                // command and its CR) is dropped so that it is not reported as a reply.
+                string echo = _pendingCommand.TrimEnd('\r') + "\r";
+                if (_pendingCommand != "" && _responseText.Contains(echo))
                 {
-                    EOLIndex = _responseText.IndexOf(_pendingCommand);
-                    _responseText = _responseText.Substring(EOLIndex + _pendingCommand.Length);
+                    EOLIndex = _responseText.IndexOf(echo);
+                    _responseText = _responseText.Substring(EOLIndex + echo.Length);
 
                     if (_responseText.StartsWith("\r") || _responseText.StartsWith("\n"))
                         _responseText = _responseText.TrimStart();

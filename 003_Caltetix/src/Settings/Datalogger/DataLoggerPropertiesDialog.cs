@@ -289,8 +289,9 @@ namespace Caltetix.Settings.Datalogger {
 		}
 
 		private void menuCancel_Click(object sender, EventArgs e) {
-			// Nothing is written to the logger before Save, so disposing here discards all edits.
-			Dispose();
+			// Nothing is written to the logger before Save, so closing here discards all edits.
+			// Close, not Dispose: a modal form disposed under Mono leaves its owner disabled.
+			Close();
 		}
 
 		private void menuItem3_Click(object sender, EventArgs e) {
@@ -354,7 +355,7 @@ namespace Caltetix.Settings.Datalogger {
 				}
 				// This is reached only after a successful save. Every failure path returns earlier
 				// and leaves the dialog open for correction.
-				Dispose();
+				Close();
 			}
 		}
 	}

@@ -165,7 +165,9 @@ namespace Caltetix.Settings.Datalogger
 
         public string getLoggerModel()
         {
-            string loggerModel = (string)modelCB.SelectedItem;
+            // Text, not SelectedItem: a new logger's default model is set as Text before the items
+            // are added, so nothing is selected until the user picks one.
+            string loggerModel = modelCB.Text;
             return loggerModel;
         }
 

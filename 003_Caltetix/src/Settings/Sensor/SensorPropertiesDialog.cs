@@ -373,12 +373,13 @@ namespace Caltetix.Settings.Sensor
         /// </summary>
         void menuSave_Click(object sender, EventArgs e) {
             // The form stays open when validation fails so the user can correct it.
+            // Close, not Dispose: a modal form disposed under Mono leaves its owner disabled.
             if(saveSensor())
-                Dispose();
+                Close();
         }
 
         void menuCancel_Click(object sender, EventArgs e) {
-            Dispose();
+            Close();
         }
 
         /// <summary>

@@ -38,8 +38,8 @@ namespace Caltetix.View.Dialog {
     private static bool _zeroReadFailed = false;
     private Thread _zeroReadThread = null;
     /// <summary>
-    /// Kept across dialog instances, so a new dialog opens on the tab last selected. The config
-    /// must still have more than this many sensors.
+    /// Kept across dialog instances, so a new dialog opens on the tab last selected, or on the
+    /// first tab when the logger has fewer sensors.
     /// </summary>
     private static int _currentSensorIndex = 0;
     private static string[] _zeroReads = null;
@@ -106,6 +106,7 @@ namespace Caltetix.View.Dialog {
       this._statusTimer.Tick += new EventHandler(this._statusTimer_Tick);
 
       int noTabs = this._loggerConfig.SensorList.Count;
+      if (_currentSensorIndex >= noTabs) _currentSensorIndex = 0;
 
       // Add tabs to tab collection
       TabPage page = null;

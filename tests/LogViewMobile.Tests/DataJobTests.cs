@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Caltetix.Comm;
+using Caltetix.Controller;
+using Caltetix.Model;
+using Caltetix.View;
+using Caltetix.View.Dialog;
+using JallaNix.Workspace.Configuration;
+using JallaNix.Workspace.Conversions;
+using JallaNix.Workspace.Models;
+using Xunit;
+
+namespace LogViewMobile.Tests
+{
+    // J17 collect, J18 view a data file, J19 export a data file.
+    public class DataJobTests
+    {
+        static readonly BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+        static DataLoggerConfig SingleChannelLogger(TestWorkspace tw)
+        {
+            tw.AddWorkspace("WS");
+            DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+            cfg.Model = DataLoggerModel.DataLoggerModels.LC2;
+            // the formats the Data Collection settings store
+            cfg.DateFormatType = DateFormat.Type.DATE_FORMAT_JULIAN;
+            cfg.TimeFormatType = TimeFormat.Type.HOUR_MINUTE;
+            cfg.save();
+            return cfg;
+        }
+
+        // a data file in the collection's storage form, written by the program's own file handler
+        static string WriteDataFile(DataLoggerConfig cfg)
+        {
+            Directory.CreateDirectory(cfg.DataPath);
+            string file = cfg.DataPath + "L1_20261213_120000.dat";
+            Caltetix.util.DataFileHandler writer = new Caltetix.util.DataFileHandler(file, true);
+            writer.writeLine("L1,2026347,12:55:14,3.30,22.9,2492.452,20.9,1");
+            writer.writeLine("L1,2026347,12:56:14,3.30,22.9,2492.283,20.9,2");
+            writer.close();
+            return file;
+        }
+
+        [Fact]
+        public void CollectAllDataWritesTheDataFileAndHistory()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig cfg = SingleChannelLogger(tw);
+                using (StandInLogger standIn = StandInLogger.Start("LC2", cfg.Id, arrays: 3))
+                {
+                    // as the logger's Connection and Data Collection settings
+                    cfg.ConnType = ConnectionType.SERIAL_PORT_CONNECTION;
+                    cfg.ConnDirectPort = standIn.Port;
+                    cfg.DataFileModeType = DataFileMode.Type.WRITE_TO_NEW_FILE;
+                    cfg.DataCollectionType = DataCollection.Type.ALL_DATA;
+                    cfg.save();
+
+                    // as MainForm: ConnectToLogger, then ProcessDataCollectionRequest with its MonitorListener
+                    Navigator.setCurrentDataLogger(cfg);
+                    DataLogger logger = Navigator.CurrentDataLogger;
+                    Assert.True(logger.connect());
+                    Assert.Equal(0, logger.verifyLoggerMemoryWrap());
+                    Assert.Equal(3, logger.collectAllData());
+
+                    FieldInfo status = typeof(MainForm).GetField("_collectionStatus", Hidden);
+                    status.SetValue(null, Enum.Parse(status.FieldType, "INITIALIZING"));
+                    typeof(MainForm).GetField("_collectingData", Hidden).SetValue(null, true);
+                    Type listener = typeof(MainForm).GetNestedType("MonitorListener", BindingFlags.NonPublic);
+                    logger.addListener("collecting", (IConnectionListener)Activator.CreateInstance(listener, logger));
+                    for (int i = 0; i < 300 && status.GetValue(null).ToString() != "DONE"; i++)
+                        Thread.Sleep(100);
+                    typeof(MainForm).GetField("_collectingData", Hidden).SetValue(null, false);
+                    logger.RemoveListener("collecting");
+                    logger.disconnect();
+
+                    string[] rows = File.ReadAllText(cfg.DataPath + cfg.DataFileName, Encoding.Unicode).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.Equal(3, rows.Length);
+                    Assert.StartsWith("L1,", rows[0]);
+                    Assert.EndsWith(",3", rows[2]);
+                    Assert.Contains(cfg.DataFileName, File.ReadAllText(cfg.DataPath + "history.xml"));
+                    Assert.Equal(4, DataLoggerConfig.createFromConfiguration(cfg.FullPath).UserPosition);
+                }
+            }
+        }
+
+        [Fact]
+        public void ViewerReadsACollectedDataFile()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                string file = WriteDataFile(SingleChannelLogger(tw));
+
+                // as DataFileViewer's View menu for a single-channel logger
+                string[] header = "Logger ID,Julian Date,Time,Battery (V),Logger Temp.,Reading1,Temp.1,Array #".Split(',');
+                BelveLio.Dialogs.DataViewer viewer = new BelveLio.Dialogs.DataViewer(file, "L1", header, new[] { 65, 70, 50, 70, 82, 55, 55, 50 }, ',');
+
+                Assert.Equal(2, viewer.Arrays.Count);
+                Assert.Equal(8, viewer.Arrays[1].Length);
+                Assert.Equal("12:56:14", viewer.Arrays[1][2]);
+                Assert.Equal("2", viewer.Arrays[1][7]);
+                viewer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ExportWritesCsvWithAColumnHeader()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig cfg = SingleChannelLogger(tw);
+                string source = WriteDataFile(cfg);
+                string folder = tw.Root + "\\export\\";
+                Directory.CreateDirectory(folder);
+
+                // as DataExportDialog's Export menu: the options go into the config, then its ExportFilesWrapper runs
+                cfg.ExportLocation = folder;
+                cfg.ExportFileFormat = "CSV";
+                cfg.ExportSeparatorChar = "Comma";
+                cfg.IsWriteFileHeadersEnabled = true;
+                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                Type wrapper = typeof(DataExportDialog).GetNestedType("ExportFilesWrapper", BindingFlags.NonPublic);
+                object export = Activator.CreateInstance(wrapper, logger, new List<string> { Path.GetFileName(source) }, new List<string> { folder + "L1_20261213_120000.csv" }, null);
+                wrapper.GetMethod("ExportFiles").Invoke(export, null);
+
+                string[] lines = File.ReadAllText(folder + "L1_20261213_120000.csv", Encoding.Unicode).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(3, lines.Length);
+                Assert.StartsWith("Logger Name, Year, Julian Day", lines[0]);
+                Assert.Equal("L1,2026,347,1255,14,3.30,22.9,2492.452,20.9,1", lines[1]);
+            }
+        }
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO.Ports;
+using System.Reflection;
+using System.Threading;
+using Caltetix.Controller;
+using Caltetix.Model;
+using JallaNix.Workspace.Configuration;
+using JallaNix.Workspace.Conversions;
+using JallaNix.Workspace.Models;
+using Xunit;
+
+namespace LogViewMobile.Tests
+{
+    // J13 zero reading, J14 set time, J15 reset memory, J16 upload settings, as the Datalogger and
+    // File menus run them on the logger the Navigator holds.
+    public class LoggerSettingsTests
+    {
+        // a logger as the settings dialogs save it, its first channel a 4000 gauge, connected to the stand-in
+        static DataLogger Connect(TestWorkspace tw, StandInLogger standIn, DataLoggerModel.DataLoggerModels model)
+        {
+            tw.AddWorkspace("WS");
+            DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+            cfg.Model = model;
+            cfg.ConnType = ConnectionType.SERIAL_PORT_CONNECTION;
+            cfg.ConnDirectPort = standIn.Port;
+            cfg.IsSingleIntervalEnabled = true;
+            cfg.DateFormatType = DateFormat.Type.DATE_FORMAT_JULIAN;
+            cfg.TimeFormatType = TimeFormat.Type.HOUR_MINUTE;
+            SensorConfig sensor = cfg.SensorList[0];
+            sensor.Model = SensorModel.SensorModels.GAGE_4000;
+            sensor.OutputCalcType = OutputCalculation.Type.R1_MINUS_R0;
+            sensor.GageFactor = 0.25;
+            sensor.ZeroReading = 2400;
+            sensor.save();
+            cfg.save();
+            Navigator.setCurrentDataLogger(cfg);
+            Assert.True(Navigator.CurrentDataLogger.connect());
+            return Navigator.CurrentDataLogger;
+        }
+
+        // the stand-in's answer to one command, asked on the line while the program is not connected
+        static string Ask(StandInLogger standIn, string command)
+        {
+            using (SerialPort port = new SerialPort(standIn.Port, 9600))
+            {
+                port.Open();
+                port.Write("\r");
+                Thread.Sleep(300);
+                port.ReadExisting();
+                port.Write(command + "\r");
+                Thread.Sleep(800);
+                return port.ReadExisting();
+            }
+        }
+
+        [Fact]
+        public void ZeroReadingReturnsTheRawReading()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            using (StandInLogger standIn = StandInLogger.Start("LC2", "ID1"))
+            {
+                DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2);
+                List<string> result = logger.calibrateBaseReadings(logger.getConfiguration().getSensorList());
+                logger.disconnect();
+
+                // the logger read with zero reading 0 and gauge factor 1 stored the raw reading (field 7 of its array)
+                Ask(standIn, "P1");
+                string[] array = Ask(standIn, "D1").Split(new[] { "\r\n" }, StringSplitOptions.None)[1].Split(',');
+                Assert.Equal(double.Parse(array[7], CultureInfo.InvariantCulture), double.Parse(result[0], CultureInfo.InvariantCulture));
+                Assert.Equal(array[8], result[1]);
+                // and then got the sensor's own conversion back
+                Assert.Contains("GT:3 ZR:2400.0 GF:0.25 GO:0.0", Ask(standIn, "G"));
+            }
+        }
+
+        [Fact]
+        public void ZeroReadDialogOpensForALoggerWithFewerSensorsThanTheLastOne()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("WS");
+                DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+                // the tab of the fourth channel was selected in the last dialog, on another logger
+                typeof(Caltetix.View.Dialog.ZeroReadDialog).GetField("_currentSensorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 3);
+                using (Caltetix.View.Dialog.ZeroReadDialog dialog = new Caltetix.View.Dialog.ZeroReadDialog(DataLoggerFactory.createDataLogger(cfg)))
+                    Assert.NotNull(dialog);
+            }
+        }
+
+        [Fact]
+        public void SetTimeSetsTheLoggerClock()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            using (StandInLogger standIn = StandInLogger.Start("LC2", "ID1"))
+            {
+                Ask(standIn, "CS01/01/20/00:00:00");
+                DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2);
+                Assert.NotNull(logger.setTime());
+                logger.disconnect();
+
+                DateTime clock = DateTime.ParseExact(Ask(standIn, "C").Split(new[] { "\r\n" }, StringSplitOptions.None)[1], "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
+                Assert.True(Math.Abs((DateTime.Now - clock).TotalMinutes) < 1);
+            }
+        }
+
+        [Fact]
+        public void ResetMemoryClearsTheLoggerMemory()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            using (StandInLogger standIn = StandInLogger.Start("LC2", "ID1", arrays: 5))
+            {
+                DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2);
+                Assert.True(logger.resetMemory());
+                logger.disconnect();
+
+                Assert.Contains("MS:0 OP:1 UP:1", Ask(standIn, "P"));
+            }
+        }
+
+        [Fact]
+        public void UploadSettingsReachTheLogger()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            using (StandInLogger standIn = StandInLogger.Start("LC2x4", "OLDID"))
+            {
+                DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2x4);
+                DataLoggerConfig cfg = logger.getConfiguration();
+                cfg.IntervalLength = 45;
+                cfg.DateFormatType = DateFormat.Type.DATE_FORMAT_MMDD;
+                cfg.TimeFormatType = TimeFormat.Type.HOUR_DOT_MINUTE;
+                logger.uploadSettings();
+                logger.disconnect();
+
+                Assert.Contains("Scan interval: 45 seconds.", Ask(standIn, "S"));
+                Assert.Contains("Datalogger ID:" + cfg.Id, Ask(standIn, "ID"));
+                Assert.Contains("CH:1 GT:3 linear\r\nZR:2400.0 GF:0.25 GO:0.0", Ask(standIn, "G"));
+                Assert.Contains("Date format is YYYY,MM,DD.", Ask(standIn, "DF"));
+                Assert.Contains("Time format is HH,MM,SS.", Ask(standIn, "TF"));
+            }
+        }
+
+        [Fact]
+        public void UploadComparesAndSetsTheLoggersReadingsTotal()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            using (StandInLogger standIn = StandInLogger.Start("LC2", "ID1"))
+            {
+                // as MainForm.UploadSettings on an LC2 set to 8000 readings whose memory holds 16000
+                DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2);
+                Assert.Equal(TotalReadings.Type.RT_16000, TotalReadings.fromString(logger.getReadingsTotal()));
+                Assert.True(logger.resetMemory());
+                ((DataLoggerSingleChannel)logger).SetTotalReadings();
+                logger.disconnect();
+
+                Assert.Contains("8000 readings maximum", Ask(standIn, "RT"));
+            }
+        }
+    }
+}
