@@ -1500,17 +1500,17 @@ namespace Caltetix.View
             break;
          case statii.LOGGER_EXPORT_DONE:
             statusLabel.Text = "";   
-            if( _previousStatus.Equals(statii.EXPORTING_LOGGER) )
+            if( !_previousStatus.Equals(_status) )
                {
                menuItemExportDataLogger.Enabled = true;
                Cursor.Current = Cursors.Default;
                }
             break;
-         // The tree is rebuilt and the imported item selected only when the previous status was
-         // the matching IMPORTING state. This also skips it when the import returned nothing.
+         // On the first tick in a DONE state (the work may end within one tick) the menu item comes
+         // back and the tree is rebuilt with the imported item selected, unless the import returned nothing.
          case statii.LOGGER_IMPORT_DONE:
             statusLabel.Text = "";
-            if( _previousStatus.Equals(statii.IMPORTING_LOGGER) )
+            if( !_previousStatus.Equals(_status) )
                {
                if( null != _importedLoggerCfg ) // restore tree & display imported config
                   _projectExplorer.RestoreTree( Program.Instance.WorkspaceMgr.CurrentWorkspace, _importedLoggerCfg ); 
@@ -1520,7 +1520,7 @@ namespace Caltetix.View
             break;
          case statii.PROJECT_EXPORT_DONE:
             statusLabel.Text = "";   
-            if( _previousStatus.Equals(statii.EXPORTING_PROJ) )
+            if( !_previousStatus.Equals(_status) )
                {
                menuItemExportProject.Enabled = true;
                Cursor.Current = Cursors.Default;
@@ -1528,7 +1528,7 @@ namespace Caltetix.View
             break;
          case statii.PROJECT_IMPORT_DONE:
             statusLabel.Text = "";
-            if( _previousStatus.Equals(statii.IMPORTING_PROJ) )
+            if( !_previousStatus.Equals(_status) )
                {
                if( null != _importedProjectCfg ) // restore tree & display imported config
                   _projectExplorer.RestoreTree( Program.Instance.WorkspaceMgr.CurrentWorkspace, _importedProjectCfg ); 
