@@ -26,8 +26,6 @@ namespace CSV_reader.Csv
 
 		public CsvReader(TextReader reader, bool hasHeaders, char delimiter)
 		{
-			if (reader == null)
-				throw new ArgumentNullException("reader");
 			_reader = reader;
 			_hasHeaders = hasHeaders;
 			_delimiter = delimiter;
@@ -38,8 +36,6 @@ namespace CSV_reader.Csv
 		/// </summary>
 		protected string[] ReadRecord()
 		{
-			if (_reader == null)
-				throw new ObjectDisposedException(GetType().Name);
 			if (_hasHeaders && !_headerRead)
 			{
 				_headerRead = true;

@@ -37,8 +37,7 @@ namespace Microsoft.WindowsCE.Forms
 
 		public InputPanel(IContainer container)
 		{
-			if (container != null)
-				container.Add(this);
+			container.Add(this);
 		}
 
 		public bool Enabled

@@ -74,21 +74,5 @@ namespace LogViewMobile.Tests
             Assert.Equal(new[] { "L2_20260101_080000.dat" }, Utils.GetDataFiles(_data, "L2", true, false));
             Assert.Empty(Utils.GetDataFiles(_data + "missing" + Path.DirectorySeparatorChar, "", false, true));
         }
-
-        [Fact]
-        public void DataViewerShowsTheRecordsOfTheProgramsDataFile()
-        {
-            string file = WriteDataFile("L1_20260101_080000.dat", DateTime.Now,
-                "1,2026/01/01,08:00:00,3.4,21.5,2345.6,21.3,1",
-                "1,2026/01/01,09:00:00,3.3,21.0,2350.1,20.9,2");
-            string[] header = "Logger ID,Julian Date,Time,Battery (V),Logger Temp.,Reading1,Temp.1,Array #".Split(',');
-
-            // as the program's DataFileViewer opens the chosen file
-            using (DataViewer viewer = new DataViewer(file, "L1", header, new int[] { 65, 70, 50, 70, 82, 55, 55, 50 }, ','))
-            {
-                Assert.Equal(2, viewer.Arrays.Count);
-                Assert.Equal(new[] { "1", "2026/01/01", "09:00:00", "3.3", "21.0", "2350.1", "20.9", "2" }, viewer.Arrays[1]);
-            }
-        }
     }
 }

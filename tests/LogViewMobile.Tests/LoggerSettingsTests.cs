@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO.Ports;
 using System.Reflection;
-using System.Threading;
 using Caltetix.Controller;
 using Caltetix.Model;
 using JallaNix.Workspace.Configuration;
@@ -40,21 +38,6 @@ namespace LogViewMobile.Tests
             return Navigator.CurrentDataLogger;
         }
 
-        // the stand-in's answer to one command, asked on the line while the program is not connected
-        static string Ask(StandInLogger standIn, string command)
-        {
-            using (SerialPort port = new SerialPort(standIn.Port, 9600))
-            {
-                port.Open();
-                port.Write("\r");
-                Thread.Sleep(300);
-                port.ReadExisting();
-                port.Write(command + "\r");
-                Thread.Sleep(800);
-                return port.ReadExisting();
-            }
-        }
-
         [Fact]
         public void ZeroReadingReturnsTheRawReading()
         {
@@ -66,12 +49,12 @@ namespace LogViewMobile.Tests
                 logger.disconnect();
 
                 // the logger read with zero reading 0 and gauge factor 1 stored the raw reading (field 7 of its array)
-                Ask(standIn, "P1");
-                string[] array = Ask(standIn, "D1").Split(new[] { "\r\n" }, StringSplitOptions.None)[1].Split(',');
+                standIn.Ask("P1");
+                string[] array = standIn.Ask("D1").Split(new[] { "\r\n" }, StringSplitOptions.None)[1].Split(',');
                 Assert.Equal(double.Parse(array[7], CultureInfo.InvariantCulture), double.Parse(result[0], CultureInfo.InvariantCulture));
                 Assert.Equal(array[8], result[1]);
                 // and then got the sensor's own conversion back
-                Assert.Contains("GT:3 ZR:2400.0 GF:0.25 GO:0.0", Ask(standIn, "G"));
+                Assert.Contains("GT:3 ZR:2400.0 GF:0.25 GO:0.0", standIn.Ask("G"));
             }
         }
 
@@ -95,12 +78,12 @@ namespace LogViewMobile.Tests
             using (TestWorkspace tw = new TestWorkspace())
             using (StandInLogger standIn = StandInLogger.Start("LC2", "ID1"))
             {
-                Ask(standIn, "CS01/01/20/00:00:00");
+                standIn.Ask("CS01/01/20/00:00:00");
                 DataLogger logger = Connect(tw, standIn, DataLoggerModel.DataLoggerModels.LC2);
                 Assert.NotNull(logger.setTime());
                 logger.disconnect();
 
-                DateTime clock = DateTime.ParseExact(Ask(standIn, "C").Split(new[] { "\r\n" }, StringSplitOptions.None)[1], "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
+                DateTime clock = DateTime.ParseExact(standIn.Ask("C").Split(new[] { "\r\n" }, StringSplitOptions.None)[1], "MM/dd/yy HH:mm:ss", CultureInfo.InvariantCulture);
                 Assert.True(Math.Abs((DateTime.Now - clock).TotalMinutes) < 1);
             }
         }
@@ -115,7 +98,7 @@ namespace LogViewMobile.Tests
                 Assert.True(logger.resetMemory());
                 logger.disconnect();
 
-                Assert.Contains("MS:0 OP:1 UP:1", Ask(standIn, "P"));
+                Assert.Contains("MS:0 OP:1 UP:1", standIn.Ask("P"));
             }
         }
 
@@ -133,11 +116,11 @@ namespace LogViewMobile.Tests
                 logger.uploadSettings();
                 logger.disconnect();
 
-                Assert.Contains("Scan interval: 45 seconds.", Ask(standIn, "S"));
-                Assert.Contains("Datalogger ID:" + cfg.Id, Ask(standIn, "ID"));
-                Assert.Contains("CH:1 GT:3 linear\r\nZR:2400.0 GF:0.25 GO:0.0", Ask(standIn, "G"));
-                Assert.Contains("Date format is YYYY,MM,DD.", Ask(standIn, "DF"));
-                Assert.Contains("Time format is HH,MM,SS.", Ask(standIn, "TF"));
+                Assert.Contains("Scan interval: 45 seconds.", standIn.Ask("S"));
+                Assert.Contains("Datalogger ID:" + cfg.Id, standIn.Ask("ID"));
+                Assert.Contains("CH:1 GT:3 linear\r\nZR:2400.0 GF:0.25 GO:0.0", standIn.Ask("G"));
+                Assert.Contains("Date format is YYYY,MM,DD.", standIn.Ask("DF"));
+                Assert.Contains("Time format is HH,MM,SS.", standIn.Ask("TF"));
             }
         }
 
@@ -154,7 +137,7 @@ namespace LogViewMobile.Tests
                 ((DataLoggerSingleChannel)logger).SetTotalReadings();
                 logger.disconnect();
 
-                Assert.Contains("8000 readings maximum", Ask(standIn, "RT"));
+                Assert.Contains("8000 readings maximum", standIn.Ask("RT"));
             }
         }
     }

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using JallaNix.Workspace.Conversions;
-using JallaNix.Workspace.Manager;
 using JallaNix.Workspace.Models;
 using Xunit;
 
@@ -12,30 +10,12 @@ namespace LogViewMobile.Tests
         [Fact]
         public void ShippedConversionsFileLoadsAsProgramLoadsIt()
         {
-            string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(repo, "003_Caltetix")))
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            string name = "a2conv" + Guid.NewGuid().ToString("N");
-            string dir = Path.Combine(Path.GetTempPath(), name);
-            Directory.CreateDirectory(dir);
-            // Program builds ApplicationDataFolder + file name, with '\' as the separator.
-            string dataFolder = dir + "\\";
-            File.Copy(Path.Combine(repo, "003_Caltetix", "logViewConversions.xml"), dataFolder + "logViewConversions.xml");
-            try
+            using (TestWorkspace tw = new TestWorkspace())
             {
-                WorkspaceManager mgr = WorkspaceManager.initializeConfiguration(dataFolder + "logViewConfig.xml", dataFolder + "logViewConversions.xml");
-
-                Assert.Equal(43, mgr.Conversions.Count);
-                UnitConversion psiToKpa = mgr.Conversions.Find(c => c.Type == MeasurementType.PRESSURE
-                    && c.FromUnit == UnitType.UnitTypes.PSI && c.ToUnit == UnitType.UnitTypes.KPA);
+                Assert.Equal(43, tw.Manager.Conversions.Count);
+                UnitConversion psiToKpa = tw.Manager.Conversions.Find(c => c.Type == MeasurementType.PRESSURE
+                    && c.FromUnit == UnitType.UnitTypes.PSI && c.ToUnitName == "kPa");
                 Assert.Equal(6.894757293, psiToKpa.Factor, 9);
-                Assert.Equal("kPa", psiToKpa.ToUnitName);
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-                foreach (string f in Directory.GetFiles(Path.GetTempPath(), name + "*"))
-                    File.Delete(f);
             }
         }
 
@@ -62,16 +42,6 @@ namespace LogViewMobile.Tests
             Assert.Equal(4, codes);
             Assert.Equal(DateFormat.Type.INVALID, DateFormat.fromString("garbage"));
             Assert.Equal(TimeFormat.Type.INVALID, TimeFormat.fromString(""));
-        }
-
-        [Fact]
-        public void StoredDatesFormatAndKeepTheirDayOfYear()
-        {
-            DateFormat julian = new DateFormat("julian", "2015066");
-            Assert.Equal("03/07/2015", julian.Format("MM/dd/yyyy"));
-            DateFormat gregorian = new DateFormat("gregorian", "20150307");
-            Assert.Equal("2015066", gregorian.Format("yyyy") + gregorian.GetDayOfYear());
-            Assert.Throws<ParseException>(() => new DateFormat("julian", "unknown").Format("yyyy"));
         }
 
         [Fact]

@@ -47,13 +47,9 @@ namespace BelveLio.utils
 		/// <summary>
 		/// Fills each rectangle from the colour of its upper left corner to that of its lower
 		/// right corner, left to right (GRADIENT_FILL_RECT_H) or top to bottom (GRADIENT_FILL_RECT_V).
-		/// Any other mode is not supported and gives false.
 		/// </summary>
 		public static bool GradientFill(IntPtr hdc, TRIVERTEX[] vertices, uint numVertices, GRADIENT_RECT[] meshes, uint numMeshes, uint mode)
 		{
-			if (mode != GRADIENT_FILL_RECT_H && mode != GRADIENT_FILL_RECT_V)
-				return false;
-
 			using (Graphics gr = Graphics.FromHdc(hdc))
 			{
 				for (uint i = 0; i < numMeshes; i++)

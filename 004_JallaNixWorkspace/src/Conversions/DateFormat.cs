@@ -129,16 +129,26 @@ namespace JallaNix.Workspace.Conversions
         /// </summary>
         public static Type fromString(string value)
         {
-            for (int i = 0; i < _loggerNames.Length; i++)
+            int i = findLoggerFormat(value, _loggerNames, typeof(Type));
+            return i < 0 ? Type.INVALID : (Type)i;
+        }
+
+        /// <summary>
+        /// Index of the logger format whose code (the index), logger name or type name is the
+        /// value; -1 for none. Shared with TimeFormat.fromString.
+        /// </summary>
+        internal static int findLoggerFormat(string value, string[] loggerNames, System.Type type)
+        {
+            for (int i = 0; i < loggerNames.Length; i++)
             {
-                if (value == getCode((Type)i)
-                    || string.Equals(value, _loggerNames[i], StringComparison.OrdinalIgnoreCase)
-                    || string.Equals(value, ((Type)i).ToString(), StringComparison.OrdinalIgnoreCase))
+                if (value == i.ToString(CultureInfo.InvariantCulture)
+                    || string.Equals(value, loggerNames[i], StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(value, Enum.GetName(type, i), StringComparison.OrdinalIgnoreCase))
                 {
-                    return (Type)i;
+                    return i;
                 }
             }
-            return Type.INVALID;
+            return -1;
         }
     }
 }

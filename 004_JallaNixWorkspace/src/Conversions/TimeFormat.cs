@@ -47,16 +47,8 @@ namespace JallaNix.Workspace.Conversions
         /// </summary>
         public static Type fromString(string value)
         {
-            for (int i = 0; i < _loggerNames.Length; i++)
-            {
-                if (value == getCode((Type)i)
-                    || string.Equals(value, _loggerNames[i], StringComparison.OrdinalIgnoreCase)
-                    || string.Equals(value, ((Type)i).ToString(), StringComparison.OrdinalIgnoreCase))
-                {
-                    return (Type)i;
-                }
-            }
-            return Type.INVALID;
+            int i = DateFormat.findLoggerFormat(value, _loggerNames, typeof(Type));
+            return i < 0 ? Type.INVALID : (Type)i;
         }
     }
 }

@@ -30,11 +30,6 @@ namespace JallaNix.Workspace.Conversions
             get { return _fromUnit; }
         }
 
-        public UnitType.UnitTypes ToUnit
-        {
-            get { return _toUnit; }
-        }
-
         public string FromUnitName
         {
             get { return UnitType.GetName(_fromUnit); }

@@ -83,7 +83,7 @@ namespace JallaNix.XMLConfiguration
 		}
 
 		/// <summary>
-		/// removes the elements that hold nothing: no child elements, no attributes and no text
+		/// removes the elements that hold nothing: no child elements and no attributes
 		/// </summary>
 		public void Clean()
 		{
