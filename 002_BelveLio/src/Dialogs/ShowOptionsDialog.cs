@@ -170,7 +170,8 @@ namespace BelveLio.Dialogs
 				_myButtons[i].Tag = dr[i];
 
                 Controls.Add(_myButtons[i]);
-                _myButtons[i].Height = ScaleY(18);
+                // Tall enough for the caption where the font is taller than the handheld's (Mono draws none that does not fit).
+                _myButtons[i].Height = Math.Max(ScaleY(18), Font.Height + ScaleY(11));
                 // Buttons stack downward, each 6 scaled units below the previous control, starting
                 // under the label.
                 _myButtons[i].Location = new Point(ScaleX(10), prev.Bottom + ScaleY(6));
