@@ -284,6 +284,31 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void EditedIntervalReachesTheLoggerUsedToConnect()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                {
+                    TreeNode loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+                    // as Add Sensor's save rebuilds the tree with the sensor selected, then the logger is tapped again
+                    mainForm.ProjectExplorer.RestoreTree(tw.Manager.CurrentWorkspace, mainForm.ProjectExplorer.CurrentLoggerConfig.SensorList[0]);
+                    loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+                    using (DataLoggerPropertiesDialog dialog = new DataLoggerPropertiesDialog(mainForm.ProjectExplorer.CurrentLoggerConfig, loggerNode.Parent, (ProjectConfig)loggerNode.Parent.Tag))
+                    {
+                        object intervals = Field(dialog, "intervalsPane");
+                        ((RadioButton)Field(intervals, "singleIntervalRB")).Checked = true;
+                        ((TextBox)Field(intervals, "singleIntervalLength")).Text = "10";
+                        Call(dialog, "saveDataLogger");
+                    }
+                    Assert.Equal(10, Caltetix.Controller.Navigator.CurrentDataLogger.getConfiguration().IntervalLength);
+                }
+            }
+        }
+
+        [Fact]
         public void RenamedWorkspaceIsCurrentAfterRestart()
         {
             using (TestWorkspace tw = new TestWorkspace())

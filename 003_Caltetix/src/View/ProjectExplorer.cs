@@ -575,9 +575,9 @@ namespace Caltetix.View
                     
                     _currentProjectConfig = _currentWorkspaceConfig.GetProject(id);
                    
-                    // The navigator is switched only when it has no logger or holds one with a
-                    // different Id, so an already current logger is kept.
-                    if (Navigator.CurrentDataLogger == null || !_currentLoggerConfig.Id.Equals(Navigator.CurrentDataLogger.getConfiguration().Id, StringComparison.OrdinalIgnoreCase)) Navigator.setCurrentDataLogger(_currentLoggerConfig);
+                    // The navigator takes the freshly loaded config unless it holds a connected logger
+                    // with the same Id, so a connected logger is kept and edits reach the one used next.
+                    if (Navigator.CurrentDataLogger == null || !Navigator.CurrentDataLogger.isConnected() || !_currentLoggerConfig.Id.Equals(Navigator.CurrentDataLogger.getConfiguration().Id, StringComparison.OrdinalIgnoreCase)) Navigator.setCurrentDataLogger(_currentLoggerConfig);
                     
                     _mnuAddProj.Enabled = false;
                     Program.MainForm.DeleteProjectEnabDisab = false;
