@@ -678,14 +678,14 @@ namespace JallaNix.ImporterExporter
             if (true == this.MakeNewHole(tmpExportPath, project))
             {
                 // Remove the trailing slash if it exists.
-                if (true == tmpExportPath.EndsWith("\\"))
+                if (true == tmpExportPath.EndsWith(_folderSeparator))
                     tmpExportPath = tmpExportPath.Remove(tmpExportPath.Length - 1, 1);
 
                 // FolderName is the hole id.
-                holeName = tmpExportPath.Substring(tmpExportPath.LastIndexOf("\\") + 1);
+                holeName = tmpExportPath.Substring(tmpExportPath.LastIndexOf(_folderSeparator) + 1);
 
                 // Path is the project path.
-                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf("\\"));
+                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf(_folderSeparator));
 
 
                 // Verify the import again.
@@ -758,14 +758,14 @@ namespace JallaNix.ImporterExporter
             {
 
                 // Remove the trailing slash if it exists.
-                if (true == tmpExportPath.EndsWith("\\"))
+                if (true == tmpExportPath.EndsWith(_folderSeparator))
                     tmpExportPath = tmpExportPath.Remove(tmpExportPath.Length - 1, 1);
 
                 // FolderName is the probe id.
-                probeName = tmpExportPath.Substring(tmpExportPath.LastIndexOf("\\") + 1);
+                probeName = tmpExportPath.Substring(tmpExportPath.LastIndexOf(_folderSeparator) + 1);
 
                 // Path is the probe library path.
-                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf("\\"));
+                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf(_folderSeparator));
 
                 // Verify the import again.
                 probe = _currentProbeLib.GetProbe(probeName);
@@ -837,14 +837,14 @@ namespace JallaNix.ImporterExporter
             if (true == this.MakeNewProbeLib(tmpExportPath, sharedPath, isCurrent))
             {
                 // Remove the trailing slash if it exists.
-                if (true == tmpExportPath.EndsWith("\\"))
+                if (true == tmpExportPath.EndsWith(_folderSeparator))
                     tmpExportPath = tmpExportPath.Remove(tmpExportPath.Length - 1, 1);
 
                 // FolderName is the probe library name.
-                probeLibName = tmpExportPath.Substring(tmpExportPath.LastIndexOf("\\") + 1);
+                probeLibName = tmpExportPath.Substring(tmpExportPath.LastIndexOf(_folderSeparator) + 1);
 
                 // Path is the shared path.
-                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf("\\"));
+                tmpExportPath = tmpExportPath.Substring(0, tmpExportPath.LastIndexOf(_folderSeparator));
 
                 success = true;
             }
