@@ -256,8 +256,10 @@ namespace BelveLio
                 {
                     components.Dispose();
                 }
-                _font.Dispose();
+                // The font goes after the children that use it (Mono measures their text again
+                // while they are removed).
                 base.Dispose(disposing);
+                _font.Dispose();
             }
             _isDisposed = true;
         }
