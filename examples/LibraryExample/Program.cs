@@ -306,13 +306,17 @@ namespace LibraryExample
             string[] files = DataFiles();
             if (files.Length == 0)
                 return;
-            // Each row of the first file: date, time, reading, temperature, ...
+            // Each row of the string's files: date, time, reading, temperature, ...
             List<StoredRead> reads = new List<StoredRead>();
-            foreach (string line in File.ReadAllLines(files[0]))
+            Array.Sort(files);
+            foreach (string file in files)
             {
-                string[] values = line.Split(',');
-                if (values.Length > 3)
-                    reads.Add(new StoredRead(DateTime.Parse(values[0] + " " + values[1], System.Globalization.CultureInfo.InvariantCulture).Ticks, values[2], values[3], SelectedString.Name));
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    string[] values = line.Split(',');
+                    if (values.Length > 3)
+                        reads.Add(new StoredRead(DateTime.Parse(values[0] + " " + values[1], System.Globalization.CultureInfo.InvariantCulture).Ticks, values[2], values[3], SelectedString.Name));
+                }
             }
             if (reads.Count == 0)
                 return;

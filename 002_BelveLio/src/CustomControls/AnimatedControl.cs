@@ -183,6 +183,9 @@ namespace BelveLio.CustomControls
             if (!scale)
                 Size    = new Size(_frameWidth, _bitmap.Height);
             _controlBounds = new Rectangle(0, 0, Width, Height);
+            // Taken at the control's present size: under Mono a Graphics made in the constructor keeps
+            // the empty size the control had then and draws nothing.
+            _graphics = CreateGraphics();
 
             _timer.Interval     = delayInterval;
             _timer.Enabled      = true;
@@ -203,6 +206,7 @@ namespace BelveLio.CustomControls
             if (!scale)
                 Size    = new Size(_bitmaps[0].Width, _bitmaps[0].Height);
             _controlBounds = new Rectangle(0, 0, Width, Height);
+            _graphics = CreateGraphics();
 
 
             _timer.Interval     = delayInterval;
