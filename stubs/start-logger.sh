@@ -1,12 +1,15 @@
 #!/usr/bin/env bash
-# Starts the datalogger stand-in (stubs/DataloggerStandIn) on a pseudo-terminal pair made by
-# socat. The program's end of the pair is a link that Mono's SerialPort.GetPortNames() lists.
+# Starts the datalogger stand-in (stubs/DataloggerStandIn), or the probe stand-in
+# (stubs/ProbeStandIn) when MODEL is "probe", on a pseudo-terminal pair made by socat. The
+# program's end of the pair is a link that Mono's SerialPort.GetPortNames() lists.
 #
 #   stubs/start-logger.sh [--port PATH] [--detach] [MODEL] [stand-in options]
 #   stubs/start-logger.sh [--port PATH] --stop
 #
 # MODEL: LC1, LC2 (default), LC2x4, LC2x16, LC3. Stand-in options: --id ID, --arrays N
 # (arrays already stored), --scan SECONDS, --no-echo, --quiet.
+# probe: options --model MODEL (default 6100D-M), --serial SERIAL, --probe-version X.Y,
+# --reel-version X.Y, --a ZERO/FACTOR/OFFSET, --b ZERO/FACTOR/OFFSET.
 # --port: the program's end (default /dev/ttyUSB0). --detach: start in the background and
 # return once the logger answers; --stop ends a detached one.
 # The program must run with LD_PRELOAD=<this folder>/ptyshim/libptyshim.so to open the port.
@@ -52,9 +55,15 @@ if [ ! -f "$shim" ] || [ "$here/ptyshim/ptyshim.c" -nt "$shim" ]; then
   gcc -shared -fPIC -O2 -o "$shim" "$here/ptyshim/ptyshim.c" -ldl
 fi
 
-exe=$here/DataloggerStandIn/bin/Debug/net48/DataloggerStandIn.exe
-if [ ! -f "$exe" ] || [ -n "$(find "$here/DataloggerStandIn" -name '*.cs' -newer "$exe" -not -path '*/obj/*')" ]; then
-  dotnet build "$here/DataloggerStandIn/DataloggerStandIn.csproj" -v q -nologo >/dev/null
+standin=DataloggerStandIn
+run="--model $model"
+if [ "$model" = probe ]; then
+  standin=ProbeStandIn
+  run=""
+fi
+exe=$here/$standin/bin/Debug/net48/$standin.exe
+if [ ! -f "$exe" ] || [ -n "$(find "$here/$standin" -name '*.cs' -newer "$exe" -not -path '*/obj/*')" ]; then
+  dotnet build "$here/$standin/$standin.csproj" -v q -nologo >/dev/null
 fi
 
 if [ -L "$port" ] && [ ! -e "$port" ]; then rm -f "$port"; fi
@@ -76,18 +85,18 @@ if [ ! -e "$device" ]; then
 fi
 
 say() {
-  echo "Datalogger stand-in $model on $port (log: $log)."
-  echo "In LogView Mobile choose port $port in the logger's Connection settings;"
+  echo "Stand-in $model on $port (log: $log)."
+  [ "$model" = probe ] || echo "In LogView Mobile choose port $port in the logger's Connection settings;"
   echo "start the program with LD_PRELOAD=$shim so that it can open it."
 }
 
 if [ $detach = 1 ]; then
   : > "$log"
-  mono "$exe" "$device" --model "$model" "$@" >>"$log" 2>&1 &
+  mono "$exe" "$device" $run "$@" >>"$log" 2>&1 &
   standin_pid=$!
   printf '%s\n%s\n' "$standin_pid" "$socat_pid" > "$pids"
   for _ in $(seq 100); do
-    grep -q 'stand-in, ID' "$log" && break
+    grep -q 'stand-in, ' "$log" && break
     if ! kill -0 $standin_pid 2>/dev/null; then
       stop_pids
       cat "$log" >&2
@@ -101,4 +110,4 @@ fi
 
 trap 'kill $socat_pid 2>/dev/null || true' EXIT
 say
-mono "$exe" "$device" --model "$model" "$@" 2>&1 | tee -a "$log"
+mono "$exe" "$device" $run "$@" 2>&1 | tee -a "$log"

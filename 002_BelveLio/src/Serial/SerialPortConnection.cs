@@ -266,7 +266,6 @@ namespace BelveLio.Serial {
 
 				_port.ReadTimeout = 5000;
 				_port.WriteTimeout = 5000;
-				_port.DiscardNull = true;
 
 				_port.RtsEnable = false;
 				_port.DtrEnable = true;
@@ -438,8 +437,7 @@ namespace BelveLio.Serial {
 						Thread.Sleep (5);
 						_receiveLooping = false;
 					} else {
-						// NUL characters are skipped here, in addition to the port's DiscardNull
-						// setting.
+						// NUL characters are skipped here.
 						while (_port.BytesToRead > 0 && _receiveLooping) {
 
 							ch = (char)_port.ReadChar ();
