@@ -66,15 +66,16 @@ namespace BelveLio.Settings
         } // end  C'tor
 
         /// <summary>
-        /// Takes its size from the parent, so the parent must already be sized. The buttons start
-        /// hidden; a subclass positions them and makes them visible.
+        /// Takes its size from the parent's client area (on the handheld a dialog's whole size; on a
+        /// desktop the frame and menu lie outside it), so the parent must already be sized. The
+        /// buttons start hidden; a subclass positions them and makes them visible.
         /// </summary>
         protected DialogPane(Control parent)
             : this()
         {
             this.Parent = parent;
-            Width = Parent.Width;
-            Height = Parent.Height;
+            Width = Parent.ClientSize.Width;
+            Height = Parent.ClientSize.Height;
             _nextBtn = new ImageButton(false);
             this.Controls.Add(_nextBtn);
             _nextBtn.Click += new EventHandler(this._nextBtn_Click);
