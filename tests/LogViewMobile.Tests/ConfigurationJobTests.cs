@@ -24,7 +24,7 @@ namespace LogViewMobile.Tests
     {
         static readonly BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        static object Field(object owner, string name)
+        internal static object Field(object owner, string name)
         {
             for (Type t = owner.GetType(); t != null; t = t.BaseType)
             {
@@ -35,7 +35,7 @@ namespace LogViewMobile.Tests
             throw new MissingFieldException(name);
         }
 
-        static object Call(object owner, string name, params object[] args)
+        internal static object Call(object owner, string name, params object[] args)
         {
             for (Type t = owner.GetType(); t != null; t = t.BaseType)
             {
