@@ -308,7 +308,6 @@ namespace Caltetix.View
                         // Setting SelectedNode raises AfterSelect, so callers set _noReselect
                         // around this call when that must not run the selection logic.
                         SelectedNode = _currentNodeSelection;
-                        SelectedNode.ForeColor = SystemColors.HighlightText;
                         SelectedNode.BackColor = SystemColors.Highlight;
                         // Remembered so the highlight colours can be undone on the next accepted
                         // selection.
