@@ -68,7 +68,7 @@ namespace Caltetix.Settings.Datalogger
             genSetsPane.CtrlHite = ScaleY( 14 );
             genSetsPane.ValueWidth = ScaleX( 130 );
             genSetsPane.InitialPad = ScaleY( 25 );
-            genSetsPane.CtrlFont = new Font( "Tahoma", 9, FontStyle.Regular );
+            genSetsPane.CtrlFont = new Font( "Tahoma", 8.5f, FontStyle.Regular );
                        
             descriptionField.Multiline = true;
             descriptionField.WordWrap = true;
