@@ -413,10 +413,10 @@ namespace Caltetix.View
          _timer1.Tick += new System.EventHandler(_timer1_Tick);
          statLabel2.Visible = false;
 
-         int statBoxHeight = ScaleY(18);
-         statusLabel.Size = new Size( Width,ScaleY(14) );
-         statusBar2.Size = new Size( Width, statBoxHeight );
-         progressBar1.Size = new Size( Width, statusBar2.Height );
+         int statBoxHeight = ScaleY(20);
+         statusLabel.Size = new Size( ClientSize.Width - ScaleX(1),ScaleY(14) );
+         statusBar2.Size = new Size( ClientSize.Width, statBoxHeight );
+         progressBar1.Size = new Size( ClientSize.Width, statusBar2.Height );
 
          // The explorer is created first because AlignButtons and the label positions below are
          // measured from its bottom edge.
@@ -528,7 +528,7 @@ namespace Caltetix.View
          _borderedPanel1 = new BorderedPanel( bmp, type, false, FactorX, FactorY );
          _borderedPanel1.Title = title;
 
-         _borderedPanel1.Size   = new Size( Width - deltaX, tHeight );
+         _borderedPanel1.Size   = new Size( ClientSize.Width - deltaX, tHeight );
          _borderedPanel1.Top    = deltaY/2;
          _borderedPanel1.Left   = deltaX/2;
          _borderedPanel1.ForeColor = System.Drawing.Color.DarkBlue;
@@ -570,7 +570,7 @@ namespace Caltetix.View
          _projectExplorer.Top = _explorerTitle.Bottom + deltaY/4;
          CreateButtons();
          //
-         _projectExplorer.Width  = Width - deltaX;
+         _projectExplorer.Width  = ClientSize.Width - deltaX;
          // The explorer takes the height left over after the title, the buttons, the status label,
          // the status bar and two pads. CreateButtons must run before this line because
          // _connectMe.Height is read here.
