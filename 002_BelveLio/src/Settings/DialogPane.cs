@@ -73,8 +73,8 @@ namespace BelveLio.Settings
             : this()
         {
             this.Parent = parent;
-            Width = Parent.Width;
-            Height = Parent.Height;
+            Width = Parent.ClientSize.Width;
+            Height = Parent.ClientSize.Height;
             _nextBtn = new ImageButton(false);
             this.Controls.Add(_nextBtn);
             _nextBtn.Click += new EventHandler(this._nextBtn_Click);

@@ -370,7 +370,7 @@ namespace Caltetix.View.Dialog
             menu.Click += new EventHandler(menuExport_Click);
 
             this.Closing += new CancelEventHandler(DataExportDialog_Closing);
-            tabControl1.Height = this.Height;
+            tabControl1.Height = this.ClientSize.Height;
         }
 
         void DataExportDialog_Closing(object sender, CancelEventArgs e)
