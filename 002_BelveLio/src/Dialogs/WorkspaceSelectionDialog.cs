@@ -449,7 +449,7 @@ namespace BelveLio.Dialogs
 			
 			lbWorkspace.Width		= Width;
 			idField.Top				= lbWorkspace.Bottom + ScaleY(5);
-			idField.Left			= Left + ScaleX(20);
+			idField.Left			= ScaleX(20);
 
 			_browseButton			= new Button();
 			_browseButton.Text		= "...";
