@@ -23,7 +23,7 @@ using MobilePractices.OpenFileDialogEx;
 namespace LibraryExample
 {
     /// <summary>
-    /// One window: a tree of the example's project (hole, strings, sensors) and probe library, and
+    /// One window: a tree of the example's projects (holes, strings, sensors) and probe library, and
     /// a menu whose items hand the selected configuration to the library's own dialogs.
     /// </summary>
     public class ExampleForm : Form
@@ -31,7 +31,7 @@ namespace LibraryExample
         // The example's own data folder, made on the first run.
         private static string _dataFolder = "\\Application Data\\Caltetix\\Library Example\\";
 
-        private string _port = "COM1";
+        private string _port;
         private WorkspaceManager _manager = null;
         private ProbeLibConfig _probeLib = null;
         private TreeView _tree = new TreeView();
@@ -346,7 +346,8 @@ namespace LibraryExample
         #region Import and export
 
         /// <summary>
-        /// Writes the selected hole, probe or (current) probe library to the Exports folder.
+        /// Writes the selected hole, probe or (current) probe library to the Exports folder; a library
+        /// is stored under the name of its own folder.
         /// </summary>
         private void Export_Click(object sender, EventArgs e)
         {
@@ -357,7 +358,7 @@ namespace LibraryExample
             else if (Selected is ProbeConfig)
                 new ImportExport(_manager, "", folder).ExportProbe(((ProbeConfig)Selected).Id);
             else if (Selected is ProbeLibConfig)
-                new ImportExport(_manager, "", folder).ExportProbeLibrary(_dataFolder + "Probes\\");
+                new ImportExport(_manager, "", folder).ExportProbeLibrary(_probeLib.FullPath.Substring(0, _probeLib.FullPath.TrimEnd('\\').LastIndexOf('\\') + 1));
         }
 
         /// <summary>
