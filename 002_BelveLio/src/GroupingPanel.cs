@@ -229,8 +229,14 @@ namespace BelveLio
 
             Controls.Add(value);
 
-            lable.Height = _hite;
-            lable.Font = _font;
+            // A name wider than its label would wrap onto a line that is not drawn, so it takes a
+            // smaller font (Mono's stand-in for Tahoma is wider than the handheld's).
+            Font nameFont = _font;
+            while (nameFont.Size > 6 && g.MeasureString(name, nameFont).Width > lable.Width)
+                nameFont = new Font(nameFont.Name, nameFont.Size - 0.5f, nameFont.Style);
+            // At least one line high: Mono draws nothing of a line that does not fit.
+            lable.Height = Math.Max(_hite, (int)Math.Ceiling(g.MeasureString(name, nameFont).Height));
+            lable.Font = nameFont;
             value.Font = _font;
             
             _prevCtrl = value;
