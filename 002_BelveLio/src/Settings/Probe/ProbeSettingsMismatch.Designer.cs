@@ -112,8 +112,9 @@ namespace BelveLio.Settings.Probe {
             _gageOffsetA_Cfg.Location = new Point(_gageOffsetA_Prb.Right + _xPad, _gageOffsetA_Prb.Top);
             _gageOffsetB_Cfg.Location = new Point(_gageOffsetB_Prb.Right + _xPad, _gageOffsetB_Prb.Top);
 
-            Label forProbe = new Label() { Text = "Actual", Location = new Point(_zeroReadingA_Prb.Left, _zeroReadingA_Prb.Top - ScaleY(20)), Size = new Size(ScaleX(50), ScaleY(14)), Font = new Font("Tahoma", 9, FontStyle.Underline) };
-            Label forSetting = new Label() { Text = "Saved", Location = new Point(_zeroReadingA_Cfg.Left, _zeroReadingA_Prb.Top - ScaleY(20)), Size = new Size(ScaleX(50), ScaleY(14)), Font = new Font("Tahoma", 9, FontStyle.Underline) };
+            // The heads take the row labels' height, which fits a line of this font.
+            Label forProbe = new Label() { Text = "Actual", Location = new Point(_zeroReadingA_Prb.Left, _zeroReadingA_Prb.Top - ScaleY(20)), Size = new Size(ScaleX(50), ((Label)_zeroReadingA_Prb.Tag).Height), Font = new Font("Tahoma", 9, FontStyle.Underline) };
+            Label forSetting = new Label() { Text = "Saved", Location = new Point(_zeroReadingA_Cfg.Left, _zeroReadingA_Prb.Top - ScaleY(20)), Size = new Size(ScaleX(50), ((Label)_zeroReadingA_Prb.Tag).Height), Font = new Font("Tahoma", 9, FontStyle.Underline) };
             tof.Controls.Add(forProbe);
             tof.Controls.Add(forSetting);
         }
