@@ -110,7 +110,7 @@ namespace BelveLio.Dialogs
 			p1.BackColor	= Color.AliceBlue;
 			title			= new Label();
 			title.Width		= p1.Width;
-			title.Height	= ScaleY(14);
+			title.Height	= ScaleY(17);
 			title.Top		= p1.Top;
 			title.Text		= "...Workspace Name";
 			title.Font		= new Font("Tahoma",10,FontStyle.Bold);
@@ -455,7 +455,7 @@ namespace BelveLio.Dialogs
 			_browseButton.Text		= "...";
 			_browseButton.Top		= idField.Top;
 			_browseButton.Width		= ScaleX(25);
-			_browseButton.Height	= ScaleY(20);
+			_browseButton.Height	= ScaleY(22);
 			// Leaves room for the browse button, which sits 10 to the right of the field. At 96
 			// DPI on a 240-wide form the field is 240 - (25 + 45) = 170.
 			idField.Width			= Width - (_browseButton.Width + ScaleX(45));
