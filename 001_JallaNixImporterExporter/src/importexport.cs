@@ -108,6 +108,18 @@ namespace JallaNix.ImporterExporter
             return folders[0] + _folderSeparator;
         }
 
+        private static void ExtractAllWithinFolder(ZipFile zip, string destPath)
+        {
+            string root = Path.GetFullPath(destPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            foreach (ZipEntry entry in zip)
+            {
+                string target = Path.GetFullPath(Path.Combine(destPath, entry.FileName));
+                if (!target.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                    throw new IOException("Invalid entry path in import: " + entry.FileName);
+            }
+            zip.ExtractAll(destPath);
+        }
+
         private static bool IsSingleFolderName(string name)
         {
             return !string.IsNullOrEmpty(name)
@@ -304,7 +316,7 @@ namespace JallaNix.ImporterExporter
 
             try
             {
-                if (true == makeCurrent)
+                if ((true == makeCurrent) && (null != _wrkSpcMgr.CurrentProbLib))
                 {
                     _wrkSpcMgr.CurrentProbLib.IsCurrent = false;
                 }
@@ -572,7 +584,7 @@ namespace JallaNix.ImporterExporter
                         Directory.CreateDirectory(tmpExportPath);
                     }
 
-                    zip.ExtractAll(tmpExportPath);
+                    ExtractAllWithinFolder(zip, tmpExportPath);
                 }
             }
             catch(Exception e){
@@ -584,7 +596,15 @@ namespace JallaNix.ImporterExporter
             }
 
             // Check for cfg folder.
+            string tmpExportPath2 = tmpExportPath;
             tmpExportPath = this.CheckForCfgFolder(tmpExportPath, "datalogger");
+
+            if ("" == tmpExportPath)
+            {
+                this.ShowMessage(_errorMessage, "Logger Import Problem");
+                CleanUp(tmpExportPath2);
+                return dataLog;
+            }
 
             if (true == this.MakeNewLogger(tmpExportPath, project))
             {
@@ -651,7 +671,7 @@ namespace JallaNix.ImporterExporter
                         Directory.CreateDirectory(tmpExportPath);
                     }
 
-                    zip.ExtractAll(tmpExportPath);
+                    ExtractAllWithinFolder(zip, tmpExportPath);
                 }
             }
             catch (Exception e)
@@ -731,7 +751,7 @@ namespace JallaNix.ImporterExporter
                         Directory.CreateDirectory(tmpExportPath);
                     }
 
-                    zip.ExtractAll(tmpExportPath);
+                    ExtractAllWithinFolder(zip, tmpExportPath);
                 }
             }
             catch (Exception e) {
@@ -810,7 +830,7 @@ namespace JallaNix.ImporterExporter
                         Directory.CreateDirectory(tmpExportPath);
                     }
 
-                    zip.ExtractAll(tmpExportPath);
+                    ExtractAllWithinFolder(zip, tmpExportPath);
                 }
             }
             catch (Exception e)
@@ -879,7 +899,7 @@ namespace JallaNix.ImporterExporter
                         Directory.CreateDirectory(tmpExportPath);
                     }
 
-                    zip.ExtractAll(tmpExportPath);
+                    ExtractAllWithinFolder(zip, tmpExportPath);
                 }
             }
             catch (Exception e)
