@@ -17,6 +17,8 @@ namespace BelveLio.CustomControls
             if( disposing )
             {
                 if(components != null) components.Dispose();
+                if (null != _timer) _timer.Dispose();
+                if (null != _graphics) _graphics.Dispose();
             }
             base.Dispose( disposing );
         }
