@@ -206,6 +206,9 @@ namespace BelveLio.Dialogs
             {                    
                 for (int i = 0; i < outfiles.Count; i++)
                 {
+                    // A target that is the source file itself needs no copy.
+                    if (string.Compare(srcFiles[i], Path.GetFullPath(outfiles[i]), true) == 0)
+                        continue;
                     // File.Copy without the overwrite flag fails on an existing target, so the
                     // target is deleted first.
                     if (File.Exists(outfiles[i]))
