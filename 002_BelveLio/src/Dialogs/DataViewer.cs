@@ -127,14 +127,14 @@ namespace BelveLio.Dialogs
         {
             // Any cell holding '.' is read as an en-US number and rewritten with one decimal in
             // the current culture. In de-DE, "12.36" becomes "12,4". The row is changed in place,
-            // and a non-numeric cell holding '.' throws FormatException.
+            // and a non-numeric cell holding '.' is left as it is.
             if ((CultureInfo.CurrentCulture.Name == "en-US")) return row;
 
             for (int i = 0; i < row.Length; i++)
             {
-                if (row[i].Contains('.'))
+                double d;
+                if (row[i].Contains('.') && Double.TryParse(row[i], NumberStyles.Float | NumberStyles.AllowThousands, _engCulture, out d))
                 {
-                    double d = Double.Parse(row[i], _engCulture);
                     row[i] = d.ToString("0.0");
                 }
             }
@@ -146,9 +146,9 @@ namespace BelveLio.Dialogs
             // Same rule as ConvertRow, applied to one value.
             if (CultureInfo.CurrentCulture.Name == "en-US") return val;
 
-            if (val.Contains('.'))
+            double d;
+            if (val.Contains('.') && Double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, _engCulture, out d))
             {
-                double d = Double.Parse(val, _engCulture);
                 val = d.ToString("0.0");
             }
 
