@@ -282,14 +282,14 @@ namespace BelveLio.Dialogs
                     // and any one-character separator works.
                     mo = int.Parse(sourceArray[arrayIdx].Substring(0, 2));
                     da = int.Parse(sourceArray[arrayIdx].Substring(3, 2));
-                    yr = int.Parse(sourceArray[arrayIdx++].Substring(6));
+                    yr = _englishCulture.Calendar.ToFourDigitYear(int.Parse(sourceArray[arrayIdx++].Substring(6)));
                     dt = new DateTime(yr, mo, da);
                     break;
                 case "dd/MM/yyyy": case "dd-MM-yyyy": case "dd.MM.yyyy": 
                 case "dd/MM/yy": case "dd-MM-yy": case "dd.MM.yy": 
                     da = int.Parse(sourceArray[arrayIdx].Substring(0, 2));
                     mo = int.Parse(sourceArray[arrayIdx].Substring(3, 2));
-                    yr = int.Parse(sourceArray[arrayIdx++].Substring(6));
+                    yr = _englishCulture.Calendar.ToFourDigitYear(int.Parse(sourceArray[arrayIdx++].Substring(6)));
                     dt = new DateTime(yr, mo, da);
                     break;
             }
@@ -337,6 +337,8 @@ namespace BelveLio.Dialogs
                      formattedList.Add(sourceArray[startIdx++]); //Add directly
                 else formattedList.Add(metaData.ObjectName);    
             }
+            else if (_metaData.DataContainsName)
+                startIdx++;
 
             var dt = CreateRawDateTime(sourceArray, ref startIdx);
             dt = ReformatDateTime(formattedList, dt);
@@ -359,7 +361,7 @@ namespace BelveLio.Dialogs
         {
             // Only values containing '.' are parsed, with en-US rules, and rounded to one decimal,
             // e.g. "12.345" gives "12.3"; anything else passes through unchanged.
-            return !value.Contains('.') ? value : double.Parse(value, _englishCulture).ToString("0.0");                            
+            return !value.Contains('.') ? value : double.Parse(value, _englishCulture).ToString("0.0", _englishCulture);                            
         }
         #endregion
 
@@ -487,7 +489,7 @@ namespace BelveLio.Dialogs
         DateTime ReformatDateTime(List<string> formattedList, DateTime dt)
         {
             if (_useY1900dateAndTime.Checked)
-                formattedList.Add(dt.ToOADate().ToString("#.0############"));
+                formattedList.Add(dt.ToOADate().ToString("#.0############", _englishCulture));
             else
             {
                 string dateFormat = _dateFormatSelect.Text;
