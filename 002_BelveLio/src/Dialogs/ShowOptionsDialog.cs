@@ -217,6 +217,7 @@ namespace BelveLio.Dialogs
                 if (((Button)sender).Equals(_myButtons[i]))
                 {
                     DialogResult = (DialogResult)_myButtons[i].Tag;
+                    _buttonIdx = i;
 
                     DisposeAll();
                     Close();
