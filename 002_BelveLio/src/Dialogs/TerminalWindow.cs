@@ -147,7 +147,10 @@ namespace BelveLio.Dialogs
 			{
 				ReConnectDialog dlg = new ReConnectDialog(comm);
 				if(dlg.ShowDialog() != DialogResult.Yes)
+				{
+					_rmConnect.Close();
 					return false;
+				}
 				comm = dlg.ComPort;
 				_rmConnect.StartProbeConnection(comm);
 			}
