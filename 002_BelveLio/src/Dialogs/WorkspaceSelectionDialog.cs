@@ -402,6 +402,7 @@ namespace BelveLio.Dialogs
 								Cursor.Current		= Cursors.Default;
 								DialogResult		= DialogResult.Cancel;
 								Close();
+								return;
 							}
 						}
 						// manager knows this workspace, use it
