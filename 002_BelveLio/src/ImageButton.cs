@@ -240,6 +240,7 @@ namespace BelveLio
     protected override void
       OnKeyDown(KeyEventArgs e)
     {
+      base.OnKeyDown(e);
       // Key values 40 and 38 are the down and up arrows; both move forward to the next control.
       if (e.KeyValue == 40 || e.KeyValue == 38) // Down arrow or Up arrow
       {
@@ -454,10 +455,10 @@ namespace BelveLio
       // An explicit background colour wins over the image's corner pixel.
       if (Color.Transparent != _backColor) return _backColor;
 
-      Bitmap bmp = new Bitmap(image);
       // The top-left pixel is taken as the image's background colour. A new bitmap copy is made on
       // each call, which happens twice per transparent paint.
-      return bmp.GetPixel(0, 0);
+      using (Bitmap bmp = new Bitmap(image))
+        return bmp.GetPixel(0, 0);
     }
     #endregion
 
