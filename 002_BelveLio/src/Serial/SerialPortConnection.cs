@@ -201,6 +201,11 @@ namespace BelveLio.Serial {
 				} catch (Exception e) {
 					string msg = e.Message;
 					_logger.Debug ("Exception sending command: " + message + " - " + msg);
+					try {
+						if (_mutx != null) _mutx.ReleaseMutex ();
+					} catch (ApplicationException) {
+						_logger.Debug ("Exception while releasing Mutex3!");
+					}
 					throw;
 				}
 				return true;
@@ -300,7 +305,7 @@ namespace BelveLio.Serial {
 			if (_mutx == null) _mutx = new Mutex ();
 
 			try {
-				if (_receiveThread == null) {
+				if (_receiveThread == null || !_receiveThread.IsAlive) {
 					_receiveThread = new Thread (new ThreadStart (Receive));
 					_receiveThread.Start ();
 					_logger.Debug ("Starting Receive thread.");
