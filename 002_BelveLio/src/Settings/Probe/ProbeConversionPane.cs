@@ -85,6 +85,11 @@ namespace BelveLio.Settings.Probe
             _myPane.AddPropertyDisplayRow("Gage Factor B:", _gageFactorB);
             _myPane.AddPropertyDisplayRow("Gage Offset A:", _gageOffset);
             _myPane.AddPropertyDisplayRow("Gage Offset B:", _gageOffsetB);
+            if (this._probe.Type == ProbeType.IPI_STRING)
+            {
+                _interval.Text = this._probe.Interval.ToString();
+                _myPane.AddPropertyDisplayRow("Interval:", _interval);
+            }
 
             // The height is fitted to the last row plus the bottom inset. It must follow every
             // AddPropertyDisplayRow call.
