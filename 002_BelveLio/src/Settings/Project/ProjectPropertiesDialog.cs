@@ -113,8 +113,8 @@ namespace BelveLio.Settings.Project
 
 
         /// <summary>
-        /// If adding fails, the dialog stays open with no result set. _project is already assigned
-        /// by then, so a later save goes through the edit branch.
+        /// If adding fails, the dialog stays open with no result set. _project is cleared again,
+        /// so a later save retries the add.
         /// </summary>
         protected void SaveProject()
         {
@@ -129,7 +129,7 @@ namespace BelveLio.Settings.Project
                 {
                     WorkspaceManager.getInstance().addProject(this.Project);
                 }
-                catch (CaltetixConfigurationException) { return; }
+                catch (CaltetixConfigurationException) { _project = null; return; }
 
                 this.DialogResult = DialogResult.OK;
             }
