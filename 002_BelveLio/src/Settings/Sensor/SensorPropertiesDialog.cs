@@ -57,7 +57,7 @@ namespace BelveLio.Settings.Sensor
         /// Public constructor to add a new sensor to a string
         /// </summary>
         public SensorPropertiesDialog(TreeNode parentNode, AddressableStringConfig parentConfig)
-            : this(parentNode, parentConfig, 0)
+            : this(parentNode, parentConfig, Int32.MaxValue)
         {
             this.Text = "Add Sensor";
         }
@@ -139,6 +139,8 @@ namespace BelveLio.Settings.Sensor
 
         private void DisplayNextPane()
         {
+            if (_sensorPane.GetType() == typeof(TemperatureCorrectionPane))
+                return;
             TabPage currTabPage = UpdateAndRemovePage();
             // Pages run in this order: general, conversion, units, temperature correction.
             if (_sensorPane.GetType() == typeof(GenericSensorPane))
@@ -164,14 +166,17 @@ namespace BelveLio.Settings.Sensor
 
         private void DisplayPreviousPane()
         {
+            if (_sensorPane.GetType() == typeof(GenericSensorPane))
+                return;
+            // As on a tab change, all sensors are converted before UpdateAndRemovePage stores the
+            // current one as shown, so that one is not converted twice.
+            if ((_sensorPane.GetType() == typeof(TemperatureCorrectionPane)) && (this._isCelsius != ((TemperatureCorrectionPane)_sensorPane).IsCelsius))
+            {
+                this.ConvertTemperatureUnits(!((TemperatureCorrectionPane)_sensorPane).IsCelsius);
+            }
             TabPage currTabPage = UpdateAndRemovePage();
             if (_sensorPane.GetType() == typeof(TemperatureCorrectionPane))
             {
-                if (this._isCelsius != ((TemperatureCorrectionPane)_sensorPane).IsCelsius)
-                {
-                    this.ConvertTemperatureUnits(((TemperatureCorrectionPane)_sensorPane).IsCelsius);
-                }
-
                 MakeNewSensorPane(typeof(UnitsConversionPane), currTabPage);
                 ((UnitsConversionPane)_sensorPane).ConversionDisabled = this._disabConversions;
             }
