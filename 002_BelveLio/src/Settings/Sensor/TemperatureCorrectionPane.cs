@@ -247,9 +247,9 @@ namespace BelveLio.Settings.Sensor
         public override void UpdateSettings()
         {
             _sensor.IsApplyTempCorrection = (_tempCorrectCB.Text == "Enabled" ? 1 : 0) != 0;
-            // Throws FormatException on an empty or non-numeric box, including the empty text
-            // shown for a NaN initial temperature.
-            _sensor.InitialTemp = Double.Parse(_initialTemp.Text);
+            // Throws FormatException on a non-numeric box; the empty text shown for a NaN
+            // initial temperature is stored back as NaN.
+            _sensor.InitialTemp = (_initialTemp.Text.Length == 0) ? Double.NaN : Double.Parse(_initialTemp.Text);
             _sensor.TempFactor = Double.Parse(_thermalFactor.Text);
             _sensor.IsConvertTempToF = ( _tempConvertCB.Text == "Fahrenheit" ? 1 : 0 ) != 0;
         }
