@@ -107,13 +107,14 @@ namespace BelveLio.Settings.Workspace
 		void menuSaveSettings_Click(object sender, EventArgs e)
 		{
 			saveWorkspace();
-			this.Close();
+			if (null != _workspace)
+				this.Close();
 		}
 
 		/// <summary>
 		/// Adds a new workspace when none was given, else updates name and description (and the
 		/// manager's list when the name changed).
-		/// Exceptions from AddWorkspace are ignored. On update only CaltetixConfigurationException
+		/// If AddWorkspace fails, its message is shown and the dialog stays open. On update only CaltetixConfigurationException
 		/// is ignored; any other exception leaves menuSaveSettings_Click before Close.
 		/// </summary>
 		protected void saveWorkspace()
@@ -124,7 +125,11 @@ namespace BelveLio.Settings.Workspace
 				try {
 					WorkspaceManager.getInstance().AddWorkspace(_workspace);
 				}
-				catch (Exception) { }
+				catch (Exception ex)
+				{
+					_workspace = null;
+					errorMessageLabel.Text = ex.Message;
+				}
 			} else
 			{
 				string oldName = _workspace.Name;
