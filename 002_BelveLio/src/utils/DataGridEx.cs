@@ -278,7 +278,7 @@ namespace BelveLio.utils
 			///////
 			this.Refresh();
 			System.Threading.Thread.Sleep(15);
-			// ClearSelection uses this count. Only the DataTable overloads set it.
+			// ClearSelection uses this count when no DataTable is bound. Only the DataTable overloads set it.
 			_rowCount = dt.Rows.Count;
 		}
 
@@ -356,7 +356,11 @@ namespace BelveLio.utils
 
 		public void ClearSelection()
 		{
-			for(int i = 0;i < _rowCount; i++)
+			int count = _rowCount;
+			DataTable src = dataGrid1.DataSource as DataTable;
+			if (src != null)
+				count = src.DefaultView.Count;
+			for(int i = 0;i < count; i++)
 				dataGrid1.UnSelect(i);
 
 			//+3.3.9 - added this to force typo in txtBox is immediate
