@@ -69,8 +69,10 @@ internal class HeaderControl : Control
     {
       borderPen.Dispose();
       textBrush.Dispose();
-      gxOff.Dispose();
-      bitmapOff.Dispose();
+      if (gxOff != null)
+          gxOff.Dispose();
+      if (bitmapOff != null)
+          bitmapOff.Dispose();
     }
 
     /// <summary>
@@ -242,8 +244,8 @@ internal class HeaderControl : Control
             gr.DrawLine(borderPen, previousOffset, 0, previousOffset, base.Height);
             gr.DrawLine(new Pen(System.Drawing.Color.White), previousOffset+1, 0, previousOffset+1, base.Height);
 
-            // Moves past this column and a 1-pixel separator.
-            previousOffset = previousOffset + hdr.Width + 1;
+            // Moves past this column and its separator.
+            previousOffset = previousOffset + hdr.Width + _sepWid;
         }
 
         DrawBorder(gr);
