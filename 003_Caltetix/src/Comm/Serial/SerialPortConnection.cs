@@ -79,6 +79,8 @@ namespace Caltetix.Comm.Serial
                 {
                     Program.Log.Error("Failed trying to open COM Port : " + _port.PortName
                         + "! " + ex.Message);
+                    _wokeUp = false;
+                    return;
                 }
             }
 
@@ -121,6 +123,8 @@ namespace Caltetix.Comm.Serial
 
             // The timer fires every 100 ms. Its _elapsedTime counter assumes that period, so a
             // wake character is written every 2000 ms.
+            if (_wakeUpTimer != null)
+                _wakeUpTimer.Dispose();
             _wakeUpTimer = new System.Threading.Timer(
                 new TimerCallback(this.wakeUpTimer_Tick), null, 0, 100);
 
@@ -636,8 +640,9 @@ namespace Caltetix.Comm.Serial
 
             // The time spent waking is subtracted from the response budget, so the whole call
             // stays within timeOut milliseconds. This value can become negative.
-            _cmdResponseTime = _cmdResponseTime -
-                (int)((DateTime.Now.Ticks - _timeWas) / 10000);
+            if (needWaking)
+                _cmdResponseTime = _cmdResponseTime -
+                    (int)((DateTime.Now.Ticks - _timeWas) / 10000);
 
             if (!_wokeUp)
             {
@@ -664,9 +669,14 @@ namespace Caltetix.Comm.Serial
                 Program.Log.Debug(this.GetType().ToString()
                     + " - (1) Sending command: " + message);
 
-                SendLine(message, "\r");
-
-                _mutx.ReleaseMutex();
+                try
+                {
+                    SendLine(message, "\r");
+                }
+                finally
+                {
+                    _mutx.ReleaseMutex();
+                }
                 if (null == _responseCheckTimer)
                     _responseCheckTimer = new System.Threading.Timer(
                         new TimerCallback(this.responseCheckTimer_Tick), null, 0, 25);
@@ -743,10 +753,15 @@ namespace Caltetix.Comm.Serial
                 Program.Log.Debug(this.GetType().ToString()
                     + " - (2) Sending command: " + message);
 
-                SendLine(message, "\r");
-                _responseReceived = false;
-
-                _mutx.ReleaseMutex();
+                try
+                {
+                    SendLine(message, "\r");
+                    _responseReceived = false;
+                }
+                finally
+                {
+                    _mutx.ReleaseMutex();
+                }
                 if (null == _responseCheckTimer)
                     _responseCheckTimer = new System.Threading.Timer(
                         new TimerCallback(this.responseCheckTimer_Tick), null, 0, 25);
@@ -839,8 +854,14 @@ namespace Caltetix.Comm.Serial
                 Program.Log.Debug(this.GetType().ToString()
                     + " - (3) Sending command: " + message);
 
-                SendLine(message, "\r");
-                _mutx.ReleaseMutex();
+                try
+                {
+                    SendLine(message, "\r");
+                }
+                finally
+                {
+                    _mutx.ReleaseMutex();
+                }
 
                 if (responseChk)
                     EnableResponseChecking();
@@ -878,6 +899,7 @@ namespace Caltetix.Comm.Serial
             Program.Log.Debug("Disposing of _responseCheckTimer");
             if (_responseCheckTimer != null)
                 _responseCheckTimer.Dispose();
+            _responseCheckTimer = null;
 
             Program.Log.Debug("Disposing of _wakeUpTimer");
             if (_wakeUpTimer != null)
@@ -939,6 +961,7 @@ namespace Caltetix.Comm.Serial
                     {
                         System.Threading.Thread.Sleep(5);
                         _receiveLooping = false;
+                        _receiveThread = null;
                     }
 
                     else if (!_collectingData)
