@@ -23,7 +23,7 @@ namespace Caltetix.Model.Array {
 
             int MIN_OFFSET = 0;
             // MIN_OFFSET is the position where the per-channel minimum readings start for the
-            // given sensor count. A count of 3, or any unlisted count, leaves it at 0.
+            // given sensor count. Any unlisted count leaves it at 0.
             switch (sensorCount) {
                 case 2:
                     MIN_OFFSET = 7;
@@ -35,6 +35,7 @@ namespace Caltetix.Model.Array {
                     MIN_OFFSET = 21;
                     break;
                     case 3:
+                    MIN_OFFSET = 8;
                 break;
             }
                         
