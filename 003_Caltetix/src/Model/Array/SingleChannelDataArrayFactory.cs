@@ -230,7 +230,7 @@ namespace Caltetix.Model.Array
             // its incoming format.
             DataArraySingleChannel dataArray = (DataArraySingleChannel)createDataArrayFromDataLoggerMessage(dataLoggerMessage,
                 incomingDateFormat, incomingTimeFormat, hasId, sensors, 1);
-            if (incomingDateFormat != outputDateFormat)
+            if (dataArray != null && incomingDateFormat != outputDateFormat)
             {
                 String outputDate = formatDateInLoggerMessage(incomingDateFormat, outputDateFormat, dataArray.Date);
                 dataArray.Date = outputDate;
