@@ -247,7 +247,7 @@ namespace Caltetix.Model
 
             if ( !loggerListeners.ContainsKey(listenerID) || loggerListeners[listenerID] == null)
             {
-                loggerListeners.Add(listenerID, loggerListener);                
+                loggerListeners[listenerID] = loggerListener;
             }
 
             _listenerMutex.ReleaseMutex();
@@ -502,7 +502,10 @@ namespace Caltetix.Model
             failValue = MakeConnection(connectCfg);
 
             if (0 > failValue)
+            {
+                ClosePort();
                 return false;
+            }
 
             if (0 == failValue)
             {
@@ -1225,7 +1228,7 @@ namespace Caltetix.Model
             var setClock = new Caltetix.Protocol.SetClockCmd(DateTime.Now);
             sendMessageAndWait(setClock, getCommandResponseTolerance());
 
-            if (null == setClock.GetResponse())
+            if (string.IsNullOrEmpty(setClock.GetResponse()))
                 return null;
 
             return setClock.getTime();
@@ -2188,6 +2191,7 @@ namespace Caltetix.Model
         /// </summary>
         protected void sendMessageAndWait(Caltetix.Protocol.LoggerCommand command, int timeoutInSeconds, int numberOfResponses)
         {
+            bool didLock = false;
             try
             {
                 _cmdResponseTime = timeoutInSeconds * 1000;
@@ -2199,8 +2203,10 @@ namespace Caltetix.Model
                 if (null != conn)
                 {
                     _cmdMutex.WaitOne();
+                    didLock = true;
                     _currentRequest = command;
                     _cmdMutex.ReleaseMutex();
+                    didLock = false;
                     Program.Log.Debug(this.GetType().ToString() + ": Sending Command: " + command.toString());
                     conn.Send(command.toString(), _cmdResponseTime, numberOfResponses);
 
@@ -2212,10 +2218,12 @@ namespace Caltetix.Model
                         i = i + 1;
                         Thread.Sleep(responseTimeStep);
                         _cmdMutex.WaitOne();
+                        didLock = true;
                         // The cast holds only for commands built as ComplexLoggerCommand; any
                         // other command throws here and ends up in the catch.
                         numberCompleted = ((Caltetix.Protocol.ComplexLoggerCommand)_currentRequest).Responses.Count;
                         _cmdMutex.ReleaseMutex();
+                        didLock = false;
 
                         if (numberCompleted == numberOfResponses)
                         {
@@ -2228,7 +2236,8 @@ namespace Caltetix.Model
             catch (Exception e)
             {
                 Program.Log.Error(this.GetType().ToString() + ": Event waiting for response has been interrupted" + e.Message);
-                _cmdMutex.ReleaseMutex();
+                if (didLock)
+                    _cmdMutex.ReleaseMutex();
             }
             finally
             {
@@ -2237,6 +2246,7 @@ namespace Caltetix.Model
 
         protected void sendMessageAndWait(string command, int timeoutInSeconds)
         {
+            bool didLock = false;
             long now = 0;
             long timeout = 0;
 
@@ -2249,8 +2259,10 @@ namespace Caltetix.Model
                 {
                     Program.Log.Debug(this.GetType().ToString() + ": sendMessageAndWait: setting request - " + command);
                     _cmdMutex.WaitOne();
+                    didLock = true;
                     _currentRequest = cmd;
                     _cmdMutex.ReleaseMutex();
+                    didLock = false;
 
                     int timeoutMs = timeoutInSeconds * 1000;
                     timeout = timeoutMs * 10000;
@@ -2260,8 +2272,10 @@ namespace Caltetix.Model
                     while (DateTime.Now.Ticks - now < timeout)
                     {
                         _cmdMutex.WaitOne();
+                        didLock = true;
                         testResponse = _currentRequest.GetResponse();
                         _cmdMutex.ReleaseMutex();
+                        didLock = false;
                         if (testResponse != "")
                         {
                             break;
@@ -2276,7 +2290,8 @@ namespace Caltetix.Model
             {
                 Program.Log.Error(this.GetType().ToString() + ": Event "
             + "waiting for response has been interrupted", e.Message);
-                _cmdMutex.ReleaseMutex();
+                if (didLock)
+                    _cmdMutex.ReleaseMutex();
             }
             finally
             {
@@ -2302,6 +2317,7 @@ namespace Caltetix.Model
         /// </summary>
         protected void sendMessageAndWaitForEnter(string command, int timeoutInSeconds)
         {
+            bool didLock = false;
             long now = 0;
             long timeout = 0;
 
@@ -2322,8 +2338,10 @@ namespace Caltetix.Model
                     while (DateTime.Now.Ticks - now < timeout)
                     {
                         _cmdMutex.WaitOne();
+                        didLock = true;
                         testResponse = _currentRequest.GetResponse();
                         _cmdMutex.ReleaseMutex();
+                        didLock = false;
                         if (testResponse != "")
                         {
                             break;
@@ -2337,7 +2355,8 @@ namespace Caltetix.Model
             catch (Exception e)
             {
                 Program.Log.Error(this.GetType().ToString() + ": Event waiting for response has been interrupted: " + e.Message);
-                _cmdMutex.ReleaseMutex();
+                if (didLock)
+                    _cmdMutex.ReleaseMutex();
             }
             finally
             {
