@@ -38,9 +38,9 @@ namespace Caltetix.Model
                 }
                 try
                 {
-                    // Double.Parse uses the current culture, so a value like "1.85" may fail to
-                    // parse where the culture uses a comma as the decimal separator.
-                    double batteryVoltage = Double.Parse(batteryVoltageString);
+                    // The device reports values like "1.85" with a dot as the decimal separator,
+                    // so they are parsed with the invariant culture.
+                    double batteryVoltage = Double.Parse(batteryVoltageString, System.Globalization.CultureInfo.InvariantCulture);
                     if (batteryVoltage < 1.7) // voltage low if it is below 1.7 volts
                         batteryVoltageLow = true;
                 }
