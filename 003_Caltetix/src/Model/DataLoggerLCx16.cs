@@ -46,8 +46,8 @@ namespace Caltetix.Model
             }
 
             // The channel is set to a zero reading of 0, a factor of 1 and an offset of 0, so the
-            // next single read gives the raw value. The adjusted factor worked out above is not
-            // sent in this method.
+            // next single read gives the raw value. The adjusted factor worked out above is sent
+            // back with the real zero reading and offset after the read.
             SetSensorInformationCmd setSensorInfoCmd =
                 new SetSensorInformationCmd(sensorConfig.ChannelNumber, true, SensorModel.getSensorCode(sensorConfig.Model), 0, 1, 0);
 
@@ -66,6 +66,11 @@ namespace Caltetix.Model
                 // arrays that the message conversion returns.
                 testDataArray = dataArrays[sensorConfig.SensorIndex];
             }
+
+            setSensorInfoCmd =
+                new SetSensorInformationCmd(sensorConfig.ChannelNumber, true, SensorModel.getSensorCode(sensorConfig.Model),
+                                                sensorConfig.ZeroReading, convertionFactorGF, sensorConfig.Offset);
+            sendMessageAndWait(setSensorInfoCmd, 5, 2);
 
             stopLogging();
 
