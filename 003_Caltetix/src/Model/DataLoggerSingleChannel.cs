@@ -401,14 +401,14 @@ namespace Caltetix.Model
         }
 
         /// <summary>
-        /// Both revision numbers must be at least their limits, so 6.1 returns -1 because its minor
-        /// revision 1 is below 2.
+        /// Firmware 5.2 and later returns 1.0, so 6.1 also returns 1.0; earlier versions return
+        /// -1.
         /// </summary>
         public override double getZeroReadFormat()
         {
             int majorRev = this.currentFirmwareVersion.MajorRevision;
             int minorRev = this.currentFirmwareVersion.MinorRevision;
-            if ((majorRev >= 5) && (minorRev >= 2))
+            if ((majorRev > 5) || ((majorRev == 5) && (minorRev >= 2)))
                 return 1.0;    // use resistance
             else
                 return -1;    // sensor calibration
