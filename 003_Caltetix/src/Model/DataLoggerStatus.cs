@@ -137,6 +137,9 @@ namespace Caltetix.Model {
             me.ScanInterval = this._scanInterval;
             me.AreLogIntervalsEnabled = this._isLogIntervalsEnabled;
             me.LoggerModel = this._dataLoggerModel;
+            me.LogIntervals = this._logIntervals;
+            me.LoggingStartTime = this._loggingStartTime;
+            me.LoggingStopTime = this._loggingStopTime;
             me._memStatus = this._memStatus;
             me._outputPos = this._outputPos;
             me._userPos = this._userPos;
