@@ -24,7 +24,7 @@ namespace Caltetix.Protocol.Response
         {
             // The reply is valid only if it is exactly the stopped text or contains the
             // next-read-time marker.
-            _isValidResponse = LOGGING_DISABLED.Equals(response) || response.Contains(LOGGING_ENABLED);
+            _isValidResponse = LOGGING_DISABLED.Equals(response) || (response != null && response.Contains(LOGGING_ENABLED));
             // Logging counts as on only for a valid reply that is not the stopped text.
             _isLoggingEnabled = _isValidResponse && !LOGGING_DISABLED.Equals(response);
         }
