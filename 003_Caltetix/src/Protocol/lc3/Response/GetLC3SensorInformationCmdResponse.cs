@@ -83,6 +83,7 @@ namespace Caltetix.Protocol.lc3.Response {
                         // Channel A stores the gage number times 10, e.g. "2A" gives 20. Channel B
                         // stores the number times 10 plus 1, e.g. "9B" gives 91.
                         if (ACharIndx >= 0) {
+                            j = 0;
                             isChanEnabled[j] = true;
                             gageType[j] = int.Parse(gtResponse.Substring(0, ACharIndx))*10;
                         } else if (BCharIndx >= 0) {
@@ -120,7 +121,6 @@ namespace Caltetix.Protocol.lc3.Response {
 
                         // The PA: branch runs only when ZR: is absent, so a line never fills both
                         // coefficient sets.
-                        isPolynomial[j] = true;
                         //end at the char right before "PA:":
                         int_end_str = gtRsp.IndexOf(POLY_A_COEF);
                         gtResponse = gtRsp.Substring(int_start_str, int_end_str - int_start_str).Trim();
@@ -128,6 +128,7 @@ namespace Caltetix.Protocol.lc3.Response {
                         ACharIndx = gtResponse.IndexOf('A');
                         BCharIndx = gtResponse.IndexOf('B');
                         if (ACharIndx >= 0) {
+                            j = 0;
                             isChanEnabled[j] = true;
                             gageType[j] = int.Parse(gtResponse.Substring(0, ACharIndx))*10;
                         } else if (BCharIndx >= 0) {
@@ -135,6 +136,7 @@ namespace Caltetix.Protocol.lc3.Response {
                             isChanEnabled[j] = true;
                             gageType[j] = int.Parse(gtResponse.Substring(0, BCharIndx))*10 + 1;
                         }
+                        isPolynomial[j] = true;
                 
                         //start at the char right after "PA:":
                         int_start_str = int_end_str + POLY_A_COEF.Length;
