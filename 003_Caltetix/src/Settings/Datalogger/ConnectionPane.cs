@@ -124,9 +124,9 @@ namespace Caltetix.Settings.Datalogger
                 // 0.
                 if ((null != _dataLoggerCfg) && (_dataLoggerCfg.ConnNetworkAddress > 0) && (_dataLoggerCfg.ConnNetworkAddress.ToString().Equals(networkAddresses[i])))
                 {
-                    // The address number itself is used as the combo box index, so a stored
-                    // address of 5 selects item 5, whose text is "6".
-                    _x = int.Parse(networkAddresses[i]);
+                    // The combo box index is one less than the address number, so a stored
+                    // address of 5 selects item 4, whose text is "5".
+                    _x = i - 1;
                 }
                 networkAddressesCB.Items.Add( networkAddresses[i] );
             }
@@ -593,12 +593,12 @@ namespace Caltetix.Settings.Datalogger
 
 
         /// <summary>
-        /// This is the combo box index, which by the numbering above is one less than the address
-        /// shown.
+        /// This is the address shown, which by the numbering above is one more than the combo box
+        /// index.
         /// </summary>
         public int getNetworkAddress()
         {
-            return networkAddressesCB.SelectedIndex;
+            return networkAddressesCB.SelectedIndex + 1;
         }
 
         
