@@ -341,9 +341,17 @@ namespace Caltetix.Settings.Datalogger {
 					Cursor.Current = Cursors.Default;
 				}
 				else {
+					string oldName = dataLogger.Name;
+					string oldDescription = dataLogger.Description;
+					DataLoggerModel.DataLoggerModels oldModel = dataLogger.Model;
+					int oldInterval = dataLogger.IntervalLength;
 					try {
 						if(!SetLoggerProperties())		// returns FALSE if invalid settings
 						{
+							dataLogger.Name = oldName;
+							dataLogger.Description = oldDescription;
+							dataLogger.Model = oldModel;
+							dataLogger.IntervalLength = oldInterval;
 							return;
 						}
 						dataLogger.save();
