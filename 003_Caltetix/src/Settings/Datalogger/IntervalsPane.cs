@@ -224,9 +224,9 @@ namespace Caltetix.Settings.Datalogger
             startTimeCheckBox.Text = "Use start time: ";
             stopTimeCheckBox.Text = "Use stop time: ";
 
-            //Default both to disabled
-            startTimeField.Enabled = false;
-            stopTimeField.Enabled = false;
+            //Each field is enabled only when its box is checked
+            startTimeField.Enabled = startTimeCheckBox.Checked;
+            stopTimeField.Enabled = stopTimeCheckBox.Checked;
 
             //Set size
             //the startTime and stopTime elements are of the same size as the 
@@ -483,6 +483,7 @@ namespace Caltetix.Settings.Datalogger
         public override void setErrorMessage(string message)
         {
             errorMessageLabel.Text = message;
+            errorMessageLabel.Visible = true;
         }//setErrorMessage
 
         /// <summary>
@@ -627,10 +628,10 @@ namespace Caltetix.Settings.Datalogger
             {
                 try
                 {
-                    int l = int.Parse(length.Text.Trim());
-                    // The index only advances once the length parses. After a bad length the next
-                    // row's length is paired with the skipped row's iteration box.
+                    // The index advances before parsing, so each length stays paired with its
+                    // own row's iteration box.
                     TextBox iterationTB = logarithmicIntervalIterationsFields[i++];
+                    int l = int.Parse(length.Text.Trim());
                     int iterations = int.Parse(iterationTB.Text.Trim());
 
                     LogarithmicInterval theInterval = new LogarithmicInterval(l, iterations);
@@ -714,6 +715,7 @@ namespace Caltetix.Settings.Datalogger
                 if (l.Iterations > 255)
                 {
                     errorMessageLabel.Text = "Iterations must not exceed 255!";
+                    errorMessageLabel.Visible = true;
                     IsError = true;
                     return;
                 }
