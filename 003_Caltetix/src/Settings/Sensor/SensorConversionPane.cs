@@ -196,9 +196,11 @@ namespace Caltetix.Settings.Sensor
 			_nextBtn.Visible = true;
 			_nextBtn.Enabled = true;
 
-			// If IsLinear is false and the box is already unchecked, no change event fires and
-			// both panels stay visible.
+			// If IsLinear is false and the box is already unchecked, no change event fires, so
+			// the polynomial button and panel visibility are applied directly.
 			_linearRB.Checked = _sensor.IsLinear;
+			_polynomialRB.Checked = !_sensor.IsLinear;
+			if ( !_sensor.IsLinear ) _linearRB_CheckedChanged( _linearRB, EventArgs.Empty );
 
 			this.Controls.Add( errorMessageLabel );
 			this.Visible = true;
