@@ -110,6 +110,7 @@ namespace Caltetix.View.Dialog
             lblProjectNames = new Label();
             Controls.Add(lblProjectNames);
             idField = new TextBox();
+            Controls.Add(idField);
 
             // set the visibility of the controls
             lblProjectNames.Visible = true;
@@ -150,6 +151,8 @@ namespace Caltetix.View.Dialog
                     // inset. For example, a 200-pixel combo at 96 DPI gives a 184-pixel field.
                     idField.Width = projectNameCB.Width - (comboBoxButtonWidth + ScaleX(2));
                     idField.Height = projectNameCB.Height;
+                    idField.Visible = true;
+                    idField.BringToFront();
                     idField.Focus();
                     // The handler is hooked only when new names are allowed, because it copies the
                     // pick into idField, the field SelectedProject reads in that mode.
