@@ -122,6 +122,7 @@ namespace Caltetix.View.Dialog {
       // Sized to the sensor count, so indexes match tab indexes.
       _zeroReads = new string[noTabs];
       _initialTemps = new string[noTabs];
+      _doneZeroRead = false;
 
       this.tabControl1.SelectedIndex = _currentSensorIndex;
       this.tabControl1.Font = new Font(this.Font.Name, this.Font.Size - 2, this.Font.Style);
@@ -140,8 +141,9 @@ namespace Caltetix.View.Dialog {
       // Values come from the logger with "." decimals, so they are parsed as en-US regardless of
       // the user's locale.
       double zeroReading = Double.Parse(_zeroReads[_currentSensorIndex], this._englishCulture);
-      double firstTemp = Double.Parse(_initialTemps[_currentSensorIndex], this._englishCulture);
-      ((ZeroReadPane)this._zeroReadPane).UpdateDisplay(zeroReading.ToString("###0.0###"), firstTemp.ToString("##0.0#"));
+      string firstTemp = _initialTemps[_currentSensorIndex];
+      if ("---" != firstTemp) firstTemp = Double.Parse(firstTemp, this._englishCulture).ToString("##0.0#");
+      ((ZeroReadPane)this._zeroReadPane).UpdateDisplay(zeroReading.ToString("###0.0###"), firstTemp);
     }
     private void UpdateSensor(int sensorIndex) {
       _currentZero = Double.Parse(_zeroReads[sensorIndex], this._englishCulture);
