@@ -385,9 +385,12 @@ namespace Caltetix.View
         {
             // UpdateValues can be re-entered from the TextChanged handler or called from a receive
             // thread. This check lets overlapping calls return early.
-            if(_updatingVals) return;
+            lock(_updateMutex)
+            {
+                if(_updatingVals) return;
 
-            _updatingVals        = true;
+                _updatingVals        = true;
+            }
             _updateMutex.WaitOne();
             try
             {
