@@ -566,10 +566,10 @@ namespace Caltetix.View
                     // The logger config is loaded fresh from its path rather than reusing the
                     // node's Tag object.
                     _currentLoggerConfig = DataLoggerConfig.createFromConfiguration(path);
-                    // The path is cut just before the first occurrence of the logger Id, leaving
+                    // The path is cut just before the last occurrence of the logger Id, leaving
                     // its parent folder. For example, "C:\ws\P1\L2" with Id "L2" gives "C:\ws\P1",
                     // and the project Id becomes "P1".
-                    path = path.Substring(0, path.IndexOf(bco.Id) - 1);
+                    path = path.Substring(0, path.LastIndexOf(bco.Id) - 1);
                     id = path.Substring(path.LastIndexOf("\\") + 1);
                     
                     _currentProjectConfig = _currentWorkspaceConfig.GetProject(id);
@@ -596,7 +596,7 @@ namespace Caltetix.View
                     path = ((SensorConfig) bco).FullPath;
                     // A sensor's parent folder is its logger. Here path becomes the logger's
                     // folder and id the logger Id, as in the example above.
-                    path = path.Substring(0, path.IndexOf(bco.Id) - 1);
+                    path = path.Substring(0, path.LastIndexOf(bco.Id) - 1);
                     id = path.Substring(path.LastIndexOf("\\") + 1);
 
                     DataLoggerConfig dlc = null;
@@ -660,7 +660,7 @@ namespace Caltetix.View
             _currentLoggerConfig = dlc;
             Navigator.setCurrentDataLogger(_currentLoggerConfig);
             
-            path = path.Substring(0, path.IndexOf(id) - 1);
+            path = path.Substring(0, path.LastIndexOf(id) - 1);
             id = path.Substring(path.LastIndexOf("\\") + 1);
 
             _currentProjectConfig = _currentWorkspaceConfig.GetProject(id);
