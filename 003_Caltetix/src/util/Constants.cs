@@ -323,6 +323,10 @@ namespace Caltetix.Settings.Datalogger {
             // A separate panel makes the time buttons exclusive of the date buttons.
             Panel timeFormatPanel = new Panel();
             timeFormatPanel.Size = new System.Drawing.Size(250, 125);
+            timeFormatPanel.Location = new System.Drawing.Point(0, 110);
+            timeFormat0RB.Location = new System.Drawing.Point(0, 0);
+            timeFormat1RB.Location = new System.Drawing.Point(0, 30);
+            timeFormat2RB.Location = new System.Drawing.Point(0, 60);
             timeFormatPanel.Controls.Add(this.timeFormat0RB);
             timeFormatPanel.Controls.Add(this.timeFormat1RB);
             timeFormatPanel.Controls.Add(this.timeFormat2RB);
@@ -337,6 +341,11 @@ namespace Caltetix.Settings.Datalogger {
                 && dataLoggerConfig.OutputDateFormat == JallaNix.Workspace.Conversions.DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY;
             Panel dateFormatPanel = new Panel();
             dateFormatPanel.Size = new System.Drawing.Size(250, 100);            
+            dateFormatPanel.Location = new System.Drawing.Point(0, 0);
+            dateFormatJulianRB.Location = new System.Drawing.Point(0, 0);
+            dateFormatMMDDRB.Location = new System.Drawing.Point(0, 25);
+            dateFormatDDMMRB.Location = new System.Drawing.Point(0, 50);
+            dateFormatISORB.Location = new System.Drawing.Point(0, 75);
             dateFormatPanel.Controls.Add(this.dateFormatJulianRB);
             dateFormatPanel.Controls.Add(this.dateFormatMMDDRB);
             dateFormatPanel.Controls.Add(this.dateFormatDDMMRB);
