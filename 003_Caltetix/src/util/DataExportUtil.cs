@@ -74,10 +74,11 @@ namespace Caltetix.util
 		/// </summary>
 		public DataExportUtility(DataLogger dataLogger, DateFormat.Type dateFormatOverride)
 		{
-            // This constructor sets neither the output formats nor the separator, so those fields
-            // keep their defaults.
+            // This constructor sets the date format from the override but neither the time format
+            // nor the separator, so those fields keep their defaults.
             this.dataLogger = dataLogger;
             this.dateFormatOverride = dateFormatOverride;
+            this.formatDate = dateFormatOverride;
 		}
 
 		public void exportDataFile(string sourceFile, string destinationFile, string colHeader, MetaData metaData)
@@ -86,6 +87,8 @@ namespace Caltetix.util
             // rows are copied and both files are closed, in that order.
             dataLogger.initializeDataOutput();
 			openDestinationFile(destinationFile, colHeader, metaData);
+			if (null == _destinationFileHandler)
+				return;
 			readDataFile(sourceFile);
 			cleanup();
 		}
