@@ -109,6 +109,9 @@ namespace JallaNix.Workspace.AppPrefs
 					case "lastSensorId":
 						_lastSensorId = setting.GetAttributeValue(CFG_VALUE);
 						break;
+					case "showTemperatureGage":
+						_showTemperatureGage = setting.GetAttributeValue(CFG_VALUE).ToLower() == Boolean.TrueString.ToLower();
+						break;
 					// A preference named "invalid" is dropped and so is not written back on Save.
 					case "invalid":
 						break;
@@ -168,6 +171,7 @@ namespace JallaNix.Workspace.AppPrefs
 			SetPreference(configuration, "lastProject", _lastProject);
 			SetPreference(configuration, "lastProbeId", _lastProbeId);
 			SetPreference(configuration, "lastSensorId", _lastSensorId);
+			SetPreference(configuration, "showTemperatureGage", _showTemperatureGage.ToString());
 			foreach (KeyValuePair<string, string> kvp in _genericPrefs)
 			{
 				SetPreference(configuration, kvp.Key, kvp.Value);
