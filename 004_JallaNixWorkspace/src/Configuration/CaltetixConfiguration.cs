@@ -336,15 +336,8 @@ namespace JallaNix.Workspace.Configuration
 
             // initialize is only so useful, we are going to create a new configuration here
 
-            if (null == _probeConfig)
-            {
-                _probeConfig = ConfigUtils.createNewConfiguration(
-                    probeConfigPath, PROBE_CONFIG_FILE, "configuration");
-            }
-            else
-            {
-                _probeConfig.Settings["configuration"].RemoveChildren();
-            }
+            _probeConfig = ConfigUtils.createNewConfiguration(
+                probeConfigPath, PROBE_CONFIG_FILE, "configuration");
 
             // Saving as new always resets the creation date to now.
             DateCreated = getCurrentDate();
