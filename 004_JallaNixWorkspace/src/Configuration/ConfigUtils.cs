@@ -81,7 +81,7 @@ namespace JallaNix.Workspace.Configuration
 			double val;
 			try
 			{
-				val = paramConfigs[0].DoubleValue;
+				val = paramConfigs.Count > 0 ? paramConfigs[0].DoubleValue : defaultVal;
 			}
 			catch (FormatException)
 			{
@@ -96,7 +96,7 @@ namespace JallaNix.Workspace.Configuration
 			int val;
 			try
 			{
-				val = paramConfigs[0].IntValue;
+				val = paramConfigs.Count > 0 ? paramConfigs[0].IntValue : defaultVal;
 			}
 			catch (FormatException)
 			{
@@ -111,7 +111,7 @@ namespace JallaNix.Workspace.Configuration
 			Boolean val;
 			try
 			{
-				val = paramConfigs[0].BoolValue;
+				val = paramConfigs.Count > 0 ? paramConfigs[0].BoolValue : defaultVal;
 			}
 			catch (FormatException)
 			{
