@@ -278,13 +278,13 @@ namespace JallaNix.Workspace.Configuration
 			}
 		}
 		/// <summary>
-		/// The copy shares the same Xmlconfig as this object, so saving either one writes the same
-		/// file. OrdinalPosition is not copied.
+		/// The copy has no Xmlconfig of its own until saveAsNewConfiguration is called, so it never
+		/// writes this object's file. OrdinalPosition is not copied.
 		/// </summary>
 		public HoleConfig Clone(String newId)
 		{
 			HoleConfig cloneConfig = new HoleConfig(newId);
-			cloneConfig._holeConfig = _holeConfig;
+			cloneConfig._holeConfig = null;
 			cloneConfig.Name = Name;
 			cloneConfig.Description = Description;
 			cloneConfig.DateCreated = DateCreated;
