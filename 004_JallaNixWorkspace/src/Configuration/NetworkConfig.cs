@@ -288,15 +288,16 @@ namespace JallaNix.Workspace.Configuration
 			// Position 0 is already first, so only later loggers move.
 			if (projectConfig.OrdinalPosition > 0)
 			{
+				int index = this._orderedList.IndexOf(projectConfig);
 				//first remove the probe
 				this._orderedList.Remove(projectConfig);
 				//decrease its ordinal position
 				int newPosition = projectConfig.OrdinalPosition - 1;
-				// The list is not re-sorted here; only the ordinal changes and the logger goes to
-				// the list end.
+				// The list is not re-sorted here; the ordinal changes and the logger goes one place
+				// earlier in the list.
 				projectConfig.SetOrdinal(newPosition);
 				//re-add the probe
-				this._orderedList.Add(projectConfig);
+				this._orderedList.Insert(Math.Max(0, index - 1), projectConfig);
 			}
 		}
 
@@ -310,6 +311,7 @@ namespace JallaNix.Workspace.Configuration
 					//temporarily store the Probe
 					ProjectChildConfig ts = (ProjectChildConfig)loggerConfig;
 
+					int index = this._orderedList.IndexOf(loggerConfig);
 					//first remove the probe
 					this._orderedList.Remove((DataLoggerConfig)ts);
 	
@@ -318,7 +320,7 @@ namespace JallaNix.Workspace.Configuration
 					//increase its ordinal position
 					loggerConfig.SetOrdinal(newPosition);
 					//re-add the probe
-					this._orderedList.Add(loggerConfig);
+					this._orderedList.Insert(Math.Min(index + 1, this._orderedList.Count), loggerConfig);
 				}
 				catch (IndexOutOfRangeException)
 				{
