@@ -97,6 +97,7 @@ namespace JallaNix.Workspace.Configuration
                 {
                     String fullPath = FullPath + id;
                     Xmlconfig logger = ConfigUtils.getConfiguration(fullPath, DATA_LOGGER_CONFIG_FILE);
+                    if (null == logger) continue;
                     String name   = logger.Settings[CFG_NAME].Value;
                     String desc   = logger.Settings[CFG_DESCRIPTION].Value;
                     String model  = logger.Settings[CFG_MODEL].Value;
@@ -564,17 +565,18 @@ namespace JallaNix.Workspace.Configuration
         /// <param name="childConfig">child node here is the actual hole configuration.</param>
         public void moveChildNodeUp(ProjectChildConfig childConfig)
         {
-            // The child is re-appended at the end of the list, and only its OrdinalPosition
-            // records the move. The child already holding the lower ordinal is not shifted, so
-            // ordinal 3 moved up becomes 2 alongside the existing 2.
+            // The child is re-inserted one place earlier in the list; save() renumbers ordinals
+            // from list order.
             if (childConfig.OrdinalPosition > 0)
             {
+                int index = _orderedList.IndexOf(childConfig);
                 _orderedList.Remove(childConfig);
 
                 int pos = childConfig.OrdinalPosition - 1;
                 childConfig.SetOrdinal(pos);
 
-                _orderedList.Add(childConfig);
+                if (index < 0) _orderedList.Add(childConfig);
+                else _orderedList.Insert(Math.Max(index - 1, 0), childConfig);
             }
         }
 
@@ -600,9 +602,8 @@ namespace JallaNix.Workspace.Configuration
 
                     childConfig.SetOrdinal(pos);
 
-                    // As in moveChildNodeUp, the child ends up last in the list; only the ordinal
-                    // carries its new place.
-                    _orderedList.Add(childConfig);
+                    // The child is re-inserted one place later in the list, or stays last.
+                    _orderedList.Insert(Math.Min(pos, _orderedList.Count), childConfig);
                 }
                 catch (IndexOutOfRangeException)
                 {
