@@ -372,15 +372,8 @@ namespace JallaNix.Workspace.Configuration
         {
             //if user tries to set a second primitive of the same type
             //then interrogation will fail.  to fix this, sensorConfig.Settings[CFG_CONFIGURATION].RemoveChildren();  should be used to nuke existing primitives
-            if (null == sensorConfig)
-            {
-                sensorConfig = ConfigUtils.createNewConfiguration(
-                    sensorConfigPath, SENSOR_CONFIG_FILE, "configuration");
-            }
-            else
-            {
-                sensorConfig.Settings["configuration"].RemoveChildren();
-            }
+            sensorConfig = ConfigUtils.createNewConfiguration(
+                sensorConfigPath, SENSOR_CONFIG_FILE, "configuration");
 
             //refresh the creation date
             DateCreated = getCurrentDate();
