@@ -164,12 +164,9 @@ namespace JallaNix.Workspace.Configuration
         private void FillProjectList(ProjectConfig project)
         {
             // Places the project at its stored ordinal, or at the next free slot after it if that
-            // slot is taken. An ordinal beyond the array goes to the first free slot.
+            // slot is taken. An ordinal at or beyond the end of the array goes to the first free slot.
             int ordinal = project.OrdinalPosition;
-            // An ordinal equal to Count takes the else branch, so the search starts past the end
-            // and the write below is out of range. That throws IndexOutOfRangeException, which the
-            // caller catches.
-            if (ordinal > this.orderedList.Count())
+            if (ordinal >= this.orderedList.Count())
             {
                 int index = 0;
                 // Scans for the first null slot. If every slot is full, this runs past the end and
@@ -180,11 +177,12 @@ namespace JallaNix.Workspace.Configuration
             }
             else
             {
-                while (ordinal < this.orderedList.Count() && this.orderedList[ordinal++] != null)
-                    ;
-                // The loop post-increments once beyond the slot it stops at, so this steps back to
-                // the free slot found.
-                ordinal--;
+                while (ordinal < this.orderedList.Count() && this.orderedList[ordinal] != null)
+                    ordinal++;
+                // No free slot after the stored ordinal: take the first free slot. If every slot is
+                // full, the index is -1 and the write below throws IndexOutOfRangeException.
+                if (ordinal == this.orderedList.Count())
+                    ordinal = Array.IndexOf(this.orderedList, null);
             }
             this.orderedList[ordinal] = project;
             project.SetOrdinal(ordinal);
@@ -234,6 +232,7 @@ namespace JallaNix.Workspace.Configuration
 
             // Appends at the end, so the new project's ordinal equals the old list length. For
             // example, with 3 projects the new one gets ordinal 3.
+            if (null == this.orderedList) this.orderedList = new ProjectConfig[0];
             ProjectConfig[] tempList = new ProjectConfig[this.orderedList.Length + 1];
             int i = 0;
             for (; i < this.orderedList.Length; ++i)
@@ -535,8 +534,10 @@ namespace JallaNix.Workspace.Configuration
                 workspaceConfiguration.Save(workspaceConfiguration.GetPath()
                         + workspaceConfiguration.GetFile());
             }
-            catch (CaltetixConfigurationException)
+            catch (CaltetixConfigurationException e)
             {
+                Log.Error("Error saving workspace configuration: " + e.Message);
+                throw;
             }
         }
 
