@@ -89,11 +89,10 @@ namespace JallaNix.Workspace.Manager
                         }
                         else if ((name == wc.Name) && (wc.Name != "")  && (wc.Id != ""))
                         {
-                            _currentWorkspace = wc;
-                            // This constructor stops reading at the first valid current workspace,
-                            // so later entries are never added to _workspaces and drop out of the
-                            // list of names.
-                            break;
+                            // The first valid current workspace wins; reading continues so later
+                            // entries are still added to _workspaces.
+                            if (_currentWorkspace == null)
+                                _currentWorkspace = wc;
                         }
                         else
                         {
@@ -155,7 +154,7 @@ namespace JallaNix.Workspace.Manager
                         }
                         else if ((name == wc.Name) && (wc.Name != "") && (wc.Id != ""))
                         {
-                            // Unlike the single-file constructor, this one keeps scanning so every
+                            // Like the single-file constructor, this one keeps scanning so every
                             // workspace is listed. The first valid current workspace wins, and
                             // later ones flagged current are ignored.
                             if (_currentWorkspace == null)
@@ -276,7 +275,7 @@ namespace JallaNix.Workspace.Manager
             // The folder always comes from the running assembly's location, so any folder in
             // configFile is discarded and only its file name is kept. The conversions file is also
             // read from that folder.
-            string configPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase); 
+            string configPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); 
             configFile = configFile.Substring(index + 1);
             Xmlconfig configFromFile = ConfigUtils.createNewConfiguration(configPath, configFile, "configuration");
 
@@ -664,6 +663,10 @@ namespace JallaNix.Workspace.Manager
                     factor = Convert.ToDouble(ConfigUtils.GetConfigString(config, CFG_CONV_FACTOR), new System.Globalization.CultureInfo("en-US"));
                 }
                 catch (System.ArgumentException)
+                {
+                    continue; // skip invalid stuff
+                }
+                catch (System.FormatException)
                 {
                     continue; // skip invalid stuff
                 }
