@@ -132,7 +132,7 @@ namespace Caltetix.Model
                 try
                 {
                     // Readings below 1.7 count as low; 1.7 itself does not.
-                    if (double.Parse(batteryVoltageString) < 1.7)
+                    if (double.Parse(batteryVoltageString, System.Globalization.CultureInfo.InvariantCulture) < 1.7)
                         isBatteryVoltageLow = true;
                 }
                 catch (Exception ex)
