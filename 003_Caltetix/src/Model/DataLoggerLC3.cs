@@ -238,7 +238,7 @@ namespace Caltetix.Model
                 }
                 try
                 {
-                    double d = Double.Parse(voltage);
+                    double d = Double.Parse(voltage, System.Globalization.CultureInfo.InvariantCulture);
                     if (d < ALKALINE_MIDBAND_LOW_VOLTS)
                         isLowVoltage = true;
                 }
