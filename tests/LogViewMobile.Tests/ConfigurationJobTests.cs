@@ -284,6 +284,24 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void EditLoggerShowsTheStoredNetworkAddress()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                DataLoggerConfig saved = tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+                saved.ConnNetworkAddress = 32;
+                saved.save();
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                {
+                    TreeNode loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+                    using (DataLoggerPropertiesDialog dialog = new DataLoggerPropertiesDialog(mainForm.ProjectExplorer.CurrentLoggerConfig, loggerNode.Parent, (ProjectConfig)loggerNode.Parent.Tag))
+                        Assert.Equal("32", ((ComboBox)Field(Field(dialog, "connectionPane"), "networkAddressesCB")).Text);
+                }
+            }
+        }
+
+        [Fact]
         public void EditedIntervalReachesTheLoggerUsedToConnect()
         {
             using (TestWorkspace tw = new TestWorkspace())
