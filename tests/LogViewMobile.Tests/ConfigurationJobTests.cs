@@ -302,6 +302,30 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void RejectedLoggerEditLeavesTheLoggerAsItWas()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                {
+                    TreeNode loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+                    using (DataLoggerPropertiesDialog dialog = new DataLoggerPropertiesDialog(mainForm.ProjectExplorer.CurrentLoggerConfig, loggerNode.Parent, (ProjectConfig)loggerNode.Parent.Tag))
+                    {
+                        // a new name with an interval below the LC2x4's 10 s: Save refuses, then Cancel
+                        ((GeneralInfoPane)Field(dialog, "generalInfoPane")).setDataLoggerName("L1b");
+                        object intervals = Field(dialog, "intervalsPane");
+                        ((RadioButton)Field(intervals, "singleIntervalRB")).Checked = true;
+                        ((TextBox)Field(intervals, "singleIntervalLength")).Text = "5";
+                        Call(dialog, "saveDataLogger");
+                    }
+                    Assert.Equal("L1", mainForm.ProjectExplorer.CurrentLoggerConfig.Name);
+                }
+            }
+        }
+
+        [Fact]
         public void EditedIntervalReachesTheLoggerUsedToConnect()
         {
             using (TestWorkspace tw = new TestWorkspace())
