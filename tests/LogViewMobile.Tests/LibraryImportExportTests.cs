@@ -116,5 +116,24 @@ namespace LogViewMobile.Tests
                 Assert.Equal(1.25, imported.GageFactorA);
             }
         }
+
+        [Fact]
+        public void ProbeLibraryImportsAsCurrentWhereNoLibraryIsCurrent()
+        {
+            AddProbeLibrary(_tw.Manager, _sharedDir, "Library 1");
+            new ImportExport(_tw.Manager, "", _exportDir).ExportProbeLibrary(_sharedDir);
+
+            // a handheld without any probe library
+            using (TestWorkspace other = new TestWorkspace())
+            {
+                string otherShared = other.Root + "\\Shared\\";
+                ImportExport import = new ImportExport(other.Manager, "", _exportDir + "Library 1.gple");
+
+                Assert.True(import.ImportProbeLibrary(true, otherShared));
+
+                Assert.Same(other.Manager.GetProbeLibrary("Library 1"), other.Manager.CurrentProbLib);
+                Assert.False(Directory.Exists(otherShared + "_tmpProbeLib"));
+            }
+        }
     }
 }
