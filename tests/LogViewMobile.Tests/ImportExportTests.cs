@@ -77,6 +77,24 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void LoggerImportOfAProjectArchiveLeavesNoTempFolder()
+        {
+            _tw.AddWorkspace("Site A");
+            ProjectConfig from = _tw.AddProject(ProjectConfig.generateNewId(), "Dam");
+            ProjectConfig to = _tw.AddProject("proj_target", "Weir");
+            DataLoggerConfig logger = LoggerWithData(from);
+            ClosingMessageBoxes(() => new ImportExport(_tw.Manager, from.Id, _exportDir).ExportProject());
+            ClosingMessageBoxes(() => new ImportExport(_tw.Manager, from.Id, _exportDir).ExportDataLogger(logger.Id));
+
+            // the project archive holds no logger folder; the logger archive chosen next still imports
+            ClosingMessageBoxes(() => new ImportExport(_tw.Manager, to.Id, _exportDir + "Dam.lvpe").ImportDatalogger());
+            Assert.False(Directory.Exists(to.FullPath + "_tmpLogger"));
+            ClosingMessageBoxes(() => new ImportExport(_tw.Manager, to.Id, _exportDir + "Logger 1.lvde").ImportDatalogger());
+
+            AssertLoggerWithData(to.getDataLoggers()[0]);
+        }
+
+        [Fact]
         public void ExportedProjectImportsIntoAnotherWorkspace()
         {
             _tw.AddWorkspace("Site A");
