@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -104,6 +105,35 @@ namespace LogViewMobile.Tests
                 Assert.Equal("12:56:14", viewer.Arrays[1][2]);
                 Assert.Equal("2", viewer.Arrays[1][7]);
                 viewer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ViewerReadsTheDataFileOfALoggerWithADotInItsNameInAGermanCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (TestWorkspace tw = new TestWorkspace())
+                {
+                    // a line as writeData writes it for a logger named Pz.1
+                    string file = tw.Root + "\\Pz.1_20261213_120000.dat";
+                    Caltetix.util.DataFileHandler writer = new Caltetix.util.DataFileHandler(file, true);
+                    writer.writeLine("Pz.1,2026347,12:55:14,3.30,22.9,2492.452,20.9,1");
+                    writer.close();
+
+                    string[] header = "Logger ID,Julian Date,Time,Battery (V),Logger Temp.,Reading1,Temp.1,Array #".Split(',');
+                    BelveLio.Dialogs.DataViewer viewer = new BelveLio.Dialogs.DataViewer(file, "Pz.1", header, new[] { 65, 70, 50, 70, 82, 55, 55, 50 }, ',');
+
+                    Assert.Equal("Pz.1", viewer.Arrays[0][0]);
+                    Assert.Equal("2492,5", viewer.Arrays[0][5]);
+                    viewer.Dispose();
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
