@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using BelveLio.Dialogs;
 using BelveLio.utils;
 using Xunit;
@@ -63,6 +66,33 @@ namespace LogViewMobile.Tests
                 Assert.Equal("L1_20260301_080000.dat", list.Rows.Rows[0][0]);
                 Assert.Equal("L1_20260101_080000.dat", list.Rows.Rows[1][0]);
             }
+        }
+
+        [Fact]
+        public void ExtendedExportWritesDecimalPointsInAGermanCulture()
+        {
+            string source = _data + "S1_20260201.dat";
+            File.WriteAllText(source, "02/01/2026,08:00:00,2492.452,20.9,1.5\n");
+            // as the library example's Export Extended: date, time, reading, temperature, result
+            MetaData metaData = new MetaData(new string[] { "String Name: S1," }, "Date,Time,Reading,Temperature,Result", ",,digits,C,", "MM/dd/yyyy", "HH:mm:ss");
+            metaData.Delimiter = ",";
+            metaData.ObjectType = "String";
+            metaData.ObjectName = "S1";
+            metaData.RawReadStartCol = 2;
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (ExtendedFormattingDlg dlg = new ExtendedFormattingDlg(new List<string> { source }, new List<string> { _data + "S1_20260201.gkn" }, metaData))
+                    typeof(ExtendedFormattingDlg).GetMethod("menuSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { "", "S1,2026,32,8,0,0,2492.5,20.9,1.5" }, File.ReadAllLines(_data + "S1_20260201.CSV"));
         }
 
         [Fact]
