@@ -60,5 +60,35 @@ namespace LogViewMobile.Tests
                 Assert.Null(tw.Reload());
             }
         }
+
+        [Fact]
+        public void ProjectLoadsWhenALoggerFolderIsGone()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                DataLoggerConfig logger = tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+                Directory.Delete(logger.FullPath, true);
+
+                ProjectConfig[] projects = tw.Reload().CurrentWorkspace.getProjects();
+                Assert.Equal("Dam", projects[0].Name);
+                Assert.Empty(projects[0].getDataLoggers());
+            }
+        }
+
+        [Fact]
+        public void ConversionWithAnEmptyFactorIsSkipped()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                int count = tw.Reload().Conversions.Count;
+                string file = tw.Root + "\\AppData\\logViewConversions.xml";
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<conversions>",
+                    "<conversions><conversion><type value=\"PRESSURE\" /><from value=\"psi\" /><to value=\"kPa\" /><factor value=\"\" /></conversion>"));
+
+                Assert.Equal(count, tw.Reload().Conversions.Count);
+            }
+        }
     }
 }
