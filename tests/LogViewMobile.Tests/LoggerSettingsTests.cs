@@ -73,6 +73,33 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void ZeroReadDialogChangesTabAfterAReadingInAnEarlierDialog()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("WS");
+                DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+                SensorConfig sensor = new SensorConfig("G0000000002");
+                sensor.Name = "Channel2";
+                sensor.IsSensorEnabled = true;
+                cfg.AddSensor(sensor, false);
+                sensor.save();
+                // the last dialog took its zero reading on the first tab
+                Type dialogType = typeof(Caltetix.View.Dialog.ZeroReadDialog);
+                dialogType.GetField("_currentSensorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+                dialogType.GetField("_doneZeroRead", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+                using (Caltetix.View.Dialog.ZeroReadDialog dialog = new Caltetix.View.Dialog.ZeroReadDialog(DataLoggerFactory.createDataLogger(cfg)))
+                {
+                    System.Windows.Forms.TabControl tabs = (System.Windows.Forms.TabControl)dialogType.GetField("tabControl1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+                    // as a click on the second tab
+                    tabs.SelectedIndex = 1;
+                    dialogType.GetMethod("tabControl1_SelectedIndexChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { tabs, EventArgs.Empty });
+                    Assert.Equal(1, tabs.SelectedTab.Controls.Count);
+                }
+            }
+        }
+
+        [Fact]
         public void SetTimeSetsTheLoggerClock()
         {
             using (TestWorkspace tw = new TestWorkspace())
