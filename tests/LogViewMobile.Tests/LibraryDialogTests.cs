@@ -61,6 +61,64 @@ namespace LogViewMobile.Tests
             }
         }
 
+        static AddressableStringConfig AddString(ProjectConfig project)
+        {
+            using (AddrStringPropertiesDialog dialog = new AddrStringPropertiesDialog(Node(project)))
+            {
+                ((TextBox)Field(dialog, "_nameField")).Text = "String A";
+                ConfigurationJobTests.Call(dialog, "SaveString");
+                return dialog.AddrString;
+            }
+        }
+
+        // "Add Sensor" on a string that already holds a sensor appends one and leaves the first as it was
+        [Fact]
+        public void AddASecondSensorToAString()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                AddressableStringConfig added = AddString(tw.AddProject("proj_1", "Dam"));
+                for (int i = 1; i <= 2; i++)
+                {
+                    using (SensorPropertiesDialog dialog = new SensorPropertiesDialog(Node(added), added))
+                    {
+                        SensorConfig sensor = ((List<SensorConfig>)Field(dialog, "_sensors"))[0];
+                        sensor.OutputCalcType = OutputCalculation.Type.R1_MINUS_R0;
+                        sensor.GageFactor = i;
+                        Assert.True((bool)ConfigurationJobTests.Call(dialog, "SaveSensor"));
+                    }
+                }
+
+                Assert.Equal(2, added.SensorList.Count);
+                Assert.Equal(1, added.SensorList[0].GageFactor);
+            }
+        }
+
+        // Fahrenheit picked on the temperature page, then Previous: 20 degrees C is kept as 68 degrees F
+        [Fact]
+        public void SwitchToFahrenheitThenPreviousConvertsTheInitialTempOnce()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                AddressableStringConfig added = AddString(tw.AddProject("proj_1", "Dam"));
+                using (SensorPropertiesDialog dialog = new SensorPropertiesDialog(Node(added), added))
+                {
+                    SensorConfig sensor = ((List<SensorConfig>)Field(dialog, "_sensors"))[0];
+                    sensor.InitialTemp = 20;
+                    // general, conversion, units, then the temperature page
+                    for (int i = 0; i < 3; i++)
+                        ConfigurationJobTests.Call(dialog, "DisplayNextPane");
+                    ((ComboBox)Field(Field(dialog, "_sensorPane"), "_tempConvertCB")).Text = "Fahrenheit";
+                    ConfigurationJobTests.Call(dialog, "DisplayPreviousPane");
+
+                    Assert.True(sensor.IsConvertTempToF);
+                    Assert.Equal(68, sensor.InitialTemp, 6);
+                }
+            }
+        }
+
         [Fact]
         public void AddAndEditALibraryProbe()
         {
