@@ -167,6 +167,29 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // a name already taken fails the add; the dialog stays open and the next name is added
+        [Fact]
+        public void AddProjectAfterATakenName()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                tw.AddProject("proj_1", "Dam");
+                using (ProjectPropertiesDialog dialog = new ProjectPropertiesDialog(new TreeNode("Site A")))
+                {
+                    ((TextBox)Field(dialog, "_nameField")).Text = "Dam";
+                    Call(dialog, "SaveProject");
+                    ((TextBox)Field(dialog, "_nameField")).Text = "Weir";
+                    Call(dialog, "SaveProject");
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+
+                ProjectConfig[] projects = tw.Reload().CurrentWorkspace.getProjects();
+                Assert.Equal(2, projects.Length);
+                Assert.Equal("Weir", projects[1].Name);
+            }
+        }
+
         [Theory]
         [InlineData(DataLoggerModel.DataLoggerModels.LC1)]
         [InlineData(DataLoggerModel.DataLoggerModels.LC2)]
