@@ -325,13 +325,13 @@ namespace BelveLio.Dialogs
 								// The button order fixes the results through ShowOptionsDialog's
 								// position table: Import returns OK, Rename returns Yes, Try Again
 								// returns No and Cancel returns Cancel.
-								string[] buFolderBrowserSeperator = {"Import", "Rename", "Try Again", "Cancel"};
+								string[] buttonsText = {"Import", "Rename", "Try Again", "Cancel"};
 								string msg = _appName + " has detected a workspace (" + wkConfig.Name +") in the folder:\n\""
 									+ wkspcPath + "\".\nPress \"Import\" to add the existing workspace to the current config.\n"
 									+ "Press \"Rename\" to rename the existing workspace then import it.\n"
 									+ "Press \"Try Again\" to select another folder.\n";
 								ShowOptionsDialog opt	= new ShowOptionsDialog(msg, "Workspace exists!",
-									buFolderBrowserSeperator, 0, 0);
+									buttonsText, 0, 0);
 
 								DialogResult dorr		= opt.ShowDialog();
 								opt.Dispose();
