@@ -58,12 +58,12 @@ namespace Caltetix.Protocol.lc2 {
         /// </summary>
         public override string toString() {            
             string decFormat = "0.0#####";
-            CultureInfo invariantCulture=new CultureInfo("en-US");
+            CultureInfo englishCulture=new CultureInfo("en-US");
             StringBuilder tmpCmd = new StringBuilder(GetId());
             tmpCmd.Append(_sensorModel).Append(SEPARATOR);
-            tmpCmd.Append(value_1.ToString(decFormat, invariantCulture)).Append(SEPARATOR);
-            tmpCmd.Append(value_2.ToString(decFormat, invariantCulture)).Append(SEPARATOR);
-            tmpCmd.Append(value_3.ToString(decFormat, invariantCulture));
+            tmpCmd.Append(value_1.ToString(decFormat, englishCulture)).Append(SEPARATOR);
+            tmpCmd.Append(value_2.ToString(decFormat, englishCulture)).Append(SEPARATOR);
+            tmpCmd.Append(value_3.ToString(decFormat, englishCulture));
             return tmpCmd.ToString();
         }
     }

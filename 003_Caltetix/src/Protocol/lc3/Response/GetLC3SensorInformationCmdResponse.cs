@@ -27,7 +27,7 @@ namespace Caltetix.Protocol.lc3.Response {
                     
             // en-US culture so that "1.008494e+000" parses with a dot as the decimal mark,
             // whatever the PC locale.
-            System.Globalization.CultureInfo invariantCulture = new System.Globalization.CultureInfo("en-US");
+            System.Globalization.CultureInfo englishCulture = new System.Globalization.CultureInfo("en-US");
 
             string  gtResponse;
 
@@ -101,7 +101,7 @@ namespace Caltetix.Protocol.lc3.Response {
                         // Values use exponent notation, e.g. "-1.66e+007" parses to -16600000.
                         zeroReading[j] = double.Parse(
                                    gtRsp.Substring(int_start_str, int_end_str - int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
                 
                         //start at the char right after "GF:":
                         int_start_str = int_end_str + GAGE_FACTOR.Length;
@@ -109,13 +109,13 @@ namespace Caltetix.Protocol.lc3.Response {
                         int_end_str = gtRsp.IndexOf(GAGE_OFFSET);
                         gageFactor[j] = double.Parse(
                                    gtRsp.Substring(int_start_str, int_end_str - int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
 
                         //start at the char right after "GO:":
                         int_start_str = int_end_str + GAGE_OFFSET.Length;
                         gageOffset[j] = double.Parse(
                                    gtRsp.Substring(int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
 
                    } else if (gtRsp.Contains(POLY_A_COEF)) {
 
@@ -144,7 +144,7 @@ namespace Caltetix.Protocol.lc3.Response {
                         int_end_str = gtRsp.IndexOf(POLY_B_COEF);
                         polyAcoef[j] = double.Parse(
                                    gtRsp.Substring(int_start_str, int_end_str - int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
                 
                         //start at the char right after "PB:":
                         int_start_str = int_end_str + POLY_B_COEF.Length;
@@ -152,13 +152,13 @@ namespace Caltetix.Protocol.lc3.Response {
                         int_end_str = gtRsp.IndexOf(POLY_C_COEF);
                         polyBcoef[j] = double.Parse(
                                    gtRsp.Substring(int_start_str, int_end_str - int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
                 
                         //start at the char right after "PC:":
                         int_start_str = int_end_str + POLY_C_COEF.Length;
                         polyCcoef[j] = double.Parse(
                                    gtRsp.Substring(int_start_str).Trim(),
-                                   invariantCulture);
+                                   englishCulture);
 
                     } else {
                         isValidResponse = false;
