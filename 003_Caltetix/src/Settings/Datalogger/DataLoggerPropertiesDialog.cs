@@ -274,11 +274,11 @@ namespace Caltetix.Settings.Datalogger {
 			}
 			else {
 				string dataLoggerModel = generalInfoPane.getLoggerModel() ;
-				DataLoggerModel.DataLoggerModels datalogger_id = DataLoggerModel.FromType(dataLoggerModel);
+				DataLoggerModel.DataLoggerModels loggerModel = DataLoggerModel.FromType(dataLoggerModel);
 				// The pane being opened gets the model currently chosen on the General tab, so a
 				// model change there reaches each other pane when it is shown.
 				DialogPane destDpane = (DialogPane) tabControl1.TabPages[tabControl1.SelectedIndex].Controls[0];
-				destDpane.setLoggerModel(datalogger_id);
+				destDpane.setLoggerModel(loggerModel);
 				_prevIndex = tabControl1.SelectedIndex;
 				_settingTab = false;
 			}
