@@ -263,36 +263,36 @@ namespace JallaNix.Workspace.Configuration
         /// <summary>
         /// Adds a new modem to this project
         /// </summary>
-        /// <param name="hole">The modem to add</param>
-        public void AddModem(ModemConfig hole)
+        /// <param name="modem">The modem to add</param>
+        public void AddModem(ModemConfig modem)
         {
-            if ((null == hole.Id) || (hole.Id.Length == 0))
+            if ((null == modem.Id) || (modem.Id.Length == 0))
             {
                 throw new CaltetixConfigurationException("Invalid Modem ID!");
             }
 
-            if (_modemList.ContainsKey(hole.Id))
+            if (_modemList.ContainsKey(modem.Id))
             {
-                throw new CaltetixConfigurationException("Modem with ID: " + hole.Id + " already exists");
+                throw new CaltetixConfigurationException("Modem with ID: " + modem.Id + " already exists");
             }
 
             // Name uniqueness is checked among modems only.
-            foreach (ModemConfig holec in _modemList.Values)
+            foreach (ModemConfig modemc in _modemList.Values)
             {
-                if (holec.Name.Equals(hole.Name))
+                if (modemc.Name.Equals(modem.Name))
                 {
-                    throw new CaltetixConfigurationException("Modem with name: " + hole.Name + " already exists");
+                    throw new CaltetixConfigurationException("Modem with name: " + modem.Name + " already exists");
                 }
             }
 
-            hole.saveAsNewConfiguration(FullPath + hole.Id);
-            _modemList.Add(hole.Id, hole);
+            modem.saveAsNewConfiguration(FullPath + modem.Id);
+            _modemList.Add(modem.Id, modem);
             int pos = _orderedList.Count;
-            _orderedList.Add(hole);
-            hole.SetOrdinal(pos);
+            _orderedList.Add(modem);
+            modem.SetOrdinal(pos);
 
             ConfigSetting child = _projectConfiguration.Settings["modems/modem##"];
-            child["id"].Value = hole.Id;
+            child["id"].Value = modem.Id;
 
             try
             {
