@@ -182,10 +182,10 @@ namespace Caltetix.util
         }//readDataFile
 
 		/// <summary>
-		/// Output one file per dat file for Valritro GKSoft_j947
+		/// Output one file per dat file for VDV GKSoft_j947
 		/// Must be txt to match the existing dat file for the channel
 		/// </summary>
-		public bool writeValritroHeaderFile(string destFileName, string header)
+		public bool writeVdvHeaderFile(string destFileName, string header)
 		{
 			bool success = false;
 			// The header is always split on commas, whatever separator is configured.

@@ -721,7 +721,7 @@ namespace Caltetix.View.Dialog
                         exporter.exportDataFile(sourceFileName, destFileName, headerLine, null);
 
                         //Should write the vdv header file.
-                        exporter.writeValritroHeaderFile(destFileName, headerLine);
+                        exporter.writeVdvHeaderFile(destFileName, headerLine);
 
                     }else
                     {
