@@ -18,7 +18,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-    // J1-J9, J26: the configuration jobs through the dialogs' save code and the handlers' calls,
+    // The configuration jobs through the dialogs' save code and the handlers' calls,
     // each checked by loading the files again as the next start does.
     public class ConfigurationJobTests
     {

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-    // J17 collect, J18 view a data file, J19 export a data file.
+    // Collect, view a data file, export a data file.
     public class DataJobTests
     {
         static readonly BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;

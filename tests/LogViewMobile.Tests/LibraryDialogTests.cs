@@ -9,7 +9,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-    // Issue 15, jobs 1, 4 and 5: the saves of 002's probe, string and string-sensor dialogs, each
+    // The saves of BelveLio's probe, string and string-sensor dialogs, each
     // checked by loading the files again. The dialogs get the tree node a caller hands them.
     public class LibraryDialogTests
     {

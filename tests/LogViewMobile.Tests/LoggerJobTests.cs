@@ -14,7 +14,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-	// J10 connect/disconnect, J11 logging, J12 monitoring, J24 terminal window: the DataLogger calls
+	// Connect/disconnect, logging, monitoring, terminal window: the DataLogger calls
 	// MainForm's worker threads and the Monitor/TerminalWindow make, against the stand-in.
 	public class LoggerJobTests
 	{

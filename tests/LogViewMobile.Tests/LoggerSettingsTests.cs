@@ -11,7 +11,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-    // J13 zero reading, J14 set time, J15 reset memory, J16 upload settings, as the Datalogger and
+    // Zero reading, set time, reset memory, upload settings, as the Datalogger and
     // File menus run them on the logger the Navigator holds.
     public class LoggerSettingsTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace LogViewMobile.Tests
 {
-    // J0: the program starts on the workspace it finds on disk.
+    // The program starts on the workspace it finds on disk.
     public class StartTests
     {
         [Fact]
