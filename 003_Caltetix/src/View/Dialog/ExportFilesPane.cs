@@ -235,9 +235,9 @@ namespace Caltetix.View.Dialog
                 List<ConfigSetting> dataFileList = _dataFileHistory.Settings["Files"].GetNamedChildren("File");
                 foreach (ConfigSetting setting in dataFileList )
                 {
-                    string fileName = (string)setting["FileName"].Value;
-                    string collectedDate = GetFileDateAndTime((string)setting["CollectDate"].Value);   //collected
-                    string exportDate = GetFileDateAndTime((string)setting["ExportDate"].Value);       //last export
+                    string fileName = setting["FileName"].Value;
+                    string collectedDate = GetFileDateAndTime(setting["CollectDate"].Value);   //collected
+                    string exportDate = GetFileDateAndTime(setting["ExportDate"].Value);       //last export
 					DataFile df = new DataFile(fileName, collectedDate, exportDate);
 					_files.Add(df);
 					DataRow dRow = _dataTab.NewRow();
