@@ -972,7 +972,7 @@ namespace Caltetix.Comm.Serial
 
                             // Null characters are skipped, on top of DiscardNull, so they never
                             // reach the response text.
-                            if (charIn.Equals((Char)'\x0000'))
+                            if (charIn.Equals('\x0000'))
                                 continue;
 
                             strData = strData + charIn.ToString();
@@ -1017,7 +1017,7 @@ namespace Caltetix.Comm.Serial
                                 }
 
                                 // Line feeds are dropped. A carriage return ends a data row.
-                                if (charIn.Equals((Char)'\n'))
+                                if (charIn.Equals('\n'))
                                     continue;
                                 else if (charIn.Equals('*'))
                                 {
@@ -1030,7 +1030,7 @@ namespace Caltetix.Comm.Serial
                                         break;
                                     }
                                 }
-                                else if (charIn.Equals((Char)'\r'))
+                                else if (charIn.Equals('\r'))
                                 {
                                     // The echoed command is not stored as a data row. Empty rows
                                     // are stored.
