@@ -170,7 +170,7 @@ namespace Caltetix.Model
         /// </summary>
         public override DataArray convertMessageToDataArrayForStorage(String message)
         {
-            return (DataArray)dataArrayFactory.createDataArrayFromDataLoggerMessage(message, getCurrentDateFormat(),
+            return dataArrayFactory.createDataArrayFromDataLoggerMessage(message, getCurrentDateFormat(),
                 getCurrentTimeFormat(), default(DateFormat.Type), default(TimeFormat.Type), hasId(), getSensors(), 2);
         }
 
