@@ -2367,7 +2367,7 @@ namespace Caltetix.View
                // The workspace is searched by the ID the device reports. When a match is found,
                // the explorer and Navigator are switched to that configuration and the connect
                // runs again on the same thread.
-               DataLoggerConfig currentLogger = (DataLoggerConfig)Program.Instance.WorkspaceMgr.CurrentWorkspace.findDataLogger( tmpStr );
+               DataLoggerConfig currentLogger = Program.Instance.WorkspaceMgr.CurrentWorkspace.findDataLogger( tmpStr );
                if( null == currentLogger )
                {
                   Cursor.Current = Cursors.Default;
