@@ -92,7 +92,7 @@ namespace JallaNix.Workspace.Configuration
 		private void FillProbeList(ProbeConfig probe)
 		{
 			int listPos = probe.OrdinalPosition;
-			while (((ProbeConfig[]) _orderedList)[listPos++] != null)
+			while (_orderedList[listPos++] != null)
 			{
 				//skip the occupied entries up to the first free list entry
 			}
