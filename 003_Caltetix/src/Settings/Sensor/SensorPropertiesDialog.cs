@@ -133,7 +133,7 @@ namespace Caltetix.Settings.Sensor
                 // rather than adding copies.
                 _sensors.Add(sc.clone(sc.Id));
             }
-            switch (((DataLoggerModel.DataLoggerModels)_parentDataLogger.Model))
+            switch (_parentDataLogger.Model)
             {
                 case DataLoggerModel.DataLoggerModels.LC2:
                 case DataLoggerModel.DataLoggerModels.LC1:
