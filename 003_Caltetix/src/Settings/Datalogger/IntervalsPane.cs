@@ -493,10 +493,9 @@ namespace Caltetix.Settings.Datalogger
         private void controlLogarithmicIntervalInput(bool enable)
         {
             // Falls back to LOGGER_MODEL_5100C when there is no config.
-            var logger = (DataLoggerModel.DataLoggerModels)
-                (_dataLoggerCfg == null ? 
+            var logger = _dataLoggerCfg == null ? 
                 DataLoggerModel.DataLoggerModels.LC2 : 
-                _dataLoggerCfg.Model);
+                _dataLoggerCfg.Model;
 
             // Both cases do the same thing, so the model has no effect on which fields are
             // enabled.
