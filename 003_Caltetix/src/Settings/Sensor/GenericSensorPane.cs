@@ -177,7 +177,7 @@ namespace Caltetix.Settings.Sensor
             _genSetsPane.AddPropertyDisplayRow("Description: ", _descriptionField);
             // _descriptionField.Font differs from normal font, so size it from the name field
             _genSetsPane.AccumulatedHite -= _descriptionField.Height;
-            _descriptionField.Height = (int)(_nameField.Height*2);
+            _descriptionField.Height = _nameField.Height*2;
             _genSetsPane.AccumulatedHite += _descriptionField.Height;
             
             _genSetsPane.AddPropertyDisplayRow("Sensor ID:", _idField);
