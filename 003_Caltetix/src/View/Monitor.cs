@@ -287,7 +287,7 @@ namespace Caltetix.View
 		private int ScaleX(int val)
 		{
 			// Truncates toward zero. For example, 5 * 1.5 gives 7.
-			return (int)((float)val * this._factorX);
+			return (int)(val * this._factorX);
 		}
 
 		/// <summary>
@@ -297,7 +297,7 @@ namespace Caltetix.View
 		/// <returns></returns>
 		private int ScaleY(int val)
 		{
-			return (int)((float)val * this._factorY);
+			return (int)(val * this._factorY);
 		}
 
         /// <summary>
