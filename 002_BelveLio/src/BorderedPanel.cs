@@ -345,7 +345,7 @@ namespace BelveLio
                 tmpY = _HeightAllStatFlds + (pad * (totFields - 1 + (tmpY1 - 1)));
                 // A reduced gap fits, so the first row starts at 1.75 gaps below the title, e.g.
                 // gap 8 gives 14 px.
-                labTop = (int)((double)pad * 1.75);
+                labTop = (int)(pad * 1.75);
             }
 
             top = top + labTop;

@@ -132,7 +132,7 @@ namespace Caltetix.Settings.Sensor
             _tempCorrectionPane.Xpad = _xPad;
             _tempCorrectionPane.Ypad = _yPad;
             // account for the title line
-            _tempCorrectionPane.InitialPad = (int)((double)_yPad * 2.25);
+            _tempCorrectionPane.InitialPad = (int)(_yPad * 2.25);
             _tempCorrectionPane.InterPad = ScaleY(5);
             _tempCorrectionPane.ValueWidth = ScaleX(75);
             _tempCorrectionPane.CtrlHite = ScaleY(18);
