@@ -374,7 +374,7 @@ namespace BelveLio
                 {
                     if (null == cnt.Tag)
                     {
-                        cnt.Width = (int)(this.Width - (lab.Right + (tmpX1 * 3) + (_imageButton1.Width)));
+                        cnt.Width = this.Width - (lab.Right + (tmpX1 * 3) + (_imageButton1.Width));
                         _imageButton1.Left = cnt.Right + tmpX1;
                         _imageButton1.Top = cnt.Top;
                         _imageButton1.Tag = cnt;
@@ -384,7 +384,7 @@ namespace BelveLio
                     else
                     {
                         // Not Taken - just picker .. have to stretch
-                        cnt.Width = (int)(this.Width - (lab.Right + (tmpX1 * 2)));
+                        cnt.Width = this.Width - (lab.Right + (tmpX1 * 2));
 
                     }
                 }

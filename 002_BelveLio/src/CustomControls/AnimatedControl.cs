@@ -132,8 +132,8 @@ namespace BelveLio.CustomControls
             if (null == _bitmaps)
             {
                 // Source rectangle within the strip. Frame 2 of 32-pixel frames starts at x = 64.
-                int offset      = iframe * (int)_frameWidth;
-                Rectangle dst   = new Rectangle(offset, 0, (int)_frameWidth, _bitmap.Height);
+                int offset      = iframe * _frameWidth;
+                Rectangle dst   = new Rectangle(offset, 0, _frameWidth, _bitmap.Height);
                 // Scaled drawing stretches the frame to the control bounds captured at start.
                 // Unscaled drawing copies it at its own size to the top-left corner.
                 if (_scale)
