@@ -636,7 +636,7 @@ namespace BelveLio
             string selectedTxt = ((Control)sender).Text;
             // Only rows added with an int Tag hook this handler, so the unboxing holds.
             int temp = (int)((Control)sender).Tag;
-            string labelTxt = ((Control)((StatusField)statusFields[temp]).Label).Text;
+            string labelTxt = ((StatusField)statusFields[temp]).Label.Text;
             StatusEventArgs se = new StatusEventArgs(labelTxt, selectedTxt);
             if (ConfigParameterSelectEvent != null) ConfigParameterSelectEvent(this, se);
         }
