@@ -113,7 +113,7 @@ namespace LogViewMobile.Tests
 					Assert.True(logger.connect());
 					Assert.True(logger.isModelMatchingConfiguration());
 					Assert.False(logger.isIdMatchingConfiguration());
-					Assert.Equal("L2", ((DataLoggerConfig)tw.Manager.CurrentWorkspace.findDataLogger(logger.getId())).Name);
+					Assert.Equal("L2", tw.Manager.CurrentWorkspace.findDataLogger(logger.getId()).Name);
 					logger.disconnect();
 				}
 			}
