@@ -308,12 +308,9 @@ namespace JallaNix.Workspace.Configuration
 			{
 				try
 				{
-					//temporarily store the Probe
-					ProjectChildConfig ts = (ProjectChildConfig)loggerConfig;
-
 					int index = this._orderedList.IndexOf(loggerConfig);
 					//first remove the probe
-					this._orderedList.Remove((DataLoggerConfig)ts);
+					this._orderedList.Remove(loggerConfig);
 	
 					//store the new position
 					int newPosition = loggerConfig.OrdinalPosition + 1;
