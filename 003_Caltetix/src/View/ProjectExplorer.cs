@@ -752,9 +752,8 @@ namespace Caltetix.View
                 ((ProjectConfig) e.Node.Tag).IsExpanded = false;
             else if (((BaseConfigObject) e.Node.Tag).ConfigType == ConfigurationType.WORKSPACE)
 			{
-				// 0 is WRKSPC_CLOSED_IMG.
-				e.Node.ImageIndex = 0;
-				e.Node.SelectedImageIndex = 0;
+				e.Node.ImageIndex = WRKSPC_CLOSED_IMG;
+				e.Node.SelectedImageIndex = WRKSPC_CLOSED_IMG;
 			}
         }
 
@@ -771,9 +770,8 @@ namespace Caltetix.View
                     ((ProjectConfig) e.Node.Tag).IsExpanded = true;
                 break;
                 case ConfigurationType.WORKSPACE:
-					// 4 is WRKSPC_OPEN_IMG.
-					e.Node.ImageIndex = 4;
-					e.Node.SelectedImageIndex = 4;
+					e.Node.ImageIndex = WRKSPC_OPEN_IMG;
+					e.Node.SelectedImageIndex = WRKSPC_OPEN_IMG;
 				break;
 				case ConfigurationType.DATA_LOGGER:
                     // Sensors are loaded only for a logger that is not the current one, and only
