@@ -375,10 +375,10 @@ namespace Caltetix.Comm.Serial
             // starting at tick 0. A fifth due attempt gives up instead.
             if ((_elapsedTime % 2000) == 0)
             {
-                if (++_wakeUpCount > 4)
+                if (++_wakeUpCount > CONNECTION_ATTEMPTS)
                 {
                     _wokeUp = false;
-                    Program.Log.Debug ("Tried " + 4 + " times to wake up logger!");
+                    Program.Log.Debug ("Tried " + CONNECTION_ATTEMPTS + " times to wake up logger!");
                     _responseText = "";
 
                     if (_wakeUpTimer != null)
