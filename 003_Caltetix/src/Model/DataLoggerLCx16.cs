@@ -51,7 +51,7 @@ namespace Caltetix.Model
             SetSensorInformationCmd setSensorInfoCmd =
                 new SetSensorInformationCmd(sensorConfig.ChannelNumber, true, SensorModel.getSensorCode(sensorConfig.Model), 0, 1, 0);
 
-            sendMessageAndWait(setSensorInfoCmd, 5, 2);
+            sendMessageAndWait(setSensorInfoCmd, MessageProtocol.MAX_COMMAND_TIMEOUT, 2);
 
             DataArray testDataArray = null;
             ReadSingleArrayCmd singleArrayCmd = new ReadSingleArrayCmd();
@@ -70,7 +70,7 @@ namespace Caltetix.Model
             setSensorInfoCmd =
                 new SetSensorInformationCmd(sensorConfig.ChannelNumber, true, SensorModel.getSensorCode(sensorConfig.Model),
                                                 sensorConfig.ZeroReading, convertionFactorGF, sensorConfig.Offset);
-            sendMessageAndWait(setSensorInfoCmd, 5, 2);
+            sendMessageAndWait(setSensorInfoCmd, MessageProtocol.MAX_COMMAND_TIMEOUT, 2);
 
             stopLogging();
 
@@ -104,7 +104,7 @@ namespace Caltetix.Model
                 {
                     setSensorInfoCmd =
                         new SetSensorInformationCmd(sensorInfo.ChannelNumber, true, SensorModel.getSensorCode(sensorInfo.Model), 0, convertionFactor, 0);
-                    sendMessageAndWait(setSensorInfoCmd, 5, 2);
+                    sendMessageAndWait(setSensorInfoCmd, MessageProtocol.MAX_COMMAND_TIMEOUT, 2);
                 }
             }
 
@@ -150,7 +150,7 @@ namespace Caltetix.Model
                     setSensorInfoCmd =
                         new SetSensorInformationCmd(sensorInfo.ChannelNumber, true, SensorModel.getSensorCode(sensorInfo.Model),
                                                         sensorInfo.ZeroReading, convertionFactorGF, sensorInfo.Offset);               
-                    sendMessageAndWait(setSensorInfoCmd, 5, 2);
+                    sendMessageAndWait(setSensorInfoCmd, MessageProtocol.MAX_COMMAND_TIMEOUT, 2);
                 }
             }
            
