@@ -1314,20 +1314,17 @@ namespace Caltetix.View
 
             UpdateButton( _connectMe,  Caltetix.Properties.Resources.IMG_DISCONNECT_BIG, "Disconnect" );
 
-            // tStrs is the same array object as _loggerMenuText, not a copy. Changes to it stay in
-            // place for later menu rebuilds.
-            string[] tStrs = _loggerMenuText;
-            tStrs[0] = DISCONNECT;
+            _loggerMenuText[0] = DISCONNECT;
             // With logging off (StopLogging clears the flag before it sets CONNECTED, often
             // within one tick), the Log button and menu go back to "start".
             if( !_loggingEnabled )
                   {
                UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_START, "Log" );
-               tStrs[1] = LOGGING_START;
+               _loggerMenuText[1] = LOGGING_START;
                   }
             tempStatus = statii.IDLE;
 
-            RefreshLoggerSubMenuItems( tStrs );
+            RefreshLoggerSubMenuItems( _loggerMenuText );
             EnableDisableLoggerFunctions( true );
             MonitorEnableDisab( false );
 
@@ -1349,12 +1346,11 @@ namespace Caltetix.View
             _deviceConnected = false;
             _loggingEnabled = false;
             tempStatus = statii.IDLE;         //7/24/12, this was causing thread lock
-            string[] tstrs = _loggerMenuText;
 
             UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_START, "Log" );
-            tstrs[1] = LOGGING_START;
-            tstrs[0] = CONNECT;
-            RefreshLoggerSubMenuItems( tstrs );
+            _loggerMenuText[1] = LOGGING_START;
+            _loggerMenuText[0] = CONNECT;
+            RefreshLoggerSubMenuItems( _loggerMenuText );
             //
             EnableDisableLoggerFunctions( false );
             MonitorEnableDisab( false );
@@ -1440,9 +1436,8 @@ namespace Caltetix.View
             statusLabel.Visible = false;
 
             //update button / menu
-            string[] tempStrs = _loggerMenuText;
-            tempStrs[2] = STOP_MONITORING;
-            RefreshLoggerSubMenuItems( tempStrs );
+            _loggerMenuText[2] = STOP_MONITORING;
+            RefreshLoggerSubMenuItems( _loggerMenuText );
             ShowOrHideProjectExplorer( false );
             if( null != _borderedPanel1 )
                _borderedPanel1.Visible = false;
@@ -1455,9 +1450,8 @@ namespace Caltetix.View
             // clears the flag before it sets LOGGING, often within one tick).
             if( !_monitoringEnabled )
                   {
-               tempStrs = _loggerMenuText;
-               tempStrs[2] = START_MONITORING;
-               RefreshLoggerSubMenuItems( tempStrs );
+               _loggerMenuText[2] = START_MONITORING;
+               RefreshLoggerSubMenuItems( _loggerMenuText );
 
                if( null != _monitorPanel )
                      {
@@ -1483,9 +1477,8 @@ namespace Caltetix.View
             tempStatus = statii.IDLE;
 
             //update button / menu
-            tempStrs = _loggerMenuText;
-            tempStrs[1] = LOGGING_STOP;
-            RefreshLoggerSubMenuItems( tempStrs );
+            _loggerMenuText[1] = LOGGING_STOP;
+            RefreshLoggerSubMenuItems( _loggerMenuText );
 
             UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_STOP, "Stop Log" );
             MonitorEnableDisab( true );
@@ -2116,9 +2109,8 @@ namespace Caltetix.View
          _currentDataLogger = Navigator.CurrentDataLogger;
          if( null == _currentDataLogger )  
          {
-                  string[] tempStrs = _loggerMenuText;
-                  tempStrs[1] = LOGGING_START;
-                  RefreshLoggerSubMenuItems( tempStrs );
+                  _loggerMenuText[1] = LOGGING_START;
+                  RefreshLoggerSubMenuItems( _loggerMenuText );
             statusLabel.Text = "No logger selected!";
          }
          else
