@@ -591,14 +591,14 @@ namespace Caltetix.View
          _connectMe.Visible = true;
          _connectMe.Enabled = false;
          _connectMe.Click += new EventHandler( _connectMe_Click );
-         _buttonSpaces[ 0 ] = _connectMe.Width; 
+         _buttonSpaces[ BTN_CONNECT ] = _connectMe.Width; 
          // 
          _logMe = new ImageButton( false, "Stop Log", Caltetix.Properties.Resources.IMG_LOGGING_DISAB, FactorX, FactorY );
          this.Controls.Add( _logMe );
          _logMe.Visible = true;
          _logMe.Enabled = false;
          _logMe.Click += new EventHandler( _logMe_Click );
-         _buttonSpaces[ 1 ] = _logMe.Size.Width; 
+         _buttonSpaces[ BTN_LOG ] = _logMe.Size.Width; 
          //
          _logMe.Background = System.Drawing.Color.White;
          // 
@@ -607,14 +607,14 @@ namespace Caltetix.View
          _monitorMe.Visible = true;
          _monitorMe.Enabled = false;
          _monitorMe.Click += new EventHandler( _monitorMe_Click  );
-         _buttonSpaces[ 2 ] = _monitorMe.Size.Width; 
+         _buttonSpaces[ BTN_MONITOR ] = _monitorMe.Size.Width; 
          //
          _collectMe = new ImageButton( false, "Collect", Caltetix.Properties.Resources.IMG_DWNLD_DISAB_BIG, FactorX, FactorY );
          this.Controls.Add( _collectMe );
          _collectMe.Visible = true;
          _collectMe.Enabled = false;
          _collectMe.Click += new EventHandler( _collectMe_Click  );
-         _buttonSpaces[ 3 ] = _collectMe.Size.Width; 
+         _buttonSpaces[ BTN_COLLECT ] = _collectMe.Size.Width; 
 
          _connectMe.UpdateText( "Connect" );
          _logMe.UpdateText( "Log" );
@@ -633,16 +633,16 @@ namespace Caltetix.View
       private void AlignButtons( int padX, int btnTop  )
             {
          int nextW = padX;
-         _connectMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[0] - _connectMe.Width)/2),
+         _connectMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[BTN_CONNECT] - _connectMe.Width)/2),
                               btnTop ); 
-         nextW += _buttonSpaces[0];
-         _logMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[1] - _logMe.Width)/2), 
+         nextW += _buttonSpaces[BTN_CONNECT];
+         _logMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[BTN_LOG] - _logMe.Width)/2), 
                               btnTop ); 
-         nextW += _buttonSpaces[1];
-         _monitorMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[2] - _monitorMe.Width)/2),
+         nextW += _buttonSpaces[BTN_LOG];
+         _monitorMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[BTN_MONITOR] - _monitorMe.Width)/2),
                               btnTop ); 
-         nextW += _buttonSpaces[2];
-         _collectMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[3] - _collectMe.Width)/2),
+         nextW += _buttonSpaces[BTN_MONITOR];
+         _collectMe.Location = new System.Drawing.Point( nextW + ((_buttonSpaces[BTN_COLLECT] - _collectMe.Width)/2),
                               btnTop ); 
                } /* ---------------------------------------------------------------------------- */
       /// <summary>
