@@ -1314,13 +1314,13 @@ namespace Caltetix.View
 
             UpdateButton( _connectMe,  Caltetix.Properties.Resources.IMG_DISCONNECT_BIG, "Disconnect" );
 
-            _loggerMenuText[0] = DISCONNECT;
+            _loggerMenuText[MNU_CONNECT] = DISCONNECT;
             // With logging off (StopLogging clears the flag before it sets CONNECTED, often
             // within one tick), the Log button and menu go back to "start".
             if( !_loggingEnabled )
                   {
                UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_START, "Log" );
-               _loggerMenuText[1] = LOGGING_START;
+               _loggerMenuText[MNU_LOGGING] = LOGGING_START;
                   }
             tempStatus = statii.IDLE;
 
@@ -1348,8 +1348,8 @@ namespace Caltetix.View
             tempStatus = statii.IDLE;         //7/24/12, this was causing thread lock
 
             UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_START, "Log" );
-            _loggerMenuText[1] = LOGGING_START;
-            _loggerMenuText[0] = CONNECT;
+            _loggerMenuText[MNU_LOGGING] = LOGGING_START;
+            _loggerMenuText[MNU_CONNECT] = CONNECT;
             RefreshLoggerSubMenuItems( _loggerMenuText );
             //
             EnableDisableLoggerFunctions( false );
@@ -1436,7 +1436,7 @@ namespace Caltetix.View
             statusLabel.Visible = false;
 
             //update button / menu
-            _loggerMenuText[2] = STOP_MONITORING;
+            _loggerMenuText[MNU_MONITOR] = STOP_MONITORING;
             RefreshLoggerSubMenuItems( _loggerMenuText );
             ShowOrHideProjectExplorer( false );
             if( null != _borderedPanel1 )
@@ -1450,7 +1450,7 @@ namespace Caltetix.View
             // clears the flag before it sets LOGGING, often within one tick).
             if( !_monitoringEnabled )
                   {
-               _loggerMenuText[2] = START_MONITORING;
+               _loggerMenuText[MNU_MONITOR] = START_MONITORING;
                RefreshLoggerSubMenuItems( _loggerMenuText );
 
                if( null != _monitorPanel )
@@ -1477,7 +1477,7 @@ namespace Caltetix.View
             tempStatus = statii.IDLE;
 
             //update button / menu
-            _loggerMenuText[1] = LOGGING_STOP;
+            _loggerMenuText[MNU_LOGGING] = LOGGING_STOP;
             RefreshLoggerSubMenuItems( _loggerMenuText );
 
             UpdateButton( _logMe,  Caltetix.Properties.Resources.IMG_LOGGING_STOP, "Stop Log" );
@@ -2109,7 +2109,7 @@ namespace Caltetix.View
          _currentDataLogger = Navigator.CurrentDataLogger;
          if( null == _currentDataLogger )  
          {
-                  _loggerMenuText[1] = LOGGING_START;
+                  _loggerMenuText[MNU_LOGGING] = LOGGING_START;
                   RefreshLoggerSubMenuItems( _loggerMenuText );
             statusLabel.Text = "No logger selected!";
          }
