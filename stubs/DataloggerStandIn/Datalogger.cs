@@ -46,7 +46,7 @@ namespace DataloggerStandIn
     public class Datalogger
     {
         // "DF<code>"/"TF<code>" and the names in "Date format is ..."/"Time format is ...",
-        // indexed by code: the same as 004's Conversions/DateFormat and TimeFormat.
+        // indexed by code: the same as JallaNixWorkspace's Conversions/DateFormat and TimeFormat.
         static readonly string[] DATE_FORMATS = { "YYYY,DDD", "YYYY,MM,DD" };
         static readonly string[] TIME_FORMATS = { "HHMM,SS", "HH,MM,SS" };
         const string BANNER = "Hello. Press ? for Help.";

@@ -22,11 +22,11 @@ namespace LogViewMobile.Tests
         public TestWorkspace()
         {
             string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(repo, "003_Caltetix")))
+            while (!Directory.Exists(Path.Combine(repo, "Caltetix")))
                 repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
             string data = Root + "\\AppData\\";
             Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(repo, "003_Caltetix", "logViewConversions.xml"), data + "logViewConversions.xml");
+            File.Copy(Path.Combine(repo, "Caltetix", "logViewConversions.xml"), data + "logViewConversions.xml");
             Manager = WorkspaceManager.initializeConfiguration(data + "logViewConfig.xml", data + "logViewConversions.xml");
         }
 
