@@ -275,6 +275,62 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // a new LC2x4 logger with no sensors yet
+        static void AddNewLogger(TestWorkspace tw)
+        {
+            tw.AddWorkspace("Site A");
+            ProjectConfig project = tw.AddProject("proj_1", "Dam");
+            DataLoggerConfig cfg = new DataLoggerConfig("L1", project.FullPath + "L1");
+            cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
+            project.addDataLogger(cfg);
+        }
+
+        // Add Sensors on the logger, on the temperature page, every channel at 20 degrees C
+        static SensorPropertiesDialog TemperaturePage(MainForm mainForm)
+        {
+            TreeNode loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+            SensorPropertiesDialog dialog = new SensorPropertiesDialog(loggerNode, mainForm.ProjectExplorer.CurrentLoggerConfig);
+            foreach (SensorConfig sensor in (List<SensorConfig>)Field(dialog, "_sensors"))
+                sensor.InitialTemp = 20;
+            // general, conversion, units, then the temperature page
+            for (int i = 0; i < 3; i++)
+                Call(dialog, "_sensorPane_NextButtonClick", dialog, EventArgs.Empty);
+            ((ComboBox)Field(Field(dialog, "_sensorPane"), "_tempConvertCB")).Text = "Fahrenheit";
+            return dialog;
+        }
+
+        [Fact]
+        public void SwitchToFahrenheitRetitlesAndConvertsTheInitialTemp()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                AddNewLogger(tw);
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                using (SensorPropertiesDialog dialog = TemperaturePage(mainForm))
+                {
+                    object pane = Field(dialog, "_sensorPane");
+                    Assert.Equal("68.00", ((TextBox)Field(pane, "_initialTemp")).Text);
+                    Assert.Equal("Initial Temp (degrees F):", ((Label)Field(pane, "_tempLabel")).Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void SwitchToFahrenheitThenPreviousConvertsEveryChannelOnce()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                AddNewLogger(tw);
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                using (SensorPropertiesDialog dialog = TemperaturePage(mainForm))
+                {
+                    Call(dialog, "_sensorPane_PreviousButtonClick", dialog, EventArgs.Empty);
+                    foreach (SensorConfig sensor in (List<SensorConfig>)Field(dialog, "_sensors"))
+                        Assert.Equal(68, sensor.InitialTemp, 6);
+                }
+            }
+        }
+
         [Fact]
         public void EditLoggerSettings()
         {

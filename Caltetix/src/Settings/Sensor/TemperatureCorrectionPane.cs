@@ -147,9 +147,9 @@ namespace Caltetix.Settings.Sensor
             // Rows alternate control heights: 18 for combo boxes, 16 for text boxes.
             _tempCorrectionPane.CtrlHite = ScaleY(16);
             _tempCorrectionPane.AddPropertyDisplayRow(tempLabel, _initialTemp);
-            // This is taken right after the Initial Temp row and before the next row is added. The
-            // unit handler rewrites this label.
-            _tempLabel = _propertyName;
+            // PrevCtrl.Tag holds the label of the Initial Temp row, taken before the next row is
+            // added. The unit handler rewrites this label.
+            _tempLabel = (Label)_tempCorrectionPane.PrevCtrl.Tag;
             _tempCorrectionPane.AddPropertyDisplayRow("Thermal Factor:", _thermalFactor);
             _tempCorrectionPane.CtrlHite = ScaleY(18);
             _tempCorrectionPane.AddPropertyDisplayRow("Display Temperature in:", _tempConvertCB);
