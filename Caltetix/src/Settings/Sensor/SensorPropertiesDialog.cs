@@ -323,17 +323,16 @@ namespace Caltetix.Settings.Sensor
         }
 
         void _sensorPane_PreviousButtonClick(object sender, EventArgs e) {
+            // As on a tab change, all channels are converted, only when the pane's unit differs
+            // from the one recorded at entry, before UpdateAndRemovePage stores the current one as
+            // shown, so that one is not converted twice.
+            if (_sensorPane.GetType() == typeof(TemperatureCorrectionPane) && !_isCelsius == ((TemperatureCorrectionPane)_sensorPane).IsCelsius) {
+                ConvertTemperatureUnits(!((TemperatureCorrectionPane)_sensorPane).IsCelsius);
+            }
             TabPage tp = UpdateAndRemovePage();
 
             //draw new dialog
             if (_sensorPane.GetType() == typeof(TemperatureCorrectionPane)) {
-
-                // Converts all channels only when the pane's unit differs from the one recorded at
-                // entry.
-                if (!_isCelsius == ((TemperatureCorrectionPane)_sensorPane).IsCelsius) {
-                    ConvertTemperatureUnits(!((TemperatureCorrectionPane)_sensorPane).IsCelsius);
-                }
-
                 MakeNewSensorPane(typeof(UnitsConversionPane), tp);
                 ((UnitsConversionPane)_sensorPane).ConversionDisabled = _disabConversions;
             }
