@@ -149,5 +149,31 @@ namespace LogViewMobile.Tests
                 Assert.Equal(0.25, loaded.GageFactorA);
             }
         }
+
+        [Fact]
+        public void EditedSerialOfAnAnalogProbeIsSaved()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                ProbeLibConfig lib = new ProbeLibConfig("", "Probes", "", tw.Root + "\\Probes", true);
+                lib.saveAsNewConfiguration(lib.FullPath);
+                tw.Manager.AddProbeLib(lib);
+                ProbeConfig probe = new ProbeConfig(ProbeConfig.GenerateNewId());
+                probe.InitializeProbe();
+                probe.Name = "Probe A";
+                probe.Type = ProbeType.ANALOG;
+                probe.ModelNum = "6000-E";
+                probe.SerialNumber = "111";
+                lib.AddProbe(probe);
+                probe.save();
+                using (ProbePropertiesDialog dialog = new ProbePropertiesDialog(Node(lib), probe))
+                {
+                    ((TextBox)Field(Field(dialog, "_sensorPane"), "_serialNumField")).Text = "222";
+                    Assert.True((bool)ConfigurationJobTests.Call(dialog, "SaveSensor"));
+                }
+
+                Assert.Equal("222", ProbeLibConfig.createFromConfiguration(lib.FullPath).GetProbe(probe.Id).SerialNumber);
+            }
+        }
     }
 }

@@ -391,6 +391,7 @@ namespace BelveLio.Settings.Probe
                     newProbe.LastEdited = _probe.LastEdited;
 
                     newProbe.Type = _probe.Type;
+                    newProbe.SerialNumber = _probe.SerialNumber;
                     newProbe.ZeroReadingA = _probe.ZeroReadingA;
                     newProbe.ZeroReadingB = _probe.ZeroReadingB;
 
