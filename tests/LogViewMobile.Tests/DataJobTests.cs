@@ -137,6 +137,42 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // Export Data File of one file to a folder that already holds it: Cancel, the third of its options, skips it
+        [Fact]
+        public void CancelAtOverwriteSkipsTheOneFileExported()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig cfg = SingleChannelLogger(tw);
+                cfg.DataFileName = Path.GetFileName(WriteDataFile(cfg));
+                cfg.ExportLocation = tw.Root + "\\";
+                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                // as a collection records the file in history.xml
+                ConfigurationJobTests.Call(logger, "UpdateFileHistory");
+                File.WriteAllText(tw.Root + "\\L1_20261213_120000.csv", "kept");
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                        if (f is BelveLio.Dialogs.ShowOptionsDialog)
+                        {
+                            ((System.Windows.Forms.Button[])ConfigurationJobTests.Field(f, "_myButtons"))[2].PerformClick();
+                            return;
+                        }
+                };
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                using (DataExportDialog dialog = new DataExportDialog(null, "Export", logger))
+                {
+                    typeof(DataExportDialog).GetField("exportFiles", Hidden).SetValue(dialog, new List<string> { "L1_20261213_120000.dat" });
+                    timer.Start();
+                    List<string> destFiles = (List<string>)typeof(DataExportDialog).GetMethod("GetDestinationFiles", Hidden).Invoke(dialog, new object[] { ".csv" });
+                    timer.Dispose();
+                    Assert.Null(Assert.Single(destFiles));
+                }
+            }
+        }
+
         [Fact]
         public void ExportWritesCsvWithAColumnHeader()
         {

@@ -205,13 +205,12 @@ namespace Caltetix.View.Dialog
                         else //assume cancel
                             return null;
                     }
-                // Any "No" result is reported as "ALL". Because options always holds at least
-                // three entries, the null branch is never taken with the option arrays built in
-                // GetDestinationFiles.
+                // "No" is the third button: Overwrite All in the four-option array built in
+                // GetDestinationFiles, Cancel in the three-option one, which skips this file.
                 case DialogResult.No:
                     {
                         // Overwrite mode ALL selected
-                        if (1 < options.Length)
+                        if (3 < options.Length)
                             return "ALL";
                         else                        
                             return null;                        
