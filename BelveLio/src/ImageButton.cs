@@ -86,9 +86,9 @@ namespace BelveLio
       // Spaces become underscores for measuring only, so the measured width still counts them;
       // _myText keeps the original text.
       text = text.Replace(' ', '_');
-      _txtSz = CreateGraphics().MeasureString(text, this._smallFont);
+      _txtSz = Graphics.FromHwnd(IntPtr.Zero).MeasureString(text, this._smallFont);
       // The Font was just set to _smallFont, so both sizes are currently the same.
-      _lgTxtSz = CreateGraphics().MeasureString(text, this.Font);
+      _lgTxtSz = Graphics.FromHwnd(IntPtr.Zero).MeasureString(text, this.Font);
     }
 
     /// <summary>
