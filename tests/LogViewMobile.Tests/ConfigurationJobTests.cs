@@ -150,6 +150,28 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // the picker button beside "Dataloggers:" opens the logger's page; the tree keeps the logger and its sensor
+        [Fact]
+        public void SettingsViewPickerOpensTheProjectsLogger()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+                using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+                {
+                    TreeNode projectNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0]);
+                    Call(mainForm, "settingsViewMenu_Click", mainForm, EventArgs.Empty);
+                    Call(Field(Field(mainForm, "_borderedPanel1"), "_imageButton1"), "OnClick", EventArgs.Empty);
+
+                    Assert.Equal("Datalogger", Field(mainForm, "_currentlyDisplaying"));
+                    Assert.Contains("|Sensors:|Channel1", Texts((Control)Field(mainForm, "_borderedPanel1")));
+                    Assert.Equal("L1", ((DataLoggerConfig)projectNode.Nodes[0].Tag).Name);
+                    Assert.Equal("Channel1", ((SensorConfig)projectNode.Nodes[0].Nodes[0].Tag).Name);
+                }
+            }
+        }
+
         [Fact]
         public void AddProjectOnANewWorkspace()
         {

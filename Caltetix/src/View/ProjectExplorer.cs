@@ -587,8 +587,11 @@ namespace Caltetix.View
 
                     // Save our state 
                     bool addSensor = (_currentLoggerConfig.SensorList.Count == 0);
-                    // _currentNodeSelection is the logger node here, because AfterSelect stores
-                    // e.Node before calling this method.
+                    // AfterSelect stores the logger node before calling this method; the settings
+                    // view's picker calls it with the project's node, so the logger node under it is taken.
+                    if (_currentNodeSelection.Tag is ProjectConfig)
+                        foreach (TreeNode logrNode in _currentNodeSelection.Nodes)
+                            if (((DataLoggerConfig) logrNode.Tag).Id == _currentLoggerConfig.Id) _currentNodeSelection = logrNode;
                     PopulateSensors(_currentLoggerConfig, _currentNodeSelection);
                     _mnuAddSensor.Enabled = addSensor;
                 break;
