@@ -384,6 +384,49 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // Edit Settings on an LC2 logger, saved while the General tab is shown; the logger as saved
+        static DataLoggerConfig SaveLC2LoggerEdit(TestWorkspace tw, bool useFileHeaders, Action<DataLoggerPropertiesDialog> edit)
+        {
+            tw.AddWorkspace("Site A");
+            DataLoggerConfig saved = tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1");
+            saved.Model = DataLoggerModel.DataLoggerModels.LC2;
+            saved.IsWriteFileHeadersEnabled = useFileHeaders;
+            saved.IsSingleIntervalEnabled = true;
+            saved.IntervalLength = 60;
+            saved.save();
+            using (MainForm mainForm = TestWorkspace.StartProgram(tw.Manager))
+            {
+                TreeNode loggerNode = Select(mainForm, mainForm.ProjectExplorer.Nodes[0].Nodes[0].Nodes[0]);
+                using (DataLoggerPropertiesDialog dialog = new DataLoggerPropertiesDialog(mainForm.ProjectExplorer.CurrentLoggerConfig, loggerNode.Parent, (ProjectConfig)loggerNode.Parent.Tag))
+                {
+                    edit(dialog);
+                    Call(dialog, "saveDataLogger");
+                }
+            }
+            return DataLoggerConfig.createFromConfiguration(tw.Reload().CurrentWorkspace.getProjects()[0].getDataLoggers()[0].FullPath);
+        }
+
+        [Fact]
+        public void EditLoggerKeeps16000ReadingsPickedOnTheMemoryTab()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig logger = SaveLC2LoggerEdit(tw, false, delegate (DataLoggerPropertiesDialog dialog)
+                {
+                    ((RadioButton)Field(Field(dialog, "loggerFormatsPane"), "totalReadigns16KRB")).Checked = true;
+                });
+                Assert.Equal(TotalReadings.Type.RT_16000, logger.TotalReadingsType);
+            }
+        }
+
+        // the export's "Add column header to export" choice, stored on the logger, outlives a settings save
+        [Fact]
+        public void EditLoggerKeepsTheExportColumnHeaderChoice()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+                Assert.True(SaveLC2LoggerEdit(tw, true, delegate { }).IsWriteFileHeadersEnabled);
+        }
+
         [Fact]
         public void EditLoggerShowsTheStoredNetworkAddress()
         {

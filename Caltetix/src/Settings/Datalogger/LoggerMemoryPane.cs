@@ -33,7 +33,7 @@ namespace Caltetix.Settings.Datalogger
         private GroupingPanel memoryPane = null;
         /// <summary>
         /// Set by setLoggerModel for fixed-capacity models and read back through
-        /// TotalReadings.fromString when no radio button is visible.
+        /// TotalReadings.fromString; empty for RU, whose radio buttons give the total.
         /// </summary>
         private string totalReadingsType = "";
 
@@ -140,11 +140,11 @@ namespace Caltetix.Settings.Datalogger
         }
 
         public TotalReadings.Type getTotalReadings(){
-           // The radio buttons count only when visible, so a leftover Checked state from an
-           // earlier RU selection is ignored for other models.
-           if(totalReadigns8KRB.Visible && totalReadigns8KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
+           // The radio buttons count only for RU, whichever tab is shown, so a leftover Checked
+           // state from an earlier RU selection is ignored for other models.
+           if(totalReadingsType == "" && totalReadigns8KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
                return TotalReadings.Type.RT_8000;
-           if(totalReadigns16KRB.Visible && totalReadigns16KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
+           if(totalReadingsType == "" && totalReadigns16KRB.Checked)//IT19..Managing Mem tab or Model Tab changing model
                return TotalReadings.Type.RT_16000;
            // For every model except RU this parses the string set by setLoggerModel; UNKNOWN
            // passes the literal "UNKNOWN".
@@ -173,6 +173,7 @@ namespace Caltetix.Settings.Datalogger
                     LC1warningMsg.Text = "Memory Fill and Stop not available for\n LC-1 Dataloggers.";
                     break;
                 case JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2:
+                        totalReadingsType = "";
                         totalReadigns8KRB.Visible = true;
                         totalReadigns16KRB.Visible = true;
                         totalReadigns8KRB.Enabled = true;
