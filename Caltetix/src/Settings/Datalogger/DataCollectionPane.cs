@@ -92,6 +92,7 @@ namespace Caltetix.Settings.Datalogger {
 
             startTimeField.Text					= (_dataLoggerCfg == null) ? "" : _dataLoggerCfg.StartTime;
 			stopTimeField.Text					= (_dataLoggerCfg == null) ? "" : _dataLoggerCfg.StopTime;
+			writeFileHeadersCheckBox.Checked	= (_dataLoggerCfg != null) && _dataLoggerCfg.IsWriteFileHeadersEnabled;
 		
 			appendToFileRB.Click			+= new EventHandler(appendToFileRB_Click);
 			collectAllDataRB.Click			+= new EventHandler(collectAllDataRB_Click);
