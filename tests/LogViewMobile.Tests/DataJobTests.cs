@@ -137,6 +137,24 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // records collected after an export with another separator are still stored comma-separated
+        [Fact]
+        public void CollectAfterASemicolonExportStoresCommas()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig cfg = SingleChannelLogger(tw);
+                cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
+                cfg.ExportSeparatorChar = "Semicolon";
+                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                // ID,YYYY,DDD,HHMM,SS,battery,logger temp,readings,temperatures,array number
+                string message = "L1,2026,348,0206,41,3.30,22.9,2492.452,2493.1,2494.2,2495.3,20.9,21.0,21.1,21.2,1";
+                string stored = logger.convertMessageToDataArrayForStorage(message).toString();
+                Assert.Contains(";", logger.convertDataFileRecordForExport(stored, DateFormat.Type.DATE_FORMAT_JULIAN, TimeFormat.Type.HOUR_MINUTE));
+                Assert.Equal(stored, logger.convertMessageToDataArrayForStorage(message).toString());
+            }
+        }
+
         // Export Data File of one file to a folder that already holds it: Cancel, the third of its options, skips it
         [Fact]
         public void CancelAtOverwriteSkipsTheOneFileExported()

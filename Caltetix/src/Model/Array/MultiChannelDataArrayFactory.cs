@@ -38,7 +38,7 @@ namespace Caltetix.Model.Array
         private DataArrayMultiChannel createArrayObject(int channelCount)
         {
             // Only 2, 4 and 16 channels are mapped to an array type. Any other count leaves
-            // dataArray null, so the Separator assignment below throws NullReferenceException.
+            // dataArray null.
             DataArrayMultiChannel dataArray = null;
 
             switch (channelCount)
@@ -62,10 +62,6 @@ namespace Caltetix.Model.Array
                 default:
                     break;
             }
-
-            // The separator is read from the factory field on every call. It therefore carries
-            // over whatever value the last five-argument overload stored.
-            dataArray.Separator = _separator;
 
             return dataArray;
         }
@@ -118,6 +114,9 @@ namespace Caltetix.Model.Array
             //--------------------------
             DataArrayMultiChannel dataArray =
                 createArrayObject(channelCount);
+            // File records take the separator the last five-argument overload stored; arrays built
+            // from logger messages for storage keep the default ','.
+            dataArray.Separator = _separator;
 
             // Readings are only rewritten when the current culture already uses "." as its decimal
             // separator. The flag and the separator are both passed to ConvertFormat.
