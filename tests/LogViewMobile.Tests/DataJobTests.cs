@@ -155,6 +155,23 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // an LC2x4 record exported in Month-Day format: year, month and day in the three columns getHeaders names
+        [Fact]
+        public void MultiChannelExportInMonthDayFormatHasThreeDateColumns()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                DataLoggerConfig cfg = SingleChannelLogger(tw);
+                cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
+                cfg.ExportSeparatorChar = "Comma";
+                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                string record = "L1,2026348,02:06:41,3.30,22.9,2492.452,2493.1,2494.2,2495.3,20.9,21.0,21.1,21.2,1";
+
+                Assert.StartsWith("Logger Name, Year, Month, Day,", logger.getHeaders(DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE));
+                Assert.StartsWith("L1,2026,12,14,", logger.convertDataFileRecordForExport(record, DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE));
+            }
+        }
+
         // Export Data File of one file to a folder that already holds it: Cancel, the third of its options, skips it
         [Fact]
         public void CancelAtOverwriteSkipsTheOneFileExported()

@@ -206,10 +206,11 @@ namespace Caltetix.Model
 
         public override string convertDataFileRecordForExport(string message, DateFormat.Type dft, TimeFormat.Type tft)
         {
-            // Exported records always use the hyphenated form of year-month-day.
-            if (dft == DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY)
+            // The Month-Day file format is exported as year, month and day in their own columns,
+            // under the three headers getHeaders writes for it.
+            if (dft == DateFormat.Type.DATE_FORMAT_MMDD)
             {
-                dft = DateFormat.Type.YEAR_DASH_MONTH_DASH_DAY;
+                dft = DateFormat.Type.YEAR_SEPARATOR_MONTH_SEPARATOR_DAY;
             }
 
             DataArray dataArray = dataArrayFactory.createDataArrayFromDataFileRecord(
