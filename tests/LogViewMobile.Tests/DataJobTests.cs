@@ -137,16 +137,22 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // an LC2x4 logger with the export's data separator stored on it
+        static DataLogger MultiChannelLogger(TestWorkspace tw, string separator)
+        {
+            DataLoggerConfig cfg = SingleChannelLogger(tw);
+            cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
+            cfg.ExportSeparatorChar = separator;
+            return DataLoggerFactory.createDataLogger(cfg);
+        }
+
         // records collected after an export with another separator are still stored comma-separated
         [Fact]
         public void CollectAfterASemicolonExportStoresCommas()
         {
             using (TestWorkspace tw = new TestWorkspace())
             {
-                DataLoggerConfig cfg = SingleChannelLogger(tw);
-                cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
-                cfg.ExportSeparatorChar = "Semicolon";
-                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                DataLogger logger = MultiChannelLogger(tw, "Semicolon");
                 // ID,YYYY,DDD,HHMM,SS,battery,logger temp,readings,temperatures,array number
                 string message = "L1,2026,348,0206,41,3.30,22.9,2492.452,2493.1,2494.2,2495.3,20.9,21.0,21.1,21.2,1";
                 string stored = logger.convertMessageToDataArrayForStorage(message).toString();
@@ -161,10 +167,7 @@ namespace LogViewMobile.Tests
         {
             using (TestWorkspace tw = new TestWorkspace())
             {
-                DataLoggerConfig cfg = SingleChannelLogger(tw);
-                cfg.Model = DataLoggerModel.DataLoggerModels.LC2x4;
-                cfg.ExportSeparatorChar = "Comma";
-                DataLogger logger = DataLoggerFactory.createDataLogger(cfg);
+                DataLogger logger = MultiChannelLogger(tw, "Comma");
                 string record = "L1,2026348,02:06:41,3.30,22.9,2492.452,2493.1,2494.2,2495.3,20.9,21.0,21.1,21.2,1";
 
                 Assert.StartsWith("Logger Name, Year, Month, Day,", logger.getHeaders(DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE));
