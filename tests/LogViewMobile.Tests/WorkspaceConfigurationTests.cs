@@ -90,5 +90,21 @@ namespace LogViewMobile.Tests
                 Assert.Equal(count, tw.Reload().Conversions.Count);
             }
         }
+
+        [Fact]
+        public void NetworkGroupKeepsItsLoggersAcrossASave()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                NetworkConfig network = new NetworkConfig(NetworkConfig.generateNewId());
+                network.saveAsNewConfiguration(tw.Root + "\\net");
+                DataLoggerConfig logger = new DataLoggerConfig(DataLoggerConfig.generateNewId());
+                logger.Model = DataLoggerModel.DataLoggerModels.LC2;
+                network.addDataLogger(logger);
+                network.save();
+
+                Assert.Equal(logger.Id, NetworkConfig.createFromConfiguration(network.FullPath).getDataLoggers()[0].Id);
+            }
+        }
     }
 }

@@ -152,11 +152,12 @@ namespace JallaNix.Workspace.Configuration
 			networkConfiguration.Settings["dataLoggers"].RemoveChildren();
 
 			// Renumbers loggers 0..n-1 in list order so stored ordinals have no gaps after moves
-			// or deletes.
+			// or deletes, and re-adds each logger's id entry.
 			int i = 0;
 			foreach (DataLoggerConfig child in _orderedList)
 			{
 				child.SetOrdinal(i++);
+				networkConfiguration.Settings["dataLoggers/dataLogger##"]["id"].Value = child.Id;
 			}
 			try
 			{
@@ -175,7 +176,7 @@ namespace JallaNix.Workspace.Configuration
 		{
 			if (null == networkConfiguration)
 			{
-				networkConfiguration = ConfigUtils.getConfiguration(dataLoggerConfigPath, NETWORK_CONFIG_FILE);
+				networkConfiguration = ConfigUtils.createNewConfiguration(dataLoggerConfigPath, NETWORK_CONFIG_FILE, "configuration");
 			}
 			else
 			{
