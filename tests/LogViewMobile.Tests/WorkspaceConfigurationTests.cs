@@ -106,5 +106,20 @@ namespace LogViewMobile.Tests
                 Assert.Equal(logger.Id, NetworkConfig.createFromConfiguration(network.FullPath).getDataLoggers()[0].Id);
             }
         }
+
+        [Fact]
+        public void ProjectKeepsItsModemWhenReopened()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                ProjectConfig project = tw.AddProject("proj_1", "Dam");
+                ModemConfig modem = new ModemConfig(ModemConfig.generateNewId());
+                modem.Name = "Modem 1";
+                project.AddModem(modem);
+
+                Assert.Equal(modem.Id, tw.Reload().CurrentWorkspace.getProjects()[0].Modems[0].Id);
+            }
+        }
     }
 }

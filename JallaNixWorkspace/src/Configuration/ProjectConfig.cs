@@ -67,8 +67,8 @@ namespace JallaNix.Workspace.Configuration
         }
 
         /// <summary>
-        /// Loads loggers, holes and strings from the project file, each from its own folder under
-        /// FullPath, then sorts them. Modem and network entries are not read here.
+        /// Loads loggers, holes, strings and modems from the project file, each from its own folder under
+        /// FullPath, then sorts them. Network entries are not read here.
         /// </summary>
         private ProjectConfig(Xmlconfig projectConfiguration)
             : this(projectConfiguration.Settings[CFG_ID].Value)
@@ -163,6 +163,17 @@ namespace JallaNix.Workspace.Configuration
                         Log.Error("Error initializing project: " + this.Name + " - invalid string ordinal position." + eoor.Message);
                         _orderedList.Add(string_block);
                     }
+                }
+            }
+
+            IList<ConfigSetting> modems = projectConfiguration.Settings["modems"].GetNamedChildren("modem");
+            foreach (ConfigSetting spec in modems)
+            {
+                ModemConfig modem = ModemConfig.createFromConfiguration(FullPath + spec.GetNamedChildren("id")[0].Value);
+                if (null != modem)
+                {
+                    _modemList.Add(modem.Id, modem);
+                    _orderedList.Add(modem);
                 }
             }
 
