@@ -121,5 +121,20 @@ namespace LogViewMobile.Tests
                 Assert.Equal(modem.Id, tw.Reload().CurrentWorkspace.getProjects()[0].Modems[0].Id);
             }
         }
+
+        [Fact]
+        public void SensorClonedUnderANewIdLeavesTheOriginalsFile()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                SensorConfig sensor = tw.AddLogger(tw.AddProject("proj_1", "Dam"), "L1").SensorList[0];
+                SensorConfig copy = sensor.clone(SensorConfig.generateNewId() + "C");
+                copy.Name = "Copy";
+                copy.save();
+
+                Assert.Equal("Channel1", SensorConfig.createFromConfiguration(sensor.FullPath).Name);
+            }
+        }
     }
 }

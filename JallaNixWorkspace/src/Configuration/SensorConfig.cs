@@ -393,15 +393,16 @@ namespace JallaNix.Workspace.Configuration
         }
 
         /// <summary>
-        /// Copies every stored setting under a new id, but shares the same backing XML object, so
-        /// saving either copy writes the same file.
+        /// Copies every stored setting under the given id. A clone under the same id shares the
+        /// backing XML object, so saving either copy writes the same file; a clone under a new id
+        /// has none until saveAsNewConfiguration is called.
         /// </summary>
         public SensorConfig clone(string newId)
         {
             SensorConfig newSensorConfig = new SensorConfig(newId);
 
             //these are not changed by the clone
-            newSensorConfig.sensorConfig = sensorConfig;
+            newSensorConfig.sensorConfig = (newId == Id) ? sensorConfig : null;
 
             //these are the common properties across all components
             newSensorConfig.model = model;
