@@ -333,6 +333,12 @@ namespace LogViewMobile.Tests
                     object pane = Field(dialog, "_sensorPane");
                     Assert.Equal("68.00", ((TextBox)Field(pane, "_initialTemp")).Text);
                     Assert.Equal("Initial Temp (degrees F):", ((Label)Field(pane, "_tempLabel")).Text);
+
+                    // an emptied box keeps only the label change
+                    ((TextBox)Field(pane, "_initialTemp")).Text = "";
+                    ((ComboBox)Field(pane, "_tempConvertCB")).Text = "Celsius";
+                    Assert.Equal("", ((TextBox)Field(pane, "_initialTemp")).Text);
+                    Assert.Equal("Initial Temp (degrees C):", ((Label)Field(pane, "_tempLabel")).Text);
                 }
             }
         }

@@ -203,9 +203,9 @@ namespace Caltetix.Settings.Sensor
 
         private void _tempConvertCB_SelectedValueChanged(object sender, EventArgs e)
         {
-            // double.Parse throws FormatException if the field does not hold a number in the
-            // current culture.
-            double tempTmp = double.Parse(_initialTemp.Text);
+            // An empty or non-numeric box leaves the text unchanged, and only the label changes.
+            double tempTmp;
+            bool isNumber = double.TryParse(_initialTemp.Text, out tempTmp);
             if (_tempConvertCB.Text == "Fahrenheit")
             {
                 // For example, 20 C becomes 68 F and 68 F becomes 20 C. Each toggle rounds the
@@ -218,7 +218,8 @@ namespace Caltetix.Settings.Sensor
                 tempTmp = ((tempTmp - 32) * 5.0 / 9.0);
                 _tempLabel.Text = @"Initial Temp (degrees C):";
             }
-            _initialTemp.Text = tempTmp.ToString("0.#0");
+            if (isNumber)
+                _initialTemp.Text = tempTmp.ToString("0.#0");
         }
 
         /// <summary>
