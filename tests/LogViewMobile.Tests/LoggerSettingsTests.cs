@@ -73,6 +73,44 @@ namespace LogViewMobile.Tests
         }
 
         [Fact]
+        public void ZeroReadDialogStaysOpenWhenOnlyItsFirstTabIsDisabled()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("WS");
+                DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+                cfg.SensorList[0].IsSensorEnabled = false;
+                cfg.SensorList[0].save();
+                SensorConfig sensor = new SensorConfig("G0000000002");
+                sensor.Name = "Channel2";
+                sensor.IsSensorEnabled = true;
+                cfg.AddSensor(sensor, false);
+                sensor.save();
+                Type dialogType = typeof(Caltetix.View.Dialog.ZeroReadDialog);
+                dialogType.GetField("_currentSensorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+                List<string> shown = new List<string>();
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    foreach (System.Windows.Forms.Form f in new List<System.Windows.Forms.Form>(System.Linq.Enumerable.Cast<System.Windows.Forms.Form>(System.Windows.Forms.Application.OpenForms)))
+                        if (!(f is Caltetix.View.Dialog.ZeroReadDialog))
+                        {
+                            shown.Add(f.Text);
+                            f.Close();
+                        }
+                };
+                using (Caltetix.View.Dialog.ZeroReadDialog dialog = new Caltetix.View.Dialog.ZeroReadDialog(DataLoggerFactory.createDataLogger(cfg)))
+                {
+                    timer.Start();
+                    dialogType.GetMethod("ZeroReadDialog_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                    timer.Dispose();
+                    Assert.Empty(shown);
+                }
+            }
+        }
+
+        [Fact]
         public void ZeroReadDialogChangesTabAfterAReadingInAnEarlierDialog()
         {
             using (TestWorkspace tw = new TestWorkspace())

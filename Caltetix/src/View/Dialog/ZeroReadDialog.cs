@@ -274,13 +274,13 @@ namespace Caltetix.View.Dialog {
       }
     }
     /// <summary>
-    /// Closes at once if no tab carries an enabled pane. In practice only the initial tab holds a
-    /// pane at load time.
+    /// Closes at once if no sensor is enabled with a conversion other than digits only, the
+    /// same test ZeroReadPane uses to disable its page.
     /// </summary>
     private void ZeroReadDialog_Load(object sender, EventArgs e) {
       bool result = true;
-      foreach (TabPage page in this.tabControl1.TabPages)
-        if (page.Controls.Count != 0 && !((ZeroReadPane)page.Controls[0]).PageDisabled) {
+      foreach (SensorConfig sensor in this._loggerConfig.SensorList)
+        if (sensor.IsSensorEnabled && JallaNix.Workspace.Models.OutputCalculation.Type.DIGITS_ONLY != sensor.OutputCalcType) {
           result = false;
           break;
         }
