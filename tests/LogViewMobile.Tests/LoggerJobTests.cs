@@ -97,6 +97,18 @@ namespace LogViewMobile.Tests
 			}
 		}
 
+		// a logger that gives no status reply fails the model check
+		[Theory]
+		[InlineData("LC2x16")]
+		public void ModelCheckWithoutAStatusReplyFails(string model)
+		{
+			using (TestWorkspace tw = new TestWorkspace())
+			{
+				Navigator.setCurrentDataLogger(MakeLogger(tw, model));
+				Assert.False(Navigator.CurrentDataLogger.isModelMatchingConfiguration());
+			}
+		}
+
 		// another ID on the device: "Find match" looks it up in the workspace
 		[Fact]
 		public void IdMismatchFindsTheWorkspacesLoggerWithTheDevicesId()

@@ -257,15 +257,15 @@ namespace Caltetix.Model
 
             sendMessageAndWait(dlStatusCmd, getCommandResponseTolerance(), 6);
 
-            // This check is always true, because the command was just constructed. A null parsed
-            // response is what actually leaves the returned status null.
+            // This check is always true, because the command was just constructed. A reply without
+            // the memory line is what leaves the returned status null.
             if (null != dlStatusCmd)
             {
                 Program.Log.Debug("Response: " + dlStatusCmd.GetResponse());
             }
 
             GetDataLoggerStatusResponse parsed = dlStatusCmd.getParsedResponse();
-            if (parsed != null)
+            if (parsed != null && parsed.MemoryLocationsResponse != null)
             {
                 GetArrayPointersResponse memResponse = parsed.MemoryLocationsResponse;
                 status = new DataLoggerStatus(memResponse.MemoryStatus, memResponse.OutputPosition, memResponse.UserPosition);
@@ -695,9 +695,8 @@ namespace Caltetix.Model
         public override bool verifyModel()
         {
             DataLoggerStatus status = this.getDataLoggerStatus();
-            // This throws if no status could be read, because getDataLoggerStatus returns null
-            // then.
-            return (status.LoggerModel == DataLoggerModel.DataLoggerModels.LC2x16);
+            // No status read gives false.
+            return (status != null && status.LoggerModel == DataLoggerModel.DataLoggerModels.LC2x16);
         }
     }
 }
