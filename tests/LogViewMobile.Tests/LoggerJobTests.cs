@@ -99,6 +99,7 @@ namespace LogViewMobile.Tests
 
 		// a logger that gives no status reply fails the model check
 		[Theory]
+		[InlineData("LC2x4")]
 		[InlineData("LC2x16")]
 		public void ModelCheckWithoutAStatusReplyFails(string model)
 		{

@@ -187,7 +187,7 @@ namespace Caltetix.Model
             status = getDataLoggerStatus();
 
             // True only when the logger itself reports the LC2x4 model.
-            result = (status.LoggerModel == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x4);
+            result = (status != null && status.LoggerModel == JallaNix.Workspace.Models.DataLoggerModel.DataLoggerModels.LC2x4);
 
             return result;
         }
