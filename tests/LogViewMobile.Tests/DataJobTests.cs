@@ -171,6 +171,7 @@ namespace LogViewMobile.Tests
                 string record = "L1,2026348,02:06:41,3.30,22.9,2492.452,2493.1,2494.2,2495.3,20.9,21.0,21.1,21.2,1";
 
                 Assert.StartsWith("Logger Name, Year, Month, Day,", logger.getHeaders(DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE));
+                Assert.StartsWith("Logger Name, Year, Month, Day,", logger.getHeaders(DateFormat.Type.YEAR_SEPARATOR_MONTH_SEPARATOR_DAY, TimeFormat.Type.HOUR_MINUTE));
                 Assert.StartsWith("L1,2026,12,14,", logger.convertDataFileRecordForExport(record, DateFormat.Type.DATE_FORMAT_MMDD, TimeFormat.Type.HOUR_MINUTE));
             }
         }

@@ -400,11 +400,8 @@ namespace Caltetix.Model.Array
 					output = DataArray.HDR_YEAR + separator + DataArray.HDR_JULIAN_DAY;
 					break;
 				case DateFormat.Type.DATE_FORMAT_MMDD:
-					output = DataArray.HDR_YEAR + separator + DataArray.HDR_MONTH + separator + DataArray.HDR_DAY;
-					break;
 				case DateFormat.Type.YEAR_SEPARATOR_MONTH_SEPARATOR_DAY:
-					// No date header is produced for this format, so the result is only the
-					// trailing separator.
+					output = DataArray.HDR_YEAR + separator + DataArray.HDR_MONTH + separator + DataArray.HDR_DAY;
 					break;
 				case DateFormat.Type.YEAR_RELATIVE_AT_24_HRS:
 					output = DataArray.HDR_YEAR + separator + DataArray.HDR_DATE_AND_TIME;
