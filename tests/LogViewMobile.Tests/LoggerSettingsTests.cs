@@ -178,7 +178,10 @@ namespace LogViewMobile.Tests
                 cfg.IntervalLength = 45;
                 cfg.DateFormatType = DateFormat.Type.DATE_FORMAT_MMDD;
                 cfg.TimeFormatType = TimeFormat.Type.HOUR_DOT_MINUTE;
+                // a new rate reopens the port; the logger's replies still reach the program
+                cfg.ConnDirectBaudRate = 115200;
                 logger.uploadSettings();
+                Assert.Equal(cfg.Id, logger.getId());
                 logger.disconnect();
 
                 Assert.Contains("Scan interval: 45 seconds.", standIn.Ask("S"));

@@ -610,12 +610,16 @@ namespace Caltetix.Comm.Serial
         public override bool Open(int baudrate)
         {
             _baudRate = baudrate;
+            List<IConnectionListener> listeners = new List<IConnectionListener>(_connectionListeners);
             bool opened = this.open();
 
-            // A new mutex is needed because open() may have called close(), which disposes the old
-            // one.
+            // A new mutex and the same listeners are needed because open() may have called
+            // close(), which disposes the old mutex and clears the listeners.
             if (opened)
+            {
                 _mutx = new System.Threading.Mutex();
+                _connectionListeners = listeners;
+            }
 
             return opened;
         }
@@ -894,7 +898,7 @@ namespace Caltetix.Comm.Serial
                 _connectionListeners.Clear();
             }
 
-            _connectionListeners = null;
+            _connectionListeners = new List<IConnectionListener>();
 
             Program.Log.Debug("Disposing of _responseCheckTimer");
             if (_responseCheckTimer != null)
