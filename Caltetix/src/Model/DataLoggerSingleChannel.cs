@@ -90,12 +90,12 @@ namespace Caltetix.Model
             // Relies on the logger having taken a reading within the half-second wait after
             // logging was started.
             DataArray dataArray = getLatestDataArray();
+            DoStopLogging();
+            // Puts the user's linear or polynomial conversion back, since the calibration
+            // commands overwrote it.
+            uploadConversionSettings();
             if (null != dataArray)
             {
-                DoStopLogging();
-                // Puts the user's linear or polynomial conversion back, since the calibration
-                // commands overwrote it.
-                uploadConversionSettings();
                 baseReadingMeasurement = dataArray.Measurement;
                 resultList.Add(baseReadingMeasurement);
                 resultList.Add(dataArray.getValueAt(DataArray.getArrayIndexForSensorTemp()));
