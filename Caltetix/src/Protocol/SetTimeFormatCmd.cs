@@ -25,10 +25,9 @@ namespace Caltetix.Protocol
 		/// <summary>
 		/// Return the response for the get time format that was returned when the logger responded to this command
 		/// </summary>
-		/// <returns>GetDateFormatResponse</returns>
-		public GetDateFormatResponse getParsedResponse() {
-			// The reply to this set command is read as a date format response.
-			return new GetDateFormatResponse(base.GetResponse());
+		/// <returns>GetTimeFormatResponse</returns>
+		public GetTimeFormatResponse getParsedResponse() {
+			return new GetTimeFormatResponse(base.GetResponse());
 		}
 
 		public TimeFormat.Type TimeFormatType
