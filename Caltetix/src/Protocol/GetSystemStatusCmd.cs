@@ -1,12 +1,12 @@
 namespace Caltetix.Protocol
 {
     /// <summary>
-    /// Sends the same command id as the data logger status query.
+    /// Sends the system status query, not the data logger status query.
     /// </summary>
     public class GetSystemStatusCmd : LoggerCommand
     {
         public GetSystemStatusCmd()
-            : base(MessageProtocol.GetId(MessageProtocol.Cmds.GET_DATALOGGER_STATUS))
+            : base(MessageProtocol.GetId(MessageProtocol.Cmds.GET_SYSTEM_STATUS))
         {
         }
 
