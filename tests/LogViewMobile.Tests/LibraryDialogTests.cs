@@ -95,6 +95,37 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // "Edit Sensor" on a disabled 49XX sensor, its Sensors/Gage box emptied: the save keeps both
+        [Fact]
+        public void EditSensorKeepsItsDisabledStateAndGageCount()
+        {
+            using (TestWorkspace tw = new TestWorkspace())
+            {
+                tw.AddWorkspace("Site A");
+                ProjectConfig project = tw.AddProject("proj_1", "Dam");
+                AddressableStringConfig added = AddString(project);
+                using (SensorPropertiesDialog dialog = new SensorPropertiesDialog(Node(added), added))
+                {
+                    ((List<SensorConfig>)Field(dialog, "_sensors"))[0].OutputCalcType = OutputCalculation.Type.R1_MINUS_R0;
+                    Assert.True((bool)ConfigurationJobTests.Call(dialog, "SaveSensor"));
+                }
+                SensorConfig sensor = added.SensorList[0];
+                sensor.IsSensorEnabled = false;
+                sensor.Model = SensorModel.SensorModels.GAGE_49XX;
+                sensor.SensorsPerGage = 3;
+                sensor.save();
+                using (SensorPropertiesDialog dialog = new SensorPropertiesDialog(Node(added), added, 0))
+                {
+                    ((TextBox)Field(Field(dialog, "_sensorPane"), "_sensorsPerGage")).Text = "";
+                    Assert.True((bool)ConfigurationJobTests.Call(dialog, "SaveSensor"));
+                }
+
+                SensorConfig loaded = ProjectConfig.createFromConfiguration(project.FullPath).FindString(added.Id).SensorList[0];
+                Assert.False(loaded.IsSensorEnabled);
+                Assert.Equal(3, loaded.SensorsPerGage);
+            }
+        }
+
         // Fahrenheit picked on the temperature page, then Previous: 20 degrees C is kept as 68 degrees F
         [Fact]
         public void SwitchToFahrenheitThenPreviousConvertsTheInitialTempOnce()

@@ -50,7 +50,7 @@ namespace BelveLio.Settings.Sensor {
 		{
 			_sensorEnabled.Items.Add ("Enabled");
 			_sensorEnabled.Items.Add ("Disabled");
-			_sensorEnabled.Text = "Enabled";
+			_sensorEnabled.Text = _sensor.IsSensorEnabled ? "Enabled" : "Disabled";
 			_sensorEnabled.Enabled = false;
 			_idField.Text = _sensor.Id;
 			_nameField.Text = _sensor.Name;
@@ -201,8 +201,10 @@ namespace BelveLio.Settings.Sensor {
 			_sensor.Type = SensorModel.GetType (_typeCB.Text);
 			_sensor.Model = SensorModel.GetEnum (_modelCB.Text);
 
-			if (_sensor.Model == SensorModel.SensorModels.GAGE_49XX)
-				_sensor.SensorsPerGage = int.Parse (_sensorsPerGage.Text);
+			// An empty Sensors/Gage box keeps the stored count.
+			int sensorsPerGage;
+			if (_sensor.Model == SensorModel.SensorModels.GAGE_49XX && int.TryParse (_sensorsPerGage.Text, out sensorsPerGage))
+				_sensor.SensorsPerGage = sensorsPerGage;
 		}
 
 		#region Component Designer generated code
