@@ -114,11 +114,15 @@ namespace LogViewMobile.Tests
                 sensor.Model = SensorModel.SensorModels.GAGE_49XX;
                 sensor.SensorsPerGage = 3;
                 sensor.save();
+                Control pane;
                 using (SensorPropertiesDialog dialog = new SensorPropertiesDialog(Node(added), added, 0))
                 {
-                    ((TextBox)Field(Field(dialog, "_sensorPane"), "_sensorsPerGage")).Text = "";
+                    pane = (Control)Field(dialog, "_sensorPane");
+                    ((TextBox)Field(pane, "_sensorsPerGage")).Text = "";
                     Assert.True((bool)ConfigurationJobTests.Call(dialog, "SaveSensor"));
                 }
+                // closing the dialog released the pane too
+                Assert.True(pane.IsDisposed);
 
                 SensorConfig loaded = ProjectConfig.createFromConfiguration(project.FullPath).FindString(added.Id).SensorList[0];
                 Assert.False(loaded.IsSensorEnabled);

@@ -197,6 +197,7 @@ namespace BelveLio.Settings
             catch (ObjectDisposedException) { }
             // From the finalizer thread the pane's handle may be gone, and Invoke then throws.
             catch (InvalidOperationException) { }
+            base.Dispose(disposing);
         }
 
         /// <summary>
