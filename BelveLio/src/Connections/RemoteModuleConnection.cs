@@ -123,7 +123,8 @@ namespace BelveLio.Connections
 
 			_logger.Debug("Ack received, checking response...");
 			// A reply containing GT: marks a digital module and an exact ? marks an analog one.
-			// Any other reply sets no probe here.
+			// Any other reply sets no probe here, and the version reply is then read as an analog
+			// module's.
 			if (_probeResponse.Contains("GT:"))
 			{
 				if (!ConnectToDigitalProbe())
@@ -165,7 +166,7 @@ namespace BelveLio.Connections
 			if ((pos = _probeResponse.ToUpper().IndexOf("VER")) >= 0)
 			{
 				_firmwareVersion = _probeResponse;
-				if (_currentProbe.Type == ProbeType.DIGITAL)
+				if (_currentProbe != null && _currentProbe.Type == ProbeType.DIGITAL)
 				{
 					_logger.Debug("Digital probe firmware version: " + _firmwareVersion);
 					// For digital probes the 4 reply is the probe version and V asks for the reel
@@ -182,10 +183,10 @@ namespace BelveLio.Connections
 			}
 			else if (_probeResponse.Contains('?'))
 			{
-				if (_currentProbe.Type == ProbeType.DIG_TILTMTR)
+				if (_currentProbe != null && _currentProbe.Type == ProbeType.DIG_TILTMTR)
 				{
 					_probeVersion = GetDigitalReelVersion();
-					_logger.Debug("Digital tiltmeter probe version: " + _probeVersion.ToString());
+					if (_probeVersion != null) _logger.Debug("Digital tiltmeter probe version: " + _probeVersion.ToString());
 					_reelVersion = null;
 				}
 			}
@@ -476,6 +477,10 @@ namespace BelveLio.Connections
 				{
                     _logger.Debug("Connection open!");
 
+                    // A new handshake starts from a fresh status and tick count, not from an
+                    // earlier connection's.
+                    _prevStatus = ProbeStatus.IDLE;
+                    _timerTicks = 0;
                     _probeStatus = ProbeStatus.CONNECTING;
 					_probeStatusTimer.Enabled = true;
 					_myCom.EnableResponseChecking();
