@@ -72,20 +72,27 @@ namespace LogViewMobile.Tests
             }
         }
 
+        // a logger whose second channel is enabled too
+        static DataLoggerConfig LoggerWithTwoChannels(TestWorkspace tw)
+        {
+            tw.AddWorkspace("WS");
+            DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+            SensorConfig sensor = new SensorConfig("G0000000002");
+            sensor.Name = "Channel2";
+            sensor.IsSensorEnabled = true;
+            cfg.AddSensor(sensor, false);
+            sensor.save();
+            return cfg;
+        }
+
         [Fact]
         public void ZeroReadDialogStaysOpenWhenOnlyItsFirstTabIsDisabled()
         {
             using (TestWorkspace tw = new TestWorkspace())
             {
-                tw.AddWorkspace("WS");
-                DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
+                DataLoggerConfig cfg = LoggerWithTwoChannels(tw);
                 cfg.SensorList[0].IsSensorEnabled = false;
                 cfg.SensorList[0].save();
-                SensorConfig sensor = new SensorConfig("G0000000002");
-                sensor.Name = "Channel2";
-                sensor.IsSensorEnabled = true;
-                cfg.AddSensor(sensor, false);
-                sensor.save();
                 Type dialogType = typeof(Caltetix.View.Dialog.ZeroReadDialog);
                 dialogType.GetField("_currentSensorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
                 List<string> shown = new List<string>();
@@ -115,13 +122,7 @@ namespace LogViewMobile.Tests
         {
             using (TestWorkspace tw = new TestWorkspace())
             {
-                tw.AddWorkspace("WS");
-                DataLoggerConfig cfg = tw.AddLogger(tw.AddProject("proj_1", "P1"), "L1");
-                SensorConfig sensor = new SensorConfig("G0000000002");
-                sensor.Name = "Channel2";
-                sensor.IsSensorEnabled = true;
-                cfg.AddSensor(sensor, false);
-                sensor.save();
+                DataLoggerConfig cfg = LoggerWithTwoChannels(tw);
                 // the last dialog took its zero reading on the first tab
                 Type dialogType = typeof(Caltetix.View.Dialog.ZeroReadDialog);
                 dialogType.GetField("_currentSensorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
